@@ -1,0 +1,27 @@
+using UnityEngine;
+using Assets.SelfCreated.Scripts.Framework.Interfaces;
+using Assets.SelfCreated.Scripts.Framework.Core;
+using Assets.SelfCreated.Scripts.Controller;
+ 
+using UnityEngine.Events;
+public class ImageTargetView : Assets.SelfCreated.Scripts.Framework.Core.View
+{
+
+
+
+
+
+    /// <summary>
+    /// Left empty, so this view ignores every message.
+    /// </summary>
+    public override void OnMessage(IMessage message)
+    {
+    }
+
+
+
+
+ 
+
+
+}

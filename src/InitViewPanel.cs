@@ -1,0 +1,86 @@
+using DG.Tweening;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 第一次加载的页面
+/// </summary>
+public class InitViewPanel : MonoBehaviour {
+    GameObject initPrafab;
+    GameObject temp;
+    string isString;
+    void Awake()
+    {
+        // An empty value means first launch and the init overlay is shown.
+        isString = PlayerPrefs.GetString(PlayerPrefsEnum.chushihua.ToString());
+        Debug.Log(isString);
+    }
+    // Use this for initialization
+    void Start ()
+    {
+
+
+
+        if (string.IsNullOrEmpty(isString))
+        {
+            initPrafab = Resources.Load("View/InitViewPanel") as GameObject;
+
+            temp = Instantiate(initPrafab);
+            temp.transform.SetParent(transform);
+            RectTransform rectTD = temp.GetComponent<RectTransform>();
+            // With the other lines, this resets the overlay's size, position and scale after
+            // reparenting.
+            rectTD.sizeDelta = new Vector2(1, 1);
+            rectTD.localPosition = Vector3.zero;
+            rectTD.localScale = Vector3.one;
+
+            // Polls every second from 2 s on until the database reports it is initialised.
+            InvokeRepeating("InitSqlView", 2, 1);
+
+
+
+
+
+
+        }
+        
+        
+
+      
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+	
+	}
+
+    void InitSqlView()
+    {
+
+        if (SqlConstroller.Instance.isInit)
+        {
+            // Any non-empty value marks initialisation as done for later launches.
+            PlayerPrefs.SetString(PlayerPrefsEnum.chushihua.ToString(), "真");
+            // The polling is never cancelled, so this keeps running every second after the overlay
+            // is destroyed.
+            if (temp != null)
+                Destroy(temp.gameObject);
+
+        }
+        
+
+
+
+    }
+
+
+
+
+
+
+
+
+
+}
