@@ -86,9 +86,9 @@ public class ActivityItemInfoPanleView : View
         #region 通过UI界面返回首页
         transform.FindChild("back").GetComponent<Button>().onClick.AddListener(() =>
         {
-            if ((BeginDownloadMoiveController.GetInstance() != null) && BeginDownloadMoiveController.isLading)
+            if ((BeginDownloadActivityController.GetInstance() != null) && BeginDownloadActivityController.isLading)
             {
-                BeginDownloadMoiveController.isLading = false;
+                BeginDownloadActivityController.isLading = false;
                 ThreadManager.downFileQueue.Clear();
                 if (TipsPlanelView.Instance != null)
                     TipsPlanelView.Instance.HideAllTips();
@@ -221,7 +221,7 @@ public class ActivityItemInfoPanleView : View
         HisImg = img;
         if (!img.Contains("http://"))
         {
-            img = "http://203.0.113.10:8087" + img;
+            img = ServerAPI.Url + img;
         }
         jieshao = jsonData["activitycontent"].ToString();//影片简介
         name = jsonData["activityname"].ToString();//影片名称
@@ -237,7 +237,7 @@ public class ActivityItemInfoPanleView : View
         JdmovieId = jsonData["id"].ToString();
         if (!jsonData["activityawardimg"].ToString().Contains("http://"))
         {
-            ActivityScanView.GiftImgUrl = "http://203.0.113.10:8087" + jsonData["activityawardimg"].ToString().Trim();
+            ActivityScanView.GiftImgUrl = ServerAPI.Url + jsonData["activityawardimg"].ToString().Trim();
         }
         else
         {
@@ -295,12 +295,12 @@ public class ActivityItemInfoPanleView : View
         //拼接成缩略图路径
         url=url.Substring(0,url.LastIndexOf('/'))+"/"+fileName+ "-1.jpg";
         //加载缩略图
-        NetworkManagerInstance.SendGetType(url, headers: null, OnFinished: message =>
+        NetworkManagerInstance.SendGetType(url, null, message =>
       {
           var data = (BestHTTP.HTTPResponse)message.Body;
           Texture2D texture = data.DataAsTexture2D;
           TupianImage.sprite = texture.TextureToSprite();
-      }, errHandle: null);
+      }, null);
 
         //检查是否被收藏过     
         NetworkManagerInstance.SendPostSCExist(userid, "4", id, message =>
@@ -436,7 +436,7 @@ public class ActivityItemInfoPanleView : View
             string resourceurl = jsonData[i]["resourceurl"].ToString().Trim();
             if (!resourceurl.Contains("http://"))
             {
-                resourceurl = "http://203.0.113.10:8087" + resourceurl;
+                resourceurl = ServerAPI.Url + resourceurl;
             }
             string updateTime = jsonData[i]["updatetime"].ToString();
             string isdelete = jsonData[i]["isdelete"].ToString();

@@ -10,16 +10,11 @@ using UnityEngine.UI;
 using Vuforia;
 using BestHTTP;
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Framework.Enums;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Network;
 using Assets.SelfCreated.Scripts.Utility;
 using MiniWeChat;
 using UnityEngine.Events;
-using Assets.SelfCreated.Scripts.Models;
-using Assets.SelfCreated.Scripts.Language;
-using Assets.SelfCreated.Scripts.Constant;
-using Assets.SelfCreated.Scripts.Singleton;
 using System.Runtime.InteropServices;
 using System.Text;
 using Debug = UnityEngine.Debug;
@@ -616,7 +611,7 @@ public class ActivityScanView : View
 
             if (!resourceurl.Contains("http://"))
             {
-                resourceurl = "http://203.0.113.10:8087" + resourceurl;
+                resourceurl = ServerAPI.Url + resourceurl;
             }
 
             string resourceName = data[i]["resourcename"].ToString();

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets;
-using Assets.SelfCreated.Scripts.Business;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
 using LitJson;

@@ -16,7 +16,7 @@ using Message = Assets.SelfCreated.Scripts.Framework.Core.Message;
 
 public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActivityController>
 {
-    private const string ResourceServerUrl = "http://203.0.113.10:8087";
+    private static readonly string ResourceServerUrl = ServerAPI.Url;
 
     private string xmlUrl;
     private string dataUrl;

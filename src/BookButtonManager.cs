@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using Assets.SelfCreated.Scripts.Framework.Enum;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
@@ -131,7 +130,7 @@ public class BookButtonManager : ViewBase
 
                         if (!resourceurl.Contains("http://"))
                         {
-                            resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                            resourceurl = ServerAPI.Url + resourceurl.Trim();
                         }
                         string resourcename = json[i]["resourcename"].ToString();
                         resourceUrlList.Add(resourceurl);
@@ -188,7 +187,7 @@ public class BookButtonManager : ViewBase
 
                             if (!resourceurl.Contains("http://"))
                             {
-                                resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                                resourceurl = ServerAPI.Url + resourceurl.Trim();
                             }
 
                             string fileName = Path.GetFileName(resourceurl);
@@ -254,7 +253,7 @@ public class BookButtonManager : ViewBase
 
                             if (!resourceurl.Contains("http://"))
                             {
-                                resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                                resourceurl = ServerAPI.Url + resourceurl.Trim();
                             }
 
                             string fileName = Path.GetFileName(resourceurl);
@@ -325,7 +324,7 @@ public class BookButtonManager : ViewBase
 
                 if (!resourceUrl.Contains("http://"))
                 {
-                    resourceUrl = "http://203.0.113.10:8087" + resourceUrl.Trim();
+                    resourceUrl = ServerAPI.Url + resourceUrl.Trim();
                 }
 
                 string updatetime = contentdata["updatetime"].ToString();
@@ -440,7 +439,7 @@ public class BookButtonManager : ViewBase
 
                                                     foreach (XmlNode childItem in typeChildItem.ChildNodes)
                                                     {
-                                                        bitem.gameObject.AddComponent<VideoTrackableBookEventHandler>();
+                                                        bitem.gameObject.AddComponent<EnterPriseTrackableEventHandler>();
                                                         bitem.gameObject.AddComponent<TurnOffBehaviour>();
                                                         bitem.gameObject.name = bitem.TrackableName;
                                                         GameObject video1 = GameObject.Instantiate(VideoPlan.gameObject);

@@ -48,12 +48,12 @@ internal class BookFullScreen : MonoBehaviour
             {
                 Debug.Log("全屏");
 
-                if (!VideoTrackableBookEventHandler.IsFound)
+                if (!EnterPriseTrackableEventHandler.IsFound)
                 {
                     return;
                 }
                 isFull = false;
-                state = VideoStates.FULL;
+                state = VideoStates.FULLSCREEN;
 
                 CameraDevice.Instance.Stop();
                 TrackerManager.Instance.GetTracker<ObjectTracker>().Start();
@@ -64,11 +64,11 @@ internal class BookFullScreen : MonoBehaviour
                 
 
             }
-            else if(state==VideoStates.FULL)
+            else if(state==VideoStates.FULLSCREEN)
             {
                 Debug.Log("取消");
 
-                if (!VideoTrackableBookEventHandler.IsFound)
+                if (!EnterPriseTrackableEventHandler.IsFound)
                 {
                     MediaPlayerMgr.GetComponent<Renderer>().enabled = false;
                     this.GetComponent<ButtonControl>().Progress.value = 0;
@@ -113,7 +113,7 @@ internal class BookFullScreen : MonoBehaviour
             {
                 MediaPlayerMgr.GetComponent<Renderer>().enabled = true;  
             }
-            if (state == VideoStates.FULL && !isfullAlpha)
+            if (state == VideoStates.FULLSCREEN && !isfullAlpha)
             {
 
                 if (ui.alpha >0)
@@ -132,11 +132,11 @@ internal class BookFullScreen : MonoBehaviour
                     }
                 }
             }
-            if (this.GetComponent<ButtonControl>().isMenu&& state == VideoStates.FULL && isfullAlpha && !isFullstatic)
+            if (this.GetComponent<ButtonControl>().isMenu&& state == VideoStates.FULLSCREEN && isfullAlpha && !isFullstatic)
             {
                 ui.alpha = 1;
             }
-            if (Input.GetMouseButton(0) && state == VideoStates.FULL && isfullAlpha && !isFullstatic && !this.GetComponent<ButtonControl>().isMenu)
+            if (Input.GetMouseButton(0) && state == VideoStates.FULLSCREEN && isfullAlpha && !isFullstatic && !this.GetComponent<ButtonControl>().isMenu)
             {
                 ui.alpha = 1;
                 isFullstatic = true;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using QuavaVan;
-using SimpleJSON;
 using UnityEngine.Events;
 using System;
 using BestHTTP;
@@ -373,7 +372,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
         if (!picture.Contains("http://"))
         {
-            picture = "http://203.0.113.10:8087" + picture.Trim();
+            picture = ServerAPI.Url + picture.Trim();
 
         }
         PlayerPrefs.SetString(PlayerPrefsEnum.BookID.ToString(), scid);
@@ -530,7 +529,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
             if (!resourceurl.Contains("http://"))
             {
-                resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                resourceurl = ServerAPI.Url + resourceurl.Trim();
 
             }
             string updatetime = jd[i]["updatetime"].ToString();
@@ -936,7 +935,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                 string resourceurl = jsonTmp[i]["resourceurl"].ToString();
                                 if (!resourceurl.Contains("http://"))
                                 {
-                                    resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                                    resourceurl = ServerAPI.Url + resourceurl.Trim();
                                 }
                                 string fileName = System.IO.Path.GetFileName(resourceurl);
                                 string sa = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
@@ -985,7 +984,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                 string resourceurl = jd["resourceurl"].ToString();
                 if (!resourceurl.Contains("http://"))
                 {
-                    resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                    resourceurl = ServerAPI.Url + resourceurl.Trim();
                 }
 
                 string updatetime = jd["updatetime"].ToString();
@@ -1016,7 +1015,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                 string resourceurl = jd["resourceurl"].ToString();
                 if (!resourceurl.Contains("http://"))
                 {
-                    resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                    resourceurl = ServerAPI.Url + resourceurl.Trim();
                 }
                 string updatetime = jd["updatetime"].ToString();
 
@@ -1063,7 +1062,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                 string resourceurl = jsonTmp[i]["resourceurl"].ToString();
                                 if (!resourceurl.Contains("http://"))
                                 {
-                                    resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                                    resourceurl = ServerAPI.Url + resourceurl.Trim();
                                 }
                                 string fileName = System.IO.Path.GetFileName(resourceurl);
                                 string a = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");

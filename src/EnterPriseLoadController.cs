@@ -153,10 +153,10 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
             {
                 LoadVuforiaGameobject<T>(Xmlname, (TrackableObj) =>
                 {
-                    QuickChangePlayComand.typEnum = SacnModelEnum.Model;
+                    EnterPriseChangeComand.typEnum = SacnModelEnum.Model;
                     // Using += means each call to this method adds actionActivte one more time to
                     // the handler list.
-                    QuickChangePlayComand.ActivteImgtarget += actionActivte; 
+                    EnterPriseChangeComand.ActivteImgtarget += actionActivte; 
 
                     ListTbs = TrackableObj;
 
@@ -167,7 +167,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 // The video URL lists are refilled before the change command is pointed at the
                 // media player.
                 GetMoiveURL(() => {
-                    ImageTargets.GetComponent<EnterPriseChangeComand>().ChangeVideoAllInfo(EnterPrisePlayModoule.GetMediaPlayerCtrl());
+                    ImageTargets.GetComponent<EnterPriseChangeComand>().ChangeVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl());
                 });
 
                 GetMP3((MP3Path) => { StartCoroutine(LoadMp3Asset(MP3Path)); });
@@ -178,7 +178,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
 
     private void actionActivte()
     {
-        VideoPlanel = QuickChangePlayComand.CurrentScanTransform;
+        VideoPlanel = EnterPriseChangeComand.CurrentScanTransform;
     }
 
     #region 反序列化XML文件

@@ -215,7 +215,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
 
             case "FullScreen":
                 Debug.Log("全屏播放");
-                GetComponent<EnterPrisePlayFullScreen>().PlayBtnOnClick();
+                GetComponent<BookFullScreen>().PlayBtnOnClick();
 
                 // Full screen from the vertical layout (isOrientation true) also switches to the
                 // horizontal layout. The frame marker is hidden while the 3D model is shown.
@@ -262,9 +262,9 @@ public class EnterPriseMainBunttonManager :ViewBase {
                 // Full screen is left first so that the layout switch starts from the normal
                 // state. Open menus and the volume panel are closed before the old layout is
                 // deactivated.
-                if (GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.FULLSCREEN)
+                if (BookFullScreen.state == VideoStates.FULLSCREEN)
                 {
-                    GetComponent<EnterPrisePlayFullScreen>().PlayBtnOnClick();
+                    GetComponent<BookFullScreen>().PlayBtnOnClick();
                 }
 
                 HideAllMenusUI();
@@ -609,7 +609,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
             mainPanel.transform.FindChild("Colse").GetComponent<Button>().onClick.AddListener(delegate
             {
                 ChangeTabTipsButton();
-                if (GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.FULLSCREEN)
+                if (BookFullScreen.state == VideoStates.FULLSCREEN)
                 {
                     isMenu = false;
                 }
@@ -661,7 +661,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
             }
             else
             {
-                NetworkManagerInstance.SendGetType(url: resourceurl, paramas: null, func: delegate(IMessage message)
+                NetworkManagerInstance.SendGetType(resourceurl, null, delegate(IMessage message)
                 {
                     HTTPResponse www = (HTTPResponse)message.Body;
                     Texture2D text2d = www.DataAsTexture2D;
@@ -674,7 +674,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
                     // the cached file keeps the original file name but holds PNG data.
                     NetworkManagerInstance.SaveBookListImage(path, filename, www.DataAsTexture2D.EncodeToPNG());
 
-                }, onerror: delegate(IMessage obj)
+                }, delegate(IMessage obj)
                 {
                     // On download failure the error is only logged; that image is simply missing
                     // from the panel.
@@ -768,7 +768,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
             mainPanel.transform.parent.FindChild("Colse").GetComponent<Button>().onClick.AddListener(delegate
             {
                 ChangeTabTipsButton();
-                if (GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.FULLSCREEN)
+                if (BookFullScreen.state == VideoStates.FULLSCREEN)
                 {
                     isMenu = false;
                 }
@@ -832,7 +832,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
 
                     CaptureMgr.ChangeSprite(URl);
                     ChangeTabTipsButton();
-                    if (GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.FULLSCREEN)
+                    if (BookFullScreen.state == VideoStates.FULLSCREEN)
                     {
                         isMenu = false;
                     }
@@ -861,7 +861,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
             {
                 ChangeTabTipsButton();
 
-                if (GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.FULLSCREEN)
+                if (BookFullScreen.state == VideoStates.FULLSCREEN)
                 {
 
                     isMenu = false;
@@ -901,7 +901,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
         {
             // Ignores the click when the target is not tracked and playback is not full screen
             // (UNFILL), because there is no surface to play on.
-            if (!EnterPriseTrackableEventHandler.IsFound && GetComponent<EnterPrisePlayFullScreen>().states == VideoStates.UNFILL)
+            if (!EnterPriseTrackableEventHandler.IsFound && BookFullScreen.state == VideoStates.UNFILL)
             {
                 return;
             }
@@ -942,7 +942,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
                 ObjModle.gameObject.SetActive(false);
             }
         }
-        CameraCaptureStar.renderer.gameObject.SetActive(false);
+        EnterPriseCameraCaptureStar.renderer.gameObject.SetActive(false);
         EnterPriseLoadController.VideoPlanel.gameObject.SetActive(true);
         EnterPriseLoadController.VideoPlanel.GetComponent<Renderer>().enabled = true;
         ChangeTabTipsButton();

@@ -10,7 +10,6 @@ using Assets.SelfCreated.Scripts.Framework.Core;
 using QuavaVan;
 using MiniWeChat;
 using System;
-using Assets.SelfCreated.Scripts.Framework.Storage;
 using DG.Tweening;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 
@@ -98,11 +97,11 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
         base.transform.FindChild("back").GetComponent<Button>().onClick.AddListener(() =>
         {
-            if (BeginDownloadMoiveController.GetInstance()!=null)
+            if (BeginDownloadActivityController.GetInstance()!=null)
             {
                 // Cancels the loading flag when the user backs out, so a pending scanner download
                 // stops counting as in progress.
-                BeginDownloadMoiveController.isLading = false;
+                BeginDownloadActivityController.isLading = false;
             }
             if (TipsPlanelView.Instance != null)
             {
@@ -475,7 +474,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
             string type = itemInfo[i]["type"].ToString();
             // Server paths are relative and are turned into full URLs by prefixing this fixed
             // host. Trim removes stray whitespace before the URL is built.
-            string resourceurl = "http://203.0.113.10:8087" + itemInfo[i]["resourceurl"].ToString().Trim();
+            string resourceurl = ServerAPI.Url + itemInfo[i]["resourceurl"].ToString().Trim();
             string updatetime = itemInfo[i]["updatetime"].ToString();
             string isdelete = itemInfo[i]["isdelete"].ToString();
             string resourcename = itemInfo[i]["resourcename"].ToString();
@@ -685,7 +684,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         SendAddHistory();
         // The scanner scene loads only after the resources for resourceid have downloaded. The
         // context stack is cleared first so no page from this scene is kept across the load.
-        BeginDownloadMoiveController.GetInstance().DownLoadResource(resourceid, () =>
+        BeginDownloadActivityController.GetInstance().DownLoadResource(resourceid, () =>
         {
 
             ContextManager.ClearContext();

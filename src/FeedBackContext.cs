@@ -1,5 +1,4 @@
 using QuavaVan;
-using QuavaVan.Config;
 using UnityEngine;
 
 public class FeedBackContext : BaseContext

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
 using BestHTTP;
-using BestHTTP.JSON;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using MiniWeChat;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;

@@ -102,7 +102,7 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
 
                         // Every entry is inserted into the local database, so repeated calls
                         // insert the same ids again.
-                        SqlManagerInstance.Insert<ResourceTable>(new ResourceTable { Id = id, ResourceNetworkUrl = resourceurl, ResourceTypeId = ResourceTypeEnum.png.ToString(), ResourceId = resourceid1 });
+                        SqlManagerInstance.Insert(new ResourceTable { Id = id, ResourceNetworkUrl = resourceurl, ResourceTypeId = ((int)ResourceTypeEnum.png).ToString(), ResourceId = resourceid1 });
 
 
                         TempData["Url"] = resourceurl;

@@ -1,6 +1,5 @@
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
-using Assets.SelfCreated.Scripts.Framework.Running;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
 using LitJson;
@@ -198,7 +197,7 @@ public class HotItmeController : ViewBase
                 JsonData item = JsonMapper.ToObject(JsonMapper.ToJson(jsonData[i]));
                 var url = item["movieimg"].ToString();
                 // The server returns a path, so the host is put in front of it.
-                url = "http://203.0.113.10:8087" + url;   //添加域名
+                url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["moviename"].ToString();
                 // Each item gets 3 tries. The list position i becomes the slot, so a list longer
@@ -212,7 +211,7 @@ public class HotItmeController : ViewBase
             {
                 JsonData item = JsonMapper.ToObject(JsonMapper.ToJson(jsonData[i]));
                 var url = item["companyimg"].ToString();
-                url = "http://203.0.113.10:8087" + url;   //添加域名
+                url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["companyname"].ToString();
                 DownloadHotResource(url, Convert.ToInt32(moduleType + 1), i, 3, id, HotName);
@@ -224,7 +223,7 @@ public class HotItmeController : ViewBase
             {
                 JsonData item = JsonMapper.ToObject(JsonMapper.ToJson(jsonData[i]));
                 var url = item["bookimg"].ToString();
-                url = "http://203.0.113.10:8087" + url;   //添加域名
+                url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["bookname"].ToString();
                 DownloadHotResource(url, Convert.ToInt32(moduleType - 1), i, 3, id, HotName);
@@ -239,7 +238,7 @@ public class HotItmeController : ViewBase
             {
                 JsonData item = JsonMapper.ToObject(JsonMapper.ToJson(jsonData[i]));
                 var url = item["activityimg"].ToString();
-                url = "http://203.0.113.10:8087" + url;   //添加域名
+                url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["activityname"].ToString();
                 DownloadHotResource(url, Convert.ToInt32(moduleType), i, 3, id, HotName);

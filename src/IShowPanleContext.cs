@@ -1,6 +1,4 @@
 using QuavaVan;
-using QuavaVan.Config;
-using QuavaVan.MiniJSON;
 using UnityEngine;
 
 public class IShowPanleContext : BaseContext

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Controller;
  
 using UnityEngine.Events;
 public class ImageTargetView : Assets.SelfCreated.Scripts.Framework.Core.View

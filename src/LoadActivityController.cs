@@ -73,7 +73,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				GetMoiveURL(()=>{
 					//先提前加载一个视频
 				 	UnitySingleton<ChangePlayVideoComand>.GetInstance().ChangeVideoAllInfo (
-				 		PlayVideo.GetMediaPlayerCtrl (null), 
+				 		BookPlayVideo.GetMediaPlayerCtrl (null), 
 						(GameObject currenObj)=>{
 							// The preloaded video panel starts hidden, with its type button and
 							// renderer off, until a target is recognised.
@@ -114,16 +114,16 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				//加载Vuforia推送资源
 				LoadVuforiaGameobject<T> (Xmlname, (List<GameObject> TrackableObj) => {
 					// The static mode and activation callback are set before ListTbs and
-					// LoadResource, so QuickChangePlayComand sees video mode once targets exist.
-					QuickChangePlayComand.typEnum=SacnModelEnum.Video;
-					QuickChangePlayComand.ActivteImgtarget=actionActivte;
+					// LoadResource, so EnterPriseChangeComand sees video mode once targets exist.
+					EnterPriseChangeComand.typEnum=SacnModelEnum.Video;
+					EnterPriseChangeComand.ActivteImgtarget=actionActivte;
 					ListTbs=TrackableObj;
 					LoadResource (TrackableObj, XmlPath);
 				});
 				//播放视频
 				GetMoiveURL(()=>{
-					ImageTargets.GetComponent<QuickChangePlayComand>().ChangeVideoAllInfo (				//先提前加载一个视频
-						PlayVideo.GetMediaPlayerCtrl (null));
+					ImageTargets.GetComponent<EnterPriseChangeComand>().ChangeVideoAllInfo (				//先提前加载一个视频
+						BookPlayVideo.GetMediaPlayerCtrl (null));
 				});
 				//获取Mp3
 				GetMP3((string MP3Path)=>{
@@ -134,11 +134,11 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 	}
 		
 	/// <summary>
-	/// Keeps VideoPlanel pointing at whichever target QuickChangePlayComand last scanned.
+	/// Keeps VideoPlanel pointing at whichever target EnterPriseChangeComand last scanned.
 	/// </summary>
 	private void actionActivte()
 	{
-		VideoPlanel = QuickChangePlayComand.CurrentScanTransform;
+		VideoPlanel = EnterPriseChangeComand.CurrentScanTransform;
 	}
 
 	/// <summary>
@@ -155,7 +155,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 			for (int i = 0; i < jnRootData.Count; i++) {
 				string resourceurl = jnRootData [i] ["resourceurl"].ToString();
 				if(!resourceurl.Contains("http://"))
-					resourceurl="http://203.0.113.10:8087" + resourceurl;
+					resourceurl=ServerAPI.Url + resourceurl;
 				string Name = Path.GetFileName(resourceurl);
 				string path=Util.DataPath+Util.GetFileEndPath(resourceurl,"resource");//先获取本地路径；
 				//判断本地是否有该文件不，有就直接转换为Xml文件，没有就重新下载在转换
@@ -204,9 +204,9 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					xmlUrl = resourceurl.Substring (0, resourceurl.Length - 3).Trim () + "xml";
 					dataUrl = resourceurl.Substring (0, resourceurl.Length - 3).Trim () + "dat";
 					if (!xmlUrl.Contains ("http://"))
-						xmlUrl = "http://203.0.113.10:8087" + xmlUrl;
+						xmlUrl = ServerAPI.Url + xmlUrl;
 					if (!dataUrl.Contains ("http://"))
-						dataUrl = "http://203.0.113.10:8087" + dataUrl;
+						dataUrl = ServerAPI.Url + dataUrl;
 					xmlName = Path.GetFileName (xmlUrl);
 					datName = Path.GetFileName (dataUrl);
 					if (!Directory.Exists (dateSavePath)) {
@@ -260,7 +260,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					string resourceid = jdatasData [i] ["resourceid"].ToString ();
 					string resourceurl = jdatasData [i] ["resourceurl"].ToString ();
 					if (!resourceurl.Contains ("http://"))
-						resourceurl = "http://203.0.113.10:8087" + resourceurl;
+						resourceurl = ServerAPI.Url + resourceurl;
 					string resourcename = jdatasData [i] ["resourcename"].ToString ();
 					resourceUrlList.Add (resourceurl);
 					resourceMovienameLiaList.Add (resourcename);
@@ -329,10 +329,10 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 			JsonData jsonDate=LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(resMP3));
 			for(int i=0;i<jsonDate.Count;i++)
 			{
-				//拼接数据  /fs/down?updataDate=‘sadf’  = http://203.0.113.10:8087/fs/down?updateDate='sadf'
+				//拼接数据  /fs/down?updataDate=‘sadf’  = ServerAPI.Url/fs/down?updateDate='sadf'
 				string resourceUrl=jsonDate[i]["resourceurl"].ToString();
 			 if(!resourceUrl.Contains("http://"))
-					resourceUrl = "http://203.0.113.10:8087" + resourceUrl;
+					resourceUrl = ServerAPI.Url + resourceUrl;
 				string Name = Path.GetFileName (resourceUrl);//AssetBindle的名字
 				string path=Util.DataPath+Util.GetFileEndPath(resourceUrl,"resource");//先获取本地路径；
 					//判断本地是否存在，不否，在下载

@@ -99,9 +99,9 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                 //加载Dat并配置Vuforia组建
                 LoadVuforiaGameobject<T>(Xmlname, delegate (List<GameObject> TrackableObj) {
                     // Sets the shared scan mode and the activation hook before targets are used,
-                    // so QuickChangePlayComand can report the scanned target.
-                    QuickChangePlayComand.typEnum = SacnModelEnum.Video;
-                    QuickChangePlayComand.ActivteImgtarget = actionActivte;
+                    // so EnterPriseChangeComand can report the scanned target.
+                    EnterPriseChangeComand.typEnum = SacnModelEnum.Video;
+                    EnterPriseChangeComand.ActivteImgtarget = actionActivte;
                     ListTbs = TrackableObj;
                     //加载3DModel
                     LoadResource(TrackableObj, XmlPath);
@@ -109,7 +109,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                 GetMoiveURL(delegate {
                     // Hands the updated video list to the player after GetMoiveURL has filled
                     // resourceUrlList.
-                    ImageTargets.GetComponent<QuickChangePlayComand>().ChangeVideoAllInfo(PlayVideo.GetMediaPlayerCtrl());
+                    ImageTargets.GetComponent<EnterPriseChangeComand>().ChangeVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl());
                 });
                 GetMP3(delegate (string MP3Path) {
                     StartCoroutine(LoadMp3Asset(MP3Path));
@@ -120,8 +120,8 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
 
     void actionActivte()
     {
-        // Stores whichever target QuickChangePlayComand last scanned as the current video panel.
-        VideoPlanel = QuickChangePlayComand.CurrentScanTransform;
+        // Stores whichever target EnterPriseChangeComand last scanned as the current video panel.
+        VideoPlanel = EnterPriseChangeComand.CurrentScanTransform;
     }
 
     private static bool IsInsideDataPath(string filePath)
@@ -153,7 +153,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                 string xmlUrl = listall[i]["resourceurl"].ToString();
                 if (!xmlUrl.Contains("http://"))
                 {
-                    xmlUrl = "http://203.0.113.10:8087" + xmlUrl.Trim();
+                    xmlUrl = ServerAPI.Url + xmlUrl.Trim();
                 }
                 string xmlName = Path.GetFileName(xmlUrl);
                 string xmlPath = Util.DataPath + Util.GetFileEndPath(xmlUrl, "resource");
@@ -216,7 +216,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                  string updatetime = json1["updatetime"].ToString();
                  if (!resourceurl.Contains("http://"))
                  {
-                     resourceurl = "http://203.0.113.10:8087" + resourceurl.Trim();
+                     resourceurl = ServerAPI.Url + resourceurl.Trim();
                  }
                  // Swaps the last three characters for "xml" and "dat", so resourceurl must end in
                  // a three-letter extension; "a/b.dat" gives "a/b.xml" and "a/b.dat".
@@ -287,7 +287,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
              {
                  string id = listall[i]["id"].ToString();
                  string resourceid = listall[i]["resourceid"].ToString();
-                 string resourceurl = "http://203.0.113.10:8087" + listall[i]["resourceurl"].ToString().Trim();
+                 string resourceurl = ServerAPI.Url + listall[i]["resourceurl"].ToString().Trim();
                  string resourcename = listall[i]["resourcename"].ToString();
                  resourceUrlList.Add(resourceurl);
                  resourceMovienameLiaList.Add(resourcename);
@@ -309,7 +309,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
              for (int i = 0; i < resourceUrl.Count; i++)
              {
                  string resourceUrl1 = resourceUrl[i];
-                 resourceUrl1 = "http://203.0.113.10:8087" + resourceUrl1.Trim();
+                 resourceUrl1 = ServerAPI.Url + resourceUrl1.Trim();
                  string Name = Path.GetFileName(resourceUrl1);
                  string path = Util.DataPath + Util.GetFileEndPath(resourceUrl1, "resource");
                  int startIndex = resourceUrl1.Split('/').Length;
@@ -372,7 +372,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
             for (int i = 0; i < listall.Count; i++)
             {
                 string resourceUrl = listall[i]["resourceurl"].ToString();
-                resourceUrl = "http://203.0.113.10:8087" + resourceUrl.Trim();
+                resourceUrl = ServerAPI.Url + resourceUrl.Trim();
                 string Name = Path.GetFileName(resourceUrl);
                 string path = Util.DataPath + Util.GetFileEndPath(resourceUrl, "resource");
                 if (!IsInsideDataPath(path + Name))
@@ -511,7 +511,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                 {
                     // The non-generic loader names the object with the bare TrackableName, while
                     // the generic one adds "_" and resourceid.
-                    item.gameObject.AddComponent<MovieTrackableEventHandler>();
+                    item.gameObject.AddComponent<EnterPriseTrackableEventHandler>();
                     item.gameObject.AddComponent<TurnOffBehaviour>();
                     item.gameObject.name = item.TrackableName;
                     item.transform.parent = ImageTargets.transform;

@@ -231,7 +231,7 @@ public class LoginView : LoginPage {
             case PlatformType.WeChatMoments://朋友圈
             case PlatformType.QQ:
             case PlatformType.SinaWeibo:
-                shareContent["image"] = "http://203.0.113.10:8087/Share/icon.jpg";
+                shareContent["image"] = ServerAPI.Url + "/Share/icon.jpg";
                 break;
 
         }//分享图片类型

@@ -180,7 +180,7 @@ public class MovieInfoBehaviours : UToWeb {
         screenMargin = new Quaternion(5, 5, height, 5);
         InitWebview();
 
-        ShowWebview("http://203.0.113.10:8082/index.html?sb=0");
+        ShowWebview(ServerAPI.WebUrl + "/index.html?sb=0");
     }
     void MyWebTest_ReceivedWebMessage(UniWebView webview, UniWebViewMessage message)
     {

@@ -85,9 +85,9 @@ public class MovieItemInfoPanleView : UToWeb
         {
             // If a scan download is running, the flag is cleared and queued files are dropped
             // before leaving, so the download does not continue for a panel that is closed.
-            if (BeginDownloadMoiveController.GetInstance() != null && BeginDownloadMoiveController.isLading)
+            if (BeginDownloadActivityController.GetInstance() != null && BeginDownloadActivityController.isLading)
             {
-                BeginDownloadMoiveController.isLading = false;
+                BeginDownloadActivityController.isLading = false;
                 ThreadManager.downFileQueue.Clear();
                 if (TipsPlanelView.Instance != null)
                 {
@@ -635,7 +635,7 @@ public class MovieItemInfoPanleView : UToWeb
         SendAddHistory();  //增加历史浏览记录
         // History is recorded before the download starts, so a failed download still leaves an
         // entry; the scanner scene loads only from the completion callback.
-        BeginDownloadMoiveController.GetInstance().DownLoadResource(resourceid, EndDownLoadCall);
+        BeginDownloadActivityController.GetInstance().DownLoadResource(resourceid, EndDownLoadCall);
         MainBunttonManager.RetrenAction = MovieScanerSenceReturn;
     }
 

@@ -5,9 +5,7 @@ using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
-using BestHTTP.SignalR.Messages;
 using DG.Tweening;
-using GameData;
 using LitJson;
 using QuavaVan;
 using UnityEngine;
@@ -377,7 +375,7 @@ public class MyCollectionPanleView : View
             var scimg = temp["scimg"].ToString();
             if (!scimg.Contains("http://"))
             {
-                scimg = "http://203.0.113.10:8087" + (scimg).Trim();
+                scimg = ServerAPI.Url + (scimg).Trim();
             }
             // The prefab must keep its children in order: child 0 is the name Text, child 1 the
             // picture Image, child 2 the selection Toggle. Other methods use these indexes too.

@@ -2,7 +2,6 @@ using System;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
-using GameData;
 using LitJson;
 using QuavaVan;
 using UnityEngine;
@@ -88,7 +87,7 @@ public class MyCreatPanelView : View
                             // collection screen, the path is not trimmed here.
                             if (!contentimg.Contains("http://"))
                             {
-                                contentimg = "http://203.0.113.10:8087" + (contentimg);
+                                contentimg = ServerAPI.Url + (contentimg);
                             }
                             var contentname = temp["contentname"].ToString();
                             var status = temp["contentstatus"].ToString();

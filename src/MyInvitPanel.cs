@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
-using Assets.SelfCreated.Scripts.Foundation.Commom;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
 using LitJson;

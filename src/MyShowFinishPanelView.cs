@@ -16,7 +16,6 @@ using Qiniu.RS;
 using Qiniu.Util;
 using UnityEngine;
 using UnityEngine.UI;
-using VoxelBusters.NativePlugins;
 using Object = System.Object;
 public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.View
 {
@@ -184,7 +183,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         {
             postData["userid"] = UserId;
         }
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/AddMyContent", postData, null, obj =>
+        NetworkManagerInstance.SendPostType(ServerAPI.MYSHOW_CREAT_CONTENT, postData, null, obj =>
         {
             HTTPResponse response = (HTTPResponse)obj.Body;
         }, null);
@@ -204,7 +203,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
 
     IEnumerator DownLoadAssetBundle()
     {
-        WWW ABWww = new WWW("http://203.0.113.10:8087/Expression/" + EffectName+ "/" + EffectName + ".unity3d");
+        WWW ABWww = new WWW(ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectName+ "/" + EffectName + ".unity3d");
         yield return ABWww;
         if (ABWww.isDone)
         {
@@ -214,7 +213,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
             }
             File.WriteAllBytes(Util.DataPath + "resource/expression/" + EffectName + "/" + EffectName.ToLower() + ".unity3d", ABWww.bytes);
         }
-        WWW SAWww = new WWW("http://203.0.113.10:8087/Expression/" + EffectName + "/StreamingAssets.unity3d");
+        WWW SAWww = new WWW(ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectName + "/StreamingAssets.unity3d");
         yield return SAWww;
         if (SAWww.isDone)
         {
@@ -247,7 +246,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     {
          string fileName = guid + Path.GetExtension(filePath);
         Qiniu.RS.PutPolicy putPolicy = new Qiniu.RS.PutPolicy(bucket, 3600); ;
-        putPolicy.CallBackUrl = "http://203.0.113.10:8082/api/dazzleapp/UsersContent/AddMyContent";
+        putPolicy.CallBackUrl = ServerAPI.WebUrl + "/api/dazzleapp/UsersContent/AddMyContent";
         putPolicy.CallBackBody = "filename=$(fname)&filesize=$(fsize)&contentid="+ContentId+ "&userid="+UserId + "&contentType=" + contentType + "&contenturl=" + fileName;
         string returnBody = putPolicy.Token(null);
        

@@ -1,5 +1,4 @@
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Foundation.Commom;
 using Assets.SelfCreated.Scripts.Utility;
 using System.Collections;
 using System.Collections.Generic;

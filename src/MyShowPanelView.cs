@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
-using Assets.SelfCreated.Scripts.ThreadCore;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
 using LitJson;
@@ -147,25 +146,25 @@ public class MyShowPanelView : View
                         fileFolder.UpdateTime = DateTime.Now.ToString("s");
                         SqlManagerInstance.InsertForlderData(fileFolder);
                         LocalPath = "resource/" + ContentId;
-                        ConfigUrl = "http://203.0.113.10:8087/resource/" + ContentId + "/TargetConfig.xml";
-                        string EffectAsset = "http://203.0.113.10:8087/Expression/" + EffectId + "/" +
+                        ConfigUrl = ServerAPI.MYSHOW_CONTENT_FILE_PATH + ContentId + "/TargetConfig.xml";
+                        string EffectAsset = ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectId + "/" +
                                              (EffectId + ".unity3d").ToLower();
 
-                        string StreamingAssets = "http://203.0.113.10:8087/Expression/" + EffectId +
+                        string StreamingAssets = ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectId +
                                                  "/StreamingAssets.unity3d";
                         string Mp3Url = jsonObj["contenturl3"].ToString().Trim();
                         if (!Mp3Url.Contains("http://"))
                         {
-                            Mp3Url = "http://203.0.113.10:8087" + Mp3Url;
+                            Mp3Url = ServerAPI.Url + Mp3Url;
                         }
                         string ImageUrl = jsonObj["contenturl1"].ToString().Trim();
                         Mp3Url = Mp3Url.Substring(Mp3Url.LastIndexOf("/") + 1);
                         var Mp3UrlTitle = Mp3Url.Substring(0, Mp3Url.LastIndexOf("."));
-                        string Mp3Path = "http://203.0.113.10:8087/resource/" + ContentId + "/mp3/" + Mp3UrlTitle +
+                        string Mp3Path = ServerAPI.MYSHOW_CONTENT_FILE_PATH + ContentId + "/mp3/" + Mp3UrlTitle +
                                          ".mp3";
-                        xmlUrl = "http://203.0.113.10:8087/resource/" + ContentId + "/xml/" + ContentId + ".xml";
-                        dataUrl = "http://203.0.113.10:8087/resource/" + ContentId + "/dat/" + ContentId + ".dat";
-                        var backPortUrl = "http://203.0.113.10:8087/resource/" + ContentId + "/image/filmimg.jpg";
+                        xmlUrl = ServerAPI.MYSHOW_CONTENT_FILE_PATH + ContentId + "/xml/" + ContentId + ".xml";
+                        dataUrl = ServerAPI.MYSHOW_CONTENT_FILE_PATH + ContentId + "/dat/" + ContentId + ".dat";
+                        var backPortUrl = ServerAPI.MYSHOW_CONTENT_FILE_PATH + ContentId + "/image/filmimg.jpg";
                         PlayerPrefs.SetString(PlayerPrefsEnum.ContentId.ToString(), ContentId);
                         PlayerPrefs.SetString(PlayerPrefsEnum.WenZi.ToString(), WenZi);
                         PlayerPrefs.SetString(PlayerPrefsEnum.XmlName.ToString(), Path.GetFileName(xmlUrl));
@@ -305,7 +304,7 @@ public class MyShowPanelView : View
 
                                 #region 背景音乐下载
 
-                                var BGMURL = "http://203.0.113.10:8087/Expression/" +
+                                var BGMURL = ServerAPI.MYSHOW_CONTENT_ASSET_PATH +
                                              item.InnerText.Substring(0, item.InnerText.LastIndexOf("."))
                                              + "/"
                                              + item.InnerText;

@@ -1,6 +1,5 @@
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Utility;
-using DG.Tweening.Core;
 using QuavaVan;
 using UnityEngine;
 using UnityEngine.UI;

@@ -87,12 +87,12 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
                         string imageUrl = effect["sceneimg"].ToString().Trim();
                         if(!imageUrl.Contains("http://"))
                         {
-                            imageUrl = "http://203.0.113.10:8087" + imageUrl;
+                            imageUrl = ServerAPI.Url + imageUrl;
                         }
                         string videoUrl = effect["scenevideo"].ToString().Trim();
                         if (!videoUrl.Contains("http://"))
                         {
-                            videoUrl = "http://203.0.113.10:8087" + videoUrl;
+                            videoUrl = ServerAPI.Url + videoUrl;
                         }
                         int isdelete = int.Parse(effect["isdelete"].ToString());
                         // Rows with isdelete other than 0 are skipped, so removed scenes never get

@@ -38,7 +38,7 @@ public class MyWebTest : UToWeb
 
     public void ClickShow()
     {
-        facade.SendMessageCommand("ShowWebview", "http://203.0.113.10:8082/index.html?sb=0");
+        facade.SendMessageCommand("ShowWebview", ServerAPI.WebUrl + "/index.html?sb=0");
     }
 
     public void ClickCallAlert()

@@ -312,7 +312,7 @@ public class NetworkManager : Manager
         dic.Add("userid", UserId);
         dic.Add("contenttype", ContentType);
         dic.Add("contenturl", ContentUrl);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/AddMyContent", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.MYSHOW_CREAT_CONTENT, dic, null, sucessCallBack, errorCallBack);
     }
 
     #region 注册
@@ -321,7 +321,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("phone", phoneNumber);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/getcheckcode", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.GET_CODE, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -343,7 +343,7 @@ public class NetworkManager : Manager
         dic.Add("username", UserName);
         dic.Add("userphone", UserPhone);
 
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/UserActivity/Addtakeprizeinfo", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.ACTIVITY_UPLOAD_PRIZE_INFO, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -359,7 +359,7 @@ public class NetworkManager : Manager
         dic.Add("userid", phoneNumber);
         dic.Add("password", password);
         dic.Add("type", "1");
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/RegUser", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_SIGN, dic, null, sucessCallBack, errorCallBack);
     }
 
 
@@ -375,7 +375,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userphone", phoneNumber);
         dic.Add("newpassword", newPassword);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/ChangePassWord", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.CHANGE_PASSWORD, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -393,7 +393,7 @@ public class NetworkManager : Manager
         dic.Add("type", "2");
         dic.Add("userimguri", userIcon);
         dic.Add("usernike", userName);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/RegUser", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_SIGN, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -411,7 +411,7 @@ public class NetworkManager : Manager
         dic.Add("type", "3");
         dic.Add("userimguri", userIcon);
         dic.Add("usernike", userName);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/RegUser", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_SIGN, dic, null, sucessCallBack, errorCallBack);
     }
 
 
@@ -430,7 +430,7 @@ public class NetworkManager : Manager
         dic.Add("type", platformType);
         dic.Add("userimguri", userIcon);
         dic.Add("usernike", userName);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/RegUser", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_SIGN, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -445,7 +445,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("phone", phoneNumber);
         dic.Add("checkcode", signCode);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/checkcheckcode", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.CHECK_CODE, dic, null, sucessCallBack, errorCallBack);
     }
 
     #endregion
@@ -465,7 +465,7 @@ public class NetworkManager : Manager
         dic.Add("type", "1");
         dic.Add("userid", phoneNumber);
         dic.Add("password", password);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/UserLogin", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_LOGIN, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -479,7 +479,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("type", "2");
         dic.Add("userid", userID);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/UserLogin", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_LOGIN, dic, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -493,7 +493,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("type", "3");
         dic.Add("userid", userID);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/UserLogin", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_LOGIN, dic, null, sucessCallBack, errorCallBack);
     }
 
 
@@ -508,7 +508,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("type", platformType);
         dic.Add("userid", userID);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/UserLogin", dic, null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_LOGIN, dic, null, sucessCallBack, errorCallBack);
     }
 
     #endregion
@@ -520,7 +520,7 @@ public class NetworkManager : Manager
     /// <param name="errorCallBack"></param>
     public void SendGetActivityList(Action<IMessage> sucessCallBack = null, Action<IMessage> errorCallBack = null)
     {
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UserActivity/GetActivityList", null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.ACTIVITY_GET_LIST, null, sucessCallBack, errorCallBack);
     }
 
 
@@ -533,7 +533,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("activityid", ActivityId);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UserActivity/GetActivityQuestion", dic, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.ACTIVITY_GET_QUESTION, dic, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -545,14 +545,14 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("id", ActivityId);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UserActivity/GetActivityinfo", dic, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.ACTIVITY_GET_INFO, dic, sucessCallBack, errorCallBack);
     }
 
     public void SendGetEffectList(string type, Action<IMessage> sucessCallBack = null, Action<IMessage> errorCallBack = null)
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("type", type);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/GetSceneList", dic, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MYSHOW_GET_EFFECT_LIST, dic, sucessCallBack, errorCallBack);
     }
 
     public void GetMyShowContentByCode(string shareCode, string userId, Action<IMessage> sucessCallBack = null, Action<IMessage> errorCallBack = null)
@@ -561,7 +561,7 @@ public class NetworkManager : Manager
         dic.Add("sharecode", shareCode);
         dic.Add("userid", userId);
 
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/GetMyContentByCode", dic, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MYSHOW_GET_CONTENT_BY_CODE, dic, sucessCallBack, errorCallBack);
     }
 
 
@@ -572,7 +572,7 @@ public class NetworkManager : Manager
     /// <param name="errorCallBack"></param>
     public void SendGetBannerRequest(Action<IMessage> sucessCallBack = null, Action<IMessage> errorCallBack = null)
     {
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/banner/getbannerlist", null, sucessCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_MAIN_BANNER, null, sucessCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -584,7 +584,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("type", type);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/Recommend/GetrecommendPicForType", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_HOTPIC, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -597,7 +597,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("page", page.ToString());
         dic.Add("pagesize", pageSize.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/movie/GetMovieList", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_MOVIE_LIST, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -609,7 +609,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("movieid", movieId.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/movie/GetMovieInfo", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_MOVIE_INFO, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -624,14 +624,14 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("page", page.ToString());
         dic.Add("pagesize", pageSize.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/Company/GetCompanyList", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_ENTERPRISE_LIST, dic, successCallBack, errorCallBack);
     }
 
     public void SendGetEnterpriseInfoRequest(string EnterpriseId, Action<IMessage> successCallBack = null, Action<IMessage> errorCallBack = null)
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("companyid", EnterpriseId.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/Company/GetCompanyInfo", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_ENTERPRISE_INFO, dic, successCallBack, errorCallBack);
     }
 
     public void SendGetResource(string resourceid, int resourcetype, Action<IMessage> successCallBacks = null, Action<IMessage> errorCallBack = null)
@@ -639,7 +639,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("resourceid", resourceid);
         dic.Add("resourcetype", resourcetype.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/Resource/GetResourceById", dic, successCallBacks, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GETRESOURCE, dic, successCallBacks, errorCallBack);
     }
 
     /// <summary>
@@ -654,7 +654,7 @@ public class NetworkManager : Manager
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("page", page.ToString());
         dic.Add("pagesize", pageSize.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/book/GetBooklist", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_BOOK_LIST, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -667,7 +667,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("bookid", bookId.ToString());
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/book/GetBookInfo", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_BOOK_INFO, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -689,7 +689,7 @@ public class NetworkManager : Manager
         dic.Add("scimg", scimg);
         dic.Add("scname", scname);
 
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/Users/AddUserSC", dic, null, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.ADD_SC, dic, null, successCallBack, errorCallBack);
     }
 
 
@@ -703,7 +703,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userid);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/Users/GetUserSC", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_SC, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -716,7 +716,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userid);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/dazzleapp/UserMessage/ReceiveMessage", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MESSAGE_GET_REMIND, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -729,7 +729,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("Messageid", Messageid);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/dazzleapp/UserMessage/GetOneMessage", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MESSAGE_GET_ONE, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -751,7 +751,7 @@ public class NetworkManager : Manager
         dic.Add("historyimg", scimg);
         dic.Add("historyname", scname);
 
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/dazzleapp/UserHistory/AddUserHistory", dic, null, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.ADD_HISTORY, dic, null, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -764,7 +764,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userid);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/dazzleapp/UserHistory/GetUserHistory", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.Get_HISTORY, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -777,7 +777,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("historyid", historyID);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UserHistory/DeleteUserHistory", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_HISTORY_DELET, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -792,7 +792,7 @@ public class NetworkManager : Manager
         dic.Add("userid", userid);
         dic.Add("Phone", Phone);
         dic.Add("content", content);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/dazzleapp/UserSuggest/SetUserSuggest", dic, null, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.Set_SUGGEST, dic, null, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -805,7 +805,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userid);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/users/UserLogout", dic, null, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.USER_LOGOUT, dic, null, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -822,7 +822,7 @@ public class NetworkManager : Manager
         dic.Add("userid", userid);
         dic.Add("scid", scid);
         dic.Add("type", sctype);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/Users/DeleteUserSC", dic, null, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.CANCEL_SC, dic, null, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -839,7 +839,7 @@ public class NetworkManager : Manager
         dic.Add("userid", userid);
         dic.Add("scid", scid);
         dic.Add("type", sctype);
-        NetworkManagerInstance.SendPostType("http://203.0.113.10:8087/api/DazzleAPP/Users/GetSCExist", dic, null, successCallBack, errrorCallBack);
+        NetworkManagerInstance.SendPostType(ServerAPI.GETSCEXIST, dic, null, successCallBack, errrorCallBack);
     }
 
     /// <summary>
@@ -852,14 +852,14 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("appversion", appversion);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/dazzleapp/AppUpdate/CheckUpdate", dic, successCallBack, errrorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.CHECK_UPDATE, dic, successCallBack, errrorCallBack);
     }
 
     public void GetSearch(string Keyword, Action<IMessage> successCallBack = null, Action<IMessage> errorCallBack = null)
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("Keyword", Keyword);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/dazzleapp/Search/ResourceindistinctSerch", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.GET_SEARCH, dic, successCallBack, errorCallBack);
     }
 
 
@@ -872,7 +872,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userId);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/GetMyContentList", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MYCREAT_GET_LIST, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>
@@ -884,7 +884,7 @@ public class NetworkManager : Manager
     {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userid", userId);
-        NetworkManagerInstance.SendGetType("http://203.0.113.10:8087/api/DazzleAPP/UsersContent/GetReceuveContentList", dic, successCallBack, errorCallBack);
+        NetworkManagerInstance.SendGetType(ServerAPI.MYINVIT_GET_LIST, dic, successCallBack, errorCallBack);
     }
 
     /// <summary>

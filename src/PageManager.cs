@@ -1,15 +1,11 @@
 using UnityEngine;
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Controller;
 using Assets.SelfCreated.Scripts.Utility;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
-using Assets.SelfCreated.Scripts.Model;
-using Assets.SelfCreated.Scripts.Manager;
 using Assets.SelfCreated.Scripts.Network;
 using UnityEngine.UI;
 using BestHTTP;
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Framework.Logger;
 using Assets.SelfCreated.Scripts.Utility;
 using LitJson;
 using QuavaVan;

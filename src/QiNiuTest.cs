@@ -45,7 +45,7 @@ public class QiNiuTest : MonoBehaviour
         string key = "yourdefinekey";
         // The upload token stays valid for 3600 seconds, which is one hour.
         PutPolicy put = new PutPolicy(bucket, 3600);
-        put.CallBackUrl = "http://203.0.113.10:8082/api/app/UsersContent/AddMyContent";
+        put.CallBackUrl = ServerAPI.WebUrl + "/api/app/UsersContent/AddMyContent";
         // $(fsize) is filled in by Qiniu with the uploaded file's size before it posts the
         // callback.
         put.CallBackBody = "filename=" + key + "&filesize=$(fsize)&eat=A2";

@@ -9,9 +9,7 @@ using Assets.SelfCreated.Scripts.Framework.Core;
 using DG.Tweening;
 using Assets.SelfCreated.Scripts.Framework;
 using QuavaVan;
-using Assets.SelfCreated.Scripts.Framework.Common.Timer;
 using Assets.SelfCreated.Scripts.Utility;
-using Assets.SelfCreated.Scripts.Framework.Utility.XLua;
 using BestHTTP;
 
 /// <summary>
@@ -333,7 +331,7 @@ public class ViewingHistoryPanleView : View
             string historyImg = jat["historyimg"].ToString();
             if (!historyImg.Contains("http://"))
             {
-                historyImg = "http://203.0.113.10:8087" + historyImg.Trim();
+                historyImg = ServerAPI.Url + historyImg.Trim();
             }
              // The history id becomes the object name; ClearData later sends that name as the id
              // to delete.

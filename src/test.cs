@@ -75,11 +75,11 @@ public class test : View, ITimerBehaviour
     public void BeginDownLoadMoreFiles()
     {
         var urlList = new List<string> { 
-            "http://203.0.113.10/StreamingAssets/StreamingAssets.manifest",
-            "http://203.0.113.10/StreamingAssets/StreamingAssets.unity3d",
-            "http://203.0.113.10/StreamingAssets/testmodel/testproject/testassetbundle/test_asset.unity3d",
-            "http://203.0.113.10/StreamingAssets/testmodel/testproject/testassetbundle/test_asset.unity3d.manifest",
-            "http://203.0.113.10/Musics/Panic.mp3"//大文件
+            ServerAPI.Url + "/StreamingAssets/StreamingAssets.manifest",
+            ServerAPI.Url + "/StreamingAssets/StreamingAssets.unity3d",
+            ServerAPI.Url + "/StreamingAssets/testmodel/testproject/testassetbundle/test_asset.unity3d",
+            ServerAPI.Url + "/StreamingAssets/testmodel/testproject/testassetbundle/test_asset.unity3d.manifest",
+            ServerAPI.Url + "/Musics/Panic.mp3"//大文件
         };
         BeginDownload(urlList);
     }
@@ -222,7 +222,7 @@ public class test : View, ITimerBehaviour
             Util.Log("GET请求：" + response.DataAsText);
         });
         //POST请求
-        NetworkManagerInstance.SendPostType("http://203.0.113.10/Handler1.ashx", null, null,(message) => {
+        NetworkManagerInstance.SendPostType(ServerAPI.Url + "/Handler1.ashx", null, null,(message) => {
             var response = ((HTTPResponse)message.Body) as HTTPResponse;
             UpdateMessage("Post请求：" + response.DataAsText);
             Util.Log("Post请求：" + response.DataAsText);
@@ -291,7 +291,7 @@ public class test : View, ITimerBehaviour
         var w = new WWW(path);
         // Waits until the file is fully read, since w.bytes is needed for the upload.
         yield return w;
-        NetworkManagerInstance.UploadFile("http://203.0.113.11:5000/Scripts/UploadFile.ashx",w.bytes,Path.GetFileName(path),message=> {
+        NetworkManagerInstance.UploadFile(ServerAPI.Url + "/Scripts/UploadFile.ashx",w.bytes,Path.GetFileName(path),message=> {
             Util.Log(message.Body.ToString());
             UpdateMessage(message.Body.ToString());
         });

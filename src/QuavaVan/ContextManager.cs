@@ -1,5 +1,4 @@
 using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Framework.View;
 using Assets.SelfCreated.Scripts.Utility;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,6 +23,11 @@ namespace QuavaVan {
 
 
         public static string CurrentPanel;
+
+        public static ContextManager Instance
+        {
+            get { return Singleton<ContextManager>.Instance; }
+        }
 
         /// <summary>
         /// Private, so it is built through Singleton.Create. Mine and then Main are pushed as the

@@ -16,14 +16,14 @@ namespace Vuforia
         private TrackableBehaviour mTrackableBehaviour;
         public static string FoundTrackableName;
         public static string LostTrackableName;
-        EnterPrisePlayFullScreen VideoPlayFullScreen;
+        BookFullScreen VideoPlayFullScreen;
 
-        private EnterPrisePlayFullScreen m_videoPlayFullSceen
+        private BookFullScreen m_videoPlayFullSceen
         {
             get
             {
                 // Every access searches the scene again and overwrites the cached field.
-                VideoPlayFullScreen = FindObjectOfType<EnterPrisePlayFullScreen>();
+                VideoPlayFullScreen = FindObjectOfType<BookFullScreen>();
                 return VideoPlayFullScreen;
             }
         }
@@ -100,7 +100,7 @@ namespace Vuforia
             }
             // The change command is looked up by the trackable name, so media player selection
             // depends on the names set when the data set was loaded.
-            UnitySingleton<EnterPriseChangeComand>.GetInstance().ChangeVideoAllInfo(EnterPrisePlayModoule.GetMediaPlayerCtrl(mTrackableBehaviour.TrackableName));
+            UnitySingleton<EnterPriseChangeComand>.GetInstance().ChangeVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl(mTrackableBehaviour.TrackableName));
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
         }
 

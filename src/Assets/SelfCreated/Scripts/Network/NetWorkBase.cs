@@ -1,8 +1,5 @@
-using Assets.SelfCreated.Scripts.Controller;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
-using Assets.SelfCreated.Scripts.Framework.NetWork;
-using Assets.SelfCreated.Scripts.Model;
 using Assets.SelfCreated.Scripts.Utility;
 using BestHTTP;
 using System;
@@ -181,7 +178,7 @@ namespace Assets.SelfCreated.Scripts.Network
         {
             if (!url.Contains("http://"))
             {
-                url = "http://203.0.113.10:8087" + url.Trim();
+                url = ServerAPI.Url + url.Trim();
             }
             var request = new HTTPRequest(new System.Uri(url), HTTPMethods.Post, onRequestFinishedDelegate);
             // Sent as one binary field named "FileName" with type text/plain, whatever the data.
@@ -194,7 +191,7 @@ namespace Assets.SelfCreated.Scripts.Network
         {
             if (!url.Contains("http://"))
             {
-                url = "http://203.0.113.10:8087" + url.Trim();
+                url = ServerAPI.Url + url.Trim();
             }
 
             // With no parameters the url is sent unchanged.
@@ -225,7 +222,7 @@ namespace Assets.SelfCreated.Scripts.Network
         {
             if (!url.Contains("http://"))
             {
-                url = "http://203.0.113.10:8087" + url.Trim();
+                url = ServerAPI.Url + url.Trim();
             }
             var request = new HTTPRequest(new System.Uri(url), HTTPMethods.Post, onRequestFinishedDelegate);
             request.SetHeader("Content-Type", "application/x-www-form-urlencoded");

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Assets.SelfCreated.Scripts.Framework.Interfaces;
+
+namespace Assets.SelfCreated.Scripts.Framework.Core
+{
+    /// <summary>
+    /// Delivers named messages to the views that registered for them.
+    /// </summary>
+    public class Facade
+    {
+        public static readonly Facade Instance = new Facade();
+
+        private readonly Dictionary<string, List<ViewBase>> views = new Dictionary<string, List<ViewBase>>();
+
+        public void RegisterMessage(ViewBase view, List<string> messages)
+        {
+            foreach (string name in messages)
+            {
+                List<ViewBase> list;
+                if (!views.TryGetValue(name, out list))
+                {
+                    list = new List<ViewBase>();
+                    views.Add(name, list);
+                }
+                if (!list.Contains(view))
+                {
+                    list.Add(view);
+                }
+            }
+        }
+
+        public void RemoveMessage(ViewBase view, List<string> messages)
+        {
+            foreach (string name in messages)
+            {
+                List<ViewBase> list;
+                if (views.TryGetValue(name, out list))
+                {
+                    list.Remove(view);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends Message(name, body) to each live view registered for name.
+        /// </summary>
+        public void SendMessageCommand(string name, object body = null)
+        {
+            List<ViewBase> list;
+            if (!views.TryGetValue(name, out list))
+            {
+                return;
+            }
+            // Destroyed views compare equal to null and are dropped.
+            list.RemoveAll(view => view == null);
+            IMessage message = new Message(name, body);
+            foreach (ViewBase view in list.ToArray())
+            {
+                view.OnMessage(message);
+            }
+        }
+    }
+}

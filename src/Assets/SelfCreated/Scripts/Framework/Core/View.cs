@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Assets.SelfCreated.Scripts.Framework.Core
+{
+    /// <summary>
+    /// A page that ContextManager moves. Pages switch at once: an enter shows the page and calls its
+    /// Complete hook one frame later, so the page's Start has run and the pusher has handed over
+    /// its data; an exit hides the page and calls its Complete hook.
+    /// </summary>
+    public class View : ViewBase
+    {
+        public void SetAsLastSibling()
+        {
+            transform.SetAsLastSibling();
+        }
+
+        public virtual void OnRightEnter()
+        {
+            Enter(OnRightEnterComplete);
+        }
+
+        public virtual void OnLeftEnter()
+        {
+            Enter(OnLeftEnterComplete);
+        }
+
+        public virtual void OnRightExit()
+        {
+            gameObject.SetActive(false);
+            OnRightExitComplete();
+        }
+
+        public virtual void OnLeftExit()
+        {
+            gameObject.SetActive(false);
+            OnLeftExitComplete();
+        }
+
+        /// <summary>
+        /// Pops the share panel up from the bottom.
+        /// </summary>
+        public virtual void OnDownPop()
+        {
+            gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// Pushes the share panel back down.
+        /// </summary>
+        public virtual void OnDownPush()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public virtual void OnRightEnterComplete()
+        {
+        }
+
+        public virtual void OnLeftEnterComplete()
+        {
+        }
+
+        public virtual void OnRightExitComplete()
+        {
+        }
+
+        public virtual void OnLeftExitComplete()
+        {
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnValueChange(Vector2 value)
+        {
+        }
+
+        public virtual void MouseOnClick(bool onDouble)
+        {
+        }
+
+        private void Enter(Action complete)
+        {
+            gameObject.SetActive(true);
+            // Hiding the page before the next frame stops this, so a page that left at once gets
+            // no enter Complete.
+            StartCoroutine(CompleteNextFrame(complete));
+        }
+
+        private IEnumerator CompleteNextFrame(Action complete)
+        {
+            yield return null;
+            complete();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// 详情页的“购票”按钮：在网页视图中打开购票页
+/// </summary>
+public class OpenWebController : UToWeb
+{
+    private static OpenWebController instance;
+
+    public static OpenWebController GetInstance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = new GameObject("OpenWebController");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<OpenWebController>();
+            }
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// 打开购票页，网页占屏幕下半部分
+    /// </summary>
+    public void Tbonclick()
+    {
+        int height = (int)(UniWebViewHelper.screenHeight * 0.5f);
+        screenMargin = new Quaternion(5, 5, height, 5);
+        InitWebview();
+        ShowWebview(ServerAPI.WebUrl + "/index.html?sb=0");
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using Assets.SelfCreated.Scripts.Framework.Core;
+using Assets.SelfCreated.Scripts.Framework.Interfaces;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drives TipsPlanelView's "Loading" tip: "Start" shows it with the body as its text, "Stop" hides it.
+/// </summary>
+public class ShowLoadingConstroller
+{
+    public static readonly ShowLoadingConstroller Instance = new ShowLoadingConstroller();
+
+    /// <summary>
+    /// A Start with a cancel action or a label in Type gets the cancel buttons; the label becomes
+    /// their text and a press runs the action and hides the tip. Repeated Starts while the tip is
+    /// up only change the text.
+    /// </summary>
+    public void Execute(IMessage message, Action cancelAction = null)
+    {
+        TipsPlanelView tips = TipsPlanelView.Instance;
+        if (tips == null)
+        {
+            return;
+        }
+        Transform loading = tips.transform.FindChild("Loading");
+        if (message.Name == Message.MessageType.Stop)
+        {
+            if (loading.gameObject.activeSelf)
+            {
+                tips.HideAllTips();
+            }
+            TipsPlanelView.CancelUnityAction = null;
+            return;
+        }
+        if (message.Name != Message.MessageType.Start)
+        {
+            return;
+        }
+        string text = message.Body == null ? string.Empty : message.Body.ToString();
+        if (!loading.gameObject.activeSelf)
+        {
+            bool cancel = cancelAction != null || !string.IsNullOrEmpty(message.Type);
+            TipsPlanelView.CancelUnityAction = cancel ? (cancelAction ?? delegate { }) : null;
+            // Children 2 and 3 are the cancel buttons; ShowTips shows and wires them when needed.
+            for (int i = 2; i <= 3; i++)
+            {
+                Transform button = loading.GetChild(i);
+                button.gameObject.SetActive(false);
+                Text label = button.GetComponentInChildren<Text>(true);
+                if (label != null && !string.IsNullOrEmpty(message.Type))
+                {
+                    label.text = message.Type;
+                }
+            }
+        }
+        loading.FindChild("Text").gameObject.SetActive(text.Length > 0);
+        ViewBase.TipsDictionary["TipsName"] = "Loading";
+        ViewBase.TipsDictionary["Title"] = "加载中";
+        ViewBase.TipsDictionary["ContentText"] = text;
+        tips.ShowTips(ViewBase.TipsDictionary);
+    }
+}

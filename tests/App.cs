@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GotoSeeServer;
+using QuavaVan;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One server and one data folder for the whole run: ServerAPI.Url and AppConst.AppConstr are read once a process.
+static class App
+{
+    public static readonly string Data = Path.Combine(Path.GetTempPath(), "gotosee-tests-" + Guid.NewGuid().ToString("N"));
+    public static readonly ContentServer Server = new ContentServer();
+
+    static App()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Server.Start(port, Path.Combine(Data, "server"));
+        Environment.SetEnvironmentVariable("GOTOSEE_SERVER", "http://127.0.0.1:" + port);
+        Environment.SetEnvironmentVariable("GOTOSEE_DATA", Path.Combine(Data, "app"));
+    }
+
+    // A start as the player makes it; fresh: on an empty data folder, as on a new phone.
+    public static void Start(bool fresh = true, float seconds = 1)
+    {
+        string app = Path.Combine(Data, "app");
+        if (fresh && Directory.Exists(app))
+            Directory.Delete(app, true);
+        Directory.CreateDirectory(app);
+        ContextManager.ClearContext();
+        Assets.SelfCreated.Scripts.Utility.Util.preView = null;
+        Program.Boot();
+        EngineHost.Run(seconds);
+    }
+
+    public static void Do(string command)
+    {
+        Assert.True(Program.Command(command));
+        EngineHost.Run(0.3f);
+    }
+
+    public static bool Active(string path)
+    {
+        var go = GameObject.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+}
