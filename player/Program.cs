@@ -156,6 +156,8 @@ public static class Program
         if (text != null) sb.Append(" \"").Append(Escape(text.text)).Append('"');
         var input = go.GetComponent<InputField>();
         if (input != null) sb.Append(" [input \"").Append(Escape(input.text)).Append("\"]");
+        var image = go.GetComponent<Image>();
+        if (image != null && image.sprite != null) sb.Append(" [image]");
         var toggle = go.GetComponent<Toggle>();
         if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
         Console.WriteLine(sb);

@@ -5,7 +5,7 @@ public enum ResourceModleEnum
 {
     首页Banner = 31,
     影视推荐 = 32,
-    图书推荐 = 33,
-    展示推荐 = 34,
+    展示推荐 = 33,
+    图书推荐 = 34,
     活动推荐 = 35
 }

@@ -12,9 +12,8 @@ public class ShowLoadingConstroller
     public static readonly ShowLoadingConstroller Instance = new ShowLoadingConstroller();
 
     /// <summary>
-    /// A Start with a cancel action or a label in Type gets the cancel buttons; the label becomes
-    /// their text and a press runs the action and hides the tip. Repeated Starts while the tip is
-    /// up only change the text.
+    /// A Start gets the cancel buttons (Type, when given, is their label); a press runs the action
+    /// and hides the tip. Repeated Starts while the tip is up only change the text.
     /// </summary>
     public void Execute(IMessage message, Action cancelAction = null)
     {
@@ -40,8 +39,8 @@ public class ShowLoadingConstroller
         string text = message.Body == null ? string.Empty : message.Body.ToString();
         if (!loading.gameObject.activeSelf)
         {
-            bool cancel = cancelAction != null || !string.IsNullOrEmpty(message.Type);
-            TipsPlanelView.CancelUnityAction = cancel ? (cancelAction ?? delegate { }) : null;
+            // Never null while the tip is up: its cancel buttons and the back key run it.
+            TipsPlanelView.CancelUnityAction = cancelAction ?? delegate { };
             // Children 2 and 3 are the cancel buttons; ShowTips shows and wires them when needed.
             for (int i = 2; i <= 3; i++)
             {

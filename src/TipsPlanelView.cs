@@ -429,9 +429,7 @@ public class TipsPlanelView : ViewBase
                 {
                     if ((transform.FindChild("Loading")).gameObject.activeSelf)//这个加载提示框
                     {
-                        // Calls CancelDow, the copy taken at initialisation, not
-                        // CancelUnityAction.
-                        CancelDow();
+                        CancelUnityAction();
                     }
                     else if (ContextManager.currentView != MainPanleContext.Instance)//bug出现层当先不是这个场景
                     {

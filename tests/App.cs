@@ -13,17 +13,25 @@ using Xunit;
 static class App
 {
     public static readonly string Data = Path.Combine(Path.GetTempPath(), "gotosee-tests-" + Guid.NewGuid().ToString("N"));
-    public static readonly ContentServer Server = new ContentServer();
+    public static ContentServer Server;
+
+    static int port;
 
     static App()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        Server.Start(port, Path.Combine(Data, "server"));
+        Restart();
         Environment.SetEnvironmentVariable("GOTOSEE_SERVER", "http://127.0.0.1:" + port);
         Environment.SetEnvironmentVariable("GOTOSEE_DATA", Path.Combine(Data, "app"));
+    }
+
+    public static void Restart()
+    {
+        Server = new ContentServer();
+        Server.Start(port, Path.Combine(Data, "server"));
     }
 
     // A start as the player makes it; fresh: on an empty data folder, as on a new phone.

@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using QuavaVan;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HomePageTests
+{
+    const string Home = "Canvas/MainPanleView/BackgroundScrollView/";
+
+    static bool Drawn(string path)
+    {
+        return GameObject.Find(path).GetComponent<Image>().sprite != null;
+    }
+
+    [Fact]
+    public void BannersAndRecommendationsAreDownloadedCachedAndOpenTheirPages()
+    {
+        App.Start(seconds: 3);
+        Assert.True(Drawn(Home + "Content/Banner/Banner1"));
+        Assert.True(Drawn(Home + "Content/HotItems/Book/Item1"));
+        var sql = Main.GetManager<SqlManager>();
+        var banners = sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = ((int)ResourceModleEnum.首页Banner).ToString() });
+        Assert.NotEmpty(banners);
+        Assert.All(banners, b => Assert.True(File.Exists(b.ResourceLocationUrl)));
+        Assert.NotEmpty(sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = ((int)ResourceModleEnum.图书推荐).ToString() }));
+
+        App.Do("click " + Home + "Content/HotItems/Book/Item1");
+        Assert.Same(BookItemInfoPanleContext.Instance, ContextManager.currentView);
+        // Back closes the guide pages of the first start, then leaves the page.
+        App.Do("key Escape");
+        App.Do("key Escape");
+        Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
+
+        // The next start, with the server gone, takes the pictures from the cache.
+        App.Server.Stop();
+        try
+        {
+            App.Start(fresh: false, seconds: 1);
+            Assert.True(Drawn(Home + "Content/Banner/Banner1"));
+            Assert.True(Drawn(Home + "Content/HotItems/Book/Item1"));
+            Assert.False(Drawn(Home + "Content/HotItems/Movie/Item3"));
+            // The menu still opens: the failed requests ended in the code's error paths.
+            App.Do("click " + Home + "TopBar/MenuBar/MenuButton");
+            Assert.True(App.Active(Home + "TopBar/MenuBar/MenuItem"));
+        }
+        finally
+        {
+            App.Restart();
+        }
+    }
+
+    [Fact]
+    public void GuidePagesShowOnTheFirstStartOnly()
+    {
+        App.Start();
+        Assert.True(App.Active("GameManager/TipsCanvas/viewpanle01"));
+        Assert.True(File.Exists(Path.Combine(App.Data, "app", "qukanba.db")));
+        App.Start(fresh: false);
+        Assert.False(App.Active("GameManager/TipsCanvas/viewpanle01"));
+    }
+
+    [Fact]
+    public void UnreadMessagesLightTheBadge()
+    {
+        App.Start();
+        Assert.False(App.Active(Home + "TopBar/MenuBar/red"));
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), "u1");
+        PlayerPrefs.Save();
+        App.Start(fresh: false, seconds: 2);
+        Assert.True(App.Active(Home + "TopBar/MenuBar/red"));
+    }
+
+    [Fact]
+    public void PullingDownRefreshesTheLists()
+    {
+        App.Start(seconds: 3);
+        var banner = GameObject.Find(Home + "Content/Banner").GetComponent<BannerInfoController>();
+        banner.dic.Clear();
+        App.Do("drag " + Home + "Content 0 -400");
+        EngineHost.Run(2);
+        Assert.NotEmpty(banner.dic);
+    }
+}
+
+public class LocalDatabaseTests
+{
+    [Fact]
+    public void LookupsFilterByModuleAndSkipDeletedOrRepeatedRows()
+    {
+        App.Start();
+        var sql = Main.GetManager<SqlManager>();
+        foreach (var module in new[] { "98", "99" })
+            sql.Insert(new ResourceTable { ResourceId = "r" + module, ResourceTypeId = "2", ResourceNetworkUrl = "n", ResourceLocationUrl = "l", ResourceClassifyId = "1", ResourceModleId = module, IsDelete = "0" });
+        var found = sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = "98" });
+        Assert.Equal("r98", Assert.Single(found).ResourceId);
+        sql.Delete(found[0]);
+        Assert.Empty(sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = "98" }));
+        Assert.Single(sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = "99" }));
+
+        var folder = new ForlderDataModel { ForlderName = "movie_9", ResourceName = "星际", UpdateTime = "2017-08-01T10:00:00" };
+        Assert.Equal(1, sql.InsertForlderData(folder));
+        Assert.Equal(0, sql.InsertForlderData(folder));
+        Assert.Equal("星际", sql.GetForlderInfos(new ForlderDataModel { ForlderName = "movie_9" }).ResourceName);
+    }
+}
