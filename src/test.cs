@@ -121,7 +121,7 @@ public class test : View, ITimerBehaviour
         {
             //===设置暂停状态
             GameObject.Find("1").transform.GetChild(0).GetComponent<Text>().text = "暂停";
-            NetworkManagerInstance.DownloadFile("http://192.168.1.114:5000/Resources/5.zip", Assets.SelfCreated.Scripts.ConstDefine.FileType.LargeFile, Util.GetFileNameByUrl("http://192.168.1.114:5000/Resources/5.zip"));
+            NetworkManagerInstance.DownloadFile(ServerAPI.Url + "/Resources/5.zip", Assets.SelfCreated.Scripts.ConstDefine.FileType.LargeFile, Util.GetFileNameByUrl(ServerAPI.Url + "/Resources/5.zip"));
         }
     }
 
