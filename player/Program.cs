@@ -87,11 +87,14 @@ public static class Program
                     var go = Target(words[1]);
                     var d = new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                     var ev = Pointer(go);
+                    // As a finger: down, drag, then up before the drag ends.
+                    Send<IPointerDownHandler>(go, h => h.OnPointerDown(ev));
                     Send<IBeginDragHandler>(go, h => h.OnBeginDrag(ev));
                     ev.dragging = true;
                     ev.delta = d;
                     ev.position += d;
                     Send<IDragHandler>(go, h => h.OnDrag(ev));
+                    Send<IPointerUpHandler>(go, h => h.OnPointerUp(ev));
                     ev.dragging = false;
                     Send<IEndDragHandler>(go, h => h.OnEndDrag(ev));
                     break;

@@ -35,6 +35,9 @@ public class BootTests
     public void PushCoversThePageAndPopBringsItBack()
     {
         App.Start();
+        const string menu = "Canvas/MainPanleView/BackgroundScrollView/TopBar/MenuBar/MenuItem";
+        App.Do("click Canvas/MainPanleView/BackgroundScrollView/TopBar/MenuBar/MenuButton");
+        Assert.True(App.Active(menu));
         ContextManager.Instance.Push(LoginPanelContext.Instance);
         EngineHost.Run(0.3f);
         Assert.True(App.Active("Canvas/LoginPage"));
@@ -47,6 +50,8 @@ public class BootTests
         Assert.False(App.Active("Canvas/LoginPage"));
         Assert.True(App.Active("Canvas/MainPanleView"));
         Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
+        // The home page left to the left: its OnLeftExitComplete closed the menu.
+        Assert.False(App.Active(menu));
     }
 
     [Fact]
