@@ -81,6 +81,8 @@ public class HomePageTests
         App.Do("drag " + Home + "Content 0 -400");
         EngineHost.Run(2);
         Assert.NotEmpty(banner.dic);
+        // Over-scrolling hid the top bar; letting go (OnEndDrag) shows it again.
+        Assert.Equal(1f, GameObject.Find(Home + "TopBar").GetComponent<CanvasGroup>().alpha);
     }
 }
 

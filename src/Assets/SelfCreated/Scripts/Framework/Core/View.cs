@@ -8,9 +8,10 @@ namespace Assets.SelfCreated.Scripts.Framework.Core
     /// <summary>
     /// A page that ContextManager moves. Pages switch at once: an enter shows the page and calls its
     /// Complete hook one frame later, so the page's Start has run and the pusher has handed over
-    /// its data; an exit hides the page and calls its Complete hook.
+    /// its data; an exit hides the page and calls its Complete hook. A page with a ScrollRect on its
+    /// own object gets that scroll's drag begin and end.
     /// </summary>
-    public class View : ViewBase
+    public class View : ViewBase, IBeginDragHandler, IEndDragHandler
     {
         public void SetAsLastSibling()
         {
