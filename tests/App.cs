@@ -35,7 +35,7 @@ static class App
     }
 
     // A start as the player makes it; fresh: on an empty data folder, as on a new phone.
-    public static void Start(bool fresh = true, float seconds = 1)
+    public static void Start(bool fresh = true)
     {
         string app = Path.Combine(Data, "app");
         if (fresh && Directory.Exists(app))
@@ -44,13 +44,21 @@ static class App
         ContextManager.ClearContext();
         Assets.SelfCreated.Scripts.Utility.Util.preView = null;
         Program.Boot();
-        EngineHost.Run(seconds);
+        EngineHost.Run(1);
     }
 
     public static void Do(string command)
     {
         Assert.True(Program.Command(command));
         EngineHost.Run(0.3f);
+    }
+
+    // Frames run until cond holds (network answers take their time), at most ten seconds.
+    public static bool Until(Func<bool> cond)
+    {
+        for (int i = 0; i < 100 && !cond(); i++)
+            EngineHost.Run(0.1f);
+        return cond();
     }
 
     public static bool Active(string path)

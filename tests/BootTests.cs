@@ -58,8 +58,8 @@ public class BootTests
     public void OneMessageBoxAtATime()
     {
         // The update check opens a YesNo box (the seed has a newer version); a box asked for meanwhile is dropped.
-        App.Start(seconds: 2);
-        Assert.True(App.Active("GameManager/TipsCanvas/YesNo(Clone)"));
+        App.Start();
+        Assert.True(App.Until(() => App.Active("GameManager/TipsCanvas/YesNo(Clone)")));
         int ok = 0;
         Util.ShowMessage("a", "dropped", MessageBoxButtons.OK, () => ok++);
         EngineHost.Run(0.1f);

@@ -17,9 +17,8 @@ public class HomePageTests
     [Fact]
     public void BannersAndRecommendationsAreDownloadedCachedAndOpenTheirPages()
     {
-        App.Start(seconds: 3);
-        Assert.True(Drawn(Home + "Content/Banner/Banner1"));
-        Assert.True(Drawn(Home + "Content/HotItems/Book/Item1"));
+        App.Start();
+        Assert.True(App.Until(() => Drawn(Home + "Content/Banner/Banner1") && Drawn(Home + "Content/HotItems/Book/Item1")));
         var sql = Main.GetManager<SqlManager>();
         var banners = sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = ((int)ResourceModleEnum.首页Banner).ToString() });
         Assert.NotEmpty(banners);
@@ -32,12 +31,15 @@ public class HomePageTests
         App.Do("key Escape");
         App.Do("key Escape");
         Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
+        // A banner opens the page of its type (the seed's banners are movies, companies and books).
+        App.Do("click " + Home + "Content/Banner");
+        Assert.Contains(ContextManager.currentView, new BaseContext[] { MovieItemInfoPanleContext.Instance, EnterPriseRevealsItemInfoPanleContext.Instance, BookItemInfoPanleContext.Instance });
 
         // The next start, with the server gone, takes the pictures from the cache.
         App.Server.Stop();
         try
         {
-            App.Start(fresh: false, seconds: 1);
+            App.Start(fresh: false);
             Assert.True(Drawn(Home + "Content/Banner/Banner1"));
             Assert.True(Drawn(Home + "Content/HotItems/Book/Item1"));
             Assert.False(Drawn(Home + "Content/HotItems/Movie/Item3"));
@@ -68,19 +70,19 @@ public class HomePageTests
         Assert.False(App.Active(Home + "TopBar/MenuBar/red"));
         PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), "u1");
         PlayerPrefs.Save();
-        App.Start(fresh: false, seconds: 2);
-        Assert.True(App.Active(Home + "TopBar/MenuBar/red"));
+        App.Start(fresh: false);
+        Assert.True(App.Until(() => App.Active(Home + "TopBar/MenuBar/red")));
     }
 
     [Fact]
     public void PullingDownRefreshesTheLists()
     {
-        App.Start(seconds: 3);
+        App.Start();
         var banner = GameObject.Find(Home + "Content/Banner").GetComponent<BannerInfoController>();
+        Assert.True(App.Until(() => banner.dic.Count > 0));
         banner.dic.Clear();
         App.Do("drag " + Home + "Content 0 -400");
-        EngineHost.Run(2);
-        Assert.NotEmpty(banner.dic);
+        Assert.True(App.Until(() => banner.dic.Count > 0));
         // Over-scrolling hid the top bar; letting go (OnEndDrag) shows it again.
         Assert.Equal(1f, GameObject.Find(Home + "TopBar").GetComponent<CanvasGroup>().alpha);
     }
