@@ -5,20 +5,9 @@ using UnityEngine;
 /// </summary>
 public class OpenWebController : UToWeb
 {
-    private static OpenWebController instance;
-
     public static OpenWebController GetInstance
     {
-        get
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("OpenWebController");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<OpenWebController>();
-            }
-            return instance;
-        }
+        get { return MiniWeChat.UnitySingleton<OpenWebController>.GetInstance(); }
     }
 
     /// <summary>

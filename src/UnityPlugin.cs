@@ -12,20 +12,9 @@ using UnityEngine;
 /// </summary>
 public class UnityPlugin : MonoBehaviour
 {
-    private static UnityPlugin instance;
-
     public static UnityPlugin Instance
     {
-        get
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("UnityPlugin");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<UnityPlugin>();
-            }
-            return instance;
-        }
+        get { return MiniWeChat.UnitySingleton<UnityPlugin>.GetInstance(); }
     }
 
     /// <summary>
