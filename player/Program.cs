@@ -1,4 +1,4 @@
-// The start: loads MainScene, runs frames, and hands commands read from standard input to the scripts as input.
+// The start: loads MainScene (or the scene named by the argument), runs frames, and hands commands read from standard input to the scripts as input.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -13,15 +13,15 @@ public static class Program
 {
     const float AfterCommand = 0.2f;
 
-    // The start that the tests share: the server setting's default, then MainScene.
-    public static void Boot()
+    // The start that the tests share: the server setting's default, then the scene (MainScene unless named).
+    public static void Boot(string scene = "MainScene")
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GOTOSEE_SERVER")))
             Environment.SetEnvironmentVariable("GOTOSEE_SERVER", "http://127.0.0.1:8087");
-        EngineHost.Boot("MainScene");
+        EngineHost.Boot(scene);
     }
 
-    static int Main()
+    static int Main(string[] args)
     {
         Console.OutputEncoding = new UTF8Encoding(false);
         var lines = new BlockingCollection<string>();
@@ -32,7 +32,7 @@ public static class Program
             lines.CompleteAdding();
         }) { IsBackground = true };
 
-        Boot();
+        Boot(args.Length > 0 ? args[0] : "MainScene");
         reader.Start();
         while (!EngineHost.QuitRequested)
         {
@@ -97,6 +97,19 @@ public static class Program
                     Send<IPointerUpHandler>(go, h => h.OnPointerUp(ev));
                     ev.dragging = false;
                     Send<IEndDragHandler>(go, h => h.OnEndDrag(ev));
+                    break;
+                }
+                // The AR camera sees or loses an image target (Vuforia stand-in).
+                case "found":
+                case "lost":
+                    if (!Vuforia.VuforiaStandIn.SetStatus(words[1], words[0] == "found")) Console.WriteLine("?? no change for target " + words[1]);
+                    break;
+                // The phone's album or camera answers with the file, as the Android side calls UnitySendMessage.
+                case "pick":
+                {
+                    var plugin = GameObject.Find("UnityPlugin");
+                    if (plugin == null) throw new Exception("no UnityPlugin object");
+                    plugin.SendMessage("PhotoPicked", System.IO.Path.GetFullPath(line.Substring(line.IndexOf(' ') + 1).Trim()));
                     break;
                 }
                 default: Console.WriteLine("?? unknown command " + words[0]); break;
