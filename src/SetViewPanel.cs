@@ -168,6 +168,7 @@ public class SetViewPanel : View
         String userId = PlayerPrefs.GetString(PlayerPrefsEnum.UserID.ToString(), string.Empty);
         if (userId != string.Empty)
         {
+            Dic["TipsName"] = "OptionTips";
             NetworkManagerInstance.SendUserLogoutRequest(userId, message =>
             {
                 HTTPResponse response = (HTTPResponse)message.Body;

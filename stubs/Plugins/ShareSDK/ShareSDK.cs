@@ -42,13 +42,13 @@ namespace cn.sharesdk.unity3d
             }, platform, GetAuthInfo);
         }
 
-        /// The made-up but stable account of this platform (empty when not authorized).
+        /// The signed-in account of this platform, made from its name and the machine's user (empty when not authorized).
         public Hashtable GetAuthInfo(PlatformType platform)
         {
             var info = new Hashtable();
             if (!authorized.Contains(platform)) return info;
-            info["userID"] = "openid_" + platform.ToString().ToLower() + "_10001";
-            info["userName"] = platform + " User";
+            info["userID"] = "openid_" + platform.ToString().ToLower() + "_" + System.Environment.UserName;
+            info["userName"] = platform + " " + System.Environment.UserName;
             info["userIcon"] = Server.Url + "/Share/icon.jpg";
             info["token"] = "token_" + platform.ToString().ToLower() + "_10001";
             return info;
@@ -57,6 +57,7 @@ namespace cn.sharesdk.unity3d
         public int ShareContent(PlatformType platform, Hashtable content)
         {
             var copy = new Hashtable(content);
+            Debug.Log("ShareSDK: share to " + platform + ": " + MiniJSON.jsonEncode(copy));
             return Answer(() => shareHandler, platform, p => copy);
         }
 

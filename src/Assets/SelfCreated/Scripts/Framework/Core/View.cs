@@ -6,9 +6,10 @@ using UnityEngine.EventSystems;
 namespace Assets.SelfCreated.Scripts.Framework.Core
 {
     /// <summary>
-    /// A page that ContextManager moves. Pages switch at once: an enter shows the page and calls its
-    /// Complete hook one frame later, so the page's Start has run and the pusher has handed over
-    /// its data; an exit hides the page and calls its Complete hook. A page with a ScrollRect on its
+    /// A page that ContextManager moves. An enter shows the page and calls its Complete hook one
+    /// frame later, so the page's Start has run and the pusher has handed over its data; an exit
+    /// hides the page and calls its Complete hook one frame later too, as at the end of an exit
+    /// tween, so a page passed through at once (Mine under Main at the start) still gets its Start. A page with a ScrollRect on its
     /// own object gets that scroll's drag begin and end.
     /// </summary>
     public class View : ViewBase, IBeginDragHandler, IEndDragHandler
@@ -30,14 +31,12 @@ namespace Assets.SelfCreated.Scripts.Framework.Core
 
         public virtual void OnRightExit()
         {
-            gameObject.SetActive(false);
-            OnRightExitComplete();
+            Exit(OnRightExitComplete);
         }
 
         public virtual void OnLeftExit()
         {
-            gameObject.SetActive(false);
-            OnLeftExitComplete();
+            Exit(OnLeftExitComplete);
         }
 
         /// <summary>
@@ -88,8 +87,16 @@ namespace Assets.SelfCreated.Scripts.Framework.Core
         {
         }
 
+        private Coroutine exit;
+
         private void Enter(Action complete)
         {
+            // Entering again before an exit ended keeps the page up.
+            if (exit != null)
+            {
+                StopCoroutine(exit);
+                exit = null;
+            }
             gameObject.SetActive(true);
             // Hiding the page before the next frame stops this, so a page that left at once gets
             // no enter Complete.
@@ -99,6 +106,24 @@ namespace Assets.SelfCreated.Scripts.Framework.Core
         private IEnumerator CompleteNextFrame(Action complete)
         {
             yield return null;
+            complete();
+        }
+
+        private void Exit(Action complete)
+        {
+            exit = gameObject.activeInHierarchy ? StartCoroutine(HideNextFrame(complete)) : null;
+            if (exit == null)
+            {
+                gameObject.SetActive(false);
+                complete();
+            }
+        }
+
+        private IEnumerator HideNextFrame(Action complete)
+        {
+            yield return null;
+            exit = null;
+            gameObject.SetActive(false);
             complete();
         }
     }
