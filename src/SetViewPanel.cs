@@ -186,7 +186,8 @@ public class SetViewPanel : View
                         LoginView.Instance.UserName.text = LoginView.Instance.DefaultName;
                         Util.Log(msg);
                         Dic["ContentText"] = msg;
-                        // After the tip closes, the mine page is pushed.
+                        Dic["BtnName1"] = "确定";
+                        // After the tip's button, the mine page is pushed.
                         TipsPlanelView.Instance.ShowTips(Dic, () => { ContextManager.Instance.Push(MinePageContext.Instance); }, null, null, null);
                         break;
                     default:
