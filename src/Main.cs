@@ -41,6 +41,8 @@ public class Main : MonoBehaviour
         AddManager<XmlManager>();
         AddManager<ThreadManager>();
         AddManager<ResourceManager>();
+        AddManager<SoundManager>();
+        AddManager<TimerManager>();
         AddManager<NetworkManager>();
         AddManager<SqlManager>();
         AddManager<PanelManagerInstance>();

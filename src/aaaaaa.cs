@@ -2,12 +2,8 @@ using System;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.SelfCreated.Scripts.Framework.XLua;
 using Assets.SelfCreated.Scripts.Utility;
-using Assets.SelfCreated.Scripts.Framework.Utility.XLua;
 using Assets.SelfCreated.Scripts.Framework;
-using Assets.SelfCreated.Scripts.Framework.Views;
-using Assets.SelfCreated.Scripts.Framework.Models;
 
 public class aaaaaa : ViewBase
 {

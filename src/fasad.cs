@@ -2,10 +2,7 @@ using Assets.SelfCreated.Scripts.Framework.Core;
 using UnityEngine;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
-using Assets.SelfCreated.Scripts.Framework.Models;
-using Assets.SelfCreated.Scripts.Framework.Views;
 using System;
-using Assets.SelfCreated.Scripts.Framework.MVC.AR;
 
 public class fasad : View
 {

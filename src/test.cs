@@ -121,7 +121,7 @@ public class test : View, ITimerBehaviour
         {
             //===设置暂停状态
             GameObject.Find("1").transform.GetChild(0).GetComponent<Text>().text = "暂停";
-            NetworkManagerInstance.DownloadFile(ServerAPI.Url + "/Resources/5.zip", Assets.SelfCreated.Scripts.ConstDefine.FileType.LargeFile, Util.GetFileNameByUrl(ServerAPI.Url + "/Resources/5.zip"));
+            NetworkManagerInstance.DownloadFile(ServerAPI.Url + "/Resources/5.zip", Assets.SelfCreated.Scripts.ConstDefine.FileType.MapPackage, Util.GetFileNameByUrl(ServerAPI.Url + "/Resources/5.zip"));
         }
     }
 
@@ -131,7 +131,7 @@ public class test : View, ITimerBehaviour
     /// </summary>
     public void BeginDownloadSmallFiles()
     {
-        NetworkManagerInstance.SendGetType("http://app.sample.example/Pictures/浏览器中打开.png", null, (obj) =>
+        NetworkManagerInstance.SendGetType(ServerAPI.Url + "/Pictures/浏览器中打开.png", null, (obj) =>
         {
             // The response arrives in message Body. The first callback treats it as an image. The
             // rect spans the whole texture and the pivot (0.5, 0.5) centres the sprite.
@@ -207,7 +207,7 @@ public class test : View, ITimerBehaviour
     {
         //GET请求
         var nManager=NetworkManagerInstance;
-        var url="http://platform.mobile.meituan.com/open/maoyan/v1/movie/76365/shows.json";
+        var url=ServerAPI.Url + "/open/maoyan/v1/movie/76365/shows.json";
         var parms=new Dictionary<string,string>(){
             {"ct","%E5%8C%97%E4%BA%AC" },
             {"dt","2016-03-10" },

@@ -113,7 +113,7 @@ namespace GotoSeeServer
                     Console.WriteLine(ctx.Request.HttpMethod + " " + path + " -> " + reply["code"]);
                     Send(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(JsonMapper.ToJson(reply)));
                 }
-                else if (lower == "/upload")
+                else if (lower == "/upload" || lower == "/scripts/uploadfile.ashx")
                     Upload(ctx, r);
                 else
                     ServeFile(ctx, path);

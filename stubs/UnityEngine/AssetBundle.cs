@@ -20,15 +20,15 @@ namespace UnityEngine
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
-        // The same blank for the same name and type: a GameObject template (instantiate it to use it),
-        // the manifest, or blank art; null for other types.
+        // The same blank for the same name and type: a GameObject template (instantiate it to use it)
+        // with an Animator, as an imported model has, the manifest, or blank art; null for other types.
         public Object LoadAsset(string name, Type type)
         {
             if (type == typeof(Object)) type = typeof(GameObject);
             string key = type.FullName + ":" + name;
             Object a;
             if (m_Assets.TryGetValue(key, out a) && a != null) return a;
-            if (type == typeof(GameObject)) a = new GameObject(name, true);
+            if (type == typeof(GameObject)) { var go = new GameObject(name, true); go.AddRaw(typeof(Animator)); a = go; }
             else if (type == typeof(AssetBundleManifest)) a = new AssetBundleManifest { name = name };
             else if (type == typeof(Texture2D) || type == typeof(Texture)) a = new Texture2D(4, 4) { name = name };
             else if (type == typeof(Sprite)) { a = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f)); a.name = name; }

@@ -91,6 +91,19 @@ namespace Assets.SelfCreated.Scripts.Utility
             Debug.LogError(message);
         }
 
+        public static void LogWarning(this object message, object context = null)
+        {
+            Debug.LogWarning(message);
+        }
+
+        /// <summary>
+        /// 清理内存
+        /// </summary>
+        public static void ClearMemory()
+        {
+            GC.Collect();
+        }
+
         /// <summary>
         /// Shows one of UiRoot's message boxes; actions hold one callback per button.
         /// </summary>

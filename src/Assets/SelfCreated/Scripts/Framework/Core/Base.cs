@@ -33,6 +33,16 @@ namespace Assets.SelfCreated.Scripts.Framework.Core
             get { return Main.GetManager<ResourceManager>(); }
         }
 
+        protected SoundManager SoundManagerInstance
+        {
+            get { return Main.GetManager<SoundManager>(); }
+        }
+
+        protected TimerManager TimerManagerInstance
+        {
+            get { return Main.GetManager<TimerManager>(); }
+        }
+
         /// <summary>
         /// Named like its type, so both PanelManagerInstance.ShowSingleDialoge (instance) and
         /// PanelManagerInstance.ChangeSecondPage (static) work.

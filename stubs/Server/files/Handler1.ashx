@@ -1,0 +1,1 @@
+GotoSee placeholder Handler1.ashx
