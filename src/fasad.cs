@@ -48,6 +48,7 @@ public class fasad : View
         // The target scene is stored before switching to the loading scene, which reads it to load
         // that scene next.
         LoadingScene.sceneName = "MainScene";
+        QuavaVan.ContextManager.ClearContext();
         Application.LoadLevel("LoadingScence2");
     }
 }
