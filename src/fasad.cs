@@ -2,10 +2,7 @@ using Assets.SelfCreated.Scripts.Framework.Core;
 using UnityEngine;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
-using Assets.SelfCreated.Scripts.Framework.Models;
-using Assets.SelfCreated.Scripts.Framework.Views;
 using System;
-using Assets.SelfCreated.Scripts.Framework.MVC.AR;
 
 public class fasad : View
 {
@@ -51,6 +48,7 @@ public class fasad : View
         // The target scene is stored before switching to the loading scene, which reads it to load
         // that scene next.
         LoadingScene.sceneName = "MainScene";
+        QuavaVan.ContextManager.ClearContext();
         Application.LoadLevel("LoadingScence2");
     }
 }
