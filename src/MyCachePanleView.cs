@@ -346,7 +346,7 @@ public class MyCachePanleView : View
     public void GetCacheList()
     { 
         DirectoryInfo hisFolder = new DirectoryInfo(Util.DataPath + "resource");
-        DirectoryInfo[] folders = hisFolder.GetDirectories();
+        DirectoryInfo[] folders = hisFolder.Exists ? hisFolder.GetDirectories() : new DirectoryInfo[0];
         if (folders.Length > 0)
         {
             emptyPanel.SetActive(false);
@@ -384,7 +384,7 @@ public class MyCachePanleView : View
                 continue;
             }
             //读取下载好的资源
-            if (File.Exists(Util.DataPath + "resource/" + dis[i].Name + "/image/filmimg.jpg"))
+            if (Directory.Exists(Util.DataPath + "resource/" + dis[i].Name + "/image"))
             {
                 ForlderDataModel forlderTemp = new ForlderDataModel();
                 forlderTemp.ForlderName = dis[i].Name;

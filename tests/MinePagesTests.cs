@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using QuavaVan;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The mine pages: favourites, cache, viewing history, messages, settings, help, about, introduce, feedback.
+public class MinePagesTests
+{
+    const string Fav = "Canvas/MyCollectionPanleView/MyCollectView/";
+    const string Cache = "Canvas/MyCachePanleView/MyCollectView/";
+    const string History = "Canvas/ViewingHistoryPanleView/HistoryPanel/";
+    const string Labels = "Canvas/MinePanleView/MinePage/LabelButtons/";
+
+    // A second start with a stored user, as the app's login leaves it (the first start shows the guide pages).
+    static string LogIn()
+    {
+        App.Start();
+        string user = Guid.NewGuid().ToString();
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), user);
+        PlayerPrefs.Save();
+        App.Start(fresh: false);
+        return user;
+    }
+
+    // ServerAPI is read only here, once App has set GOTOSEE_SERVER (a test method that names it would read it too early).
+    static void Post(string api, NameValueCollection values)
+    {
+        string url = api == "sc" ? ServerAPI.ADD_SC : ServerAPI.ADD_HISTORY;
+        using (var web = new WebClient())
+            web.UploadValues(url, values);
+    }
+
+    static string HistoryOf(string user)
+    {
+        using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            return web.DownloadString(ServerAPI.Get_HISTORY + "?userid=" + user);
+    }
+
+    static void OpenMine(string label)
+    {
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        App.Do("click " + Labels + label);
+    }
+
+    static string[] Rows(string group)
+    {
+        return GameObject.Find(group).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
+    }
+
+    [Fact]
+    public void FavouritesDeleteOnlyTheCheckedRowsAndOpenEachRowByType()
+    {
+        string user = LogIn();
+        foreach (var id in new[] { "1_1", "2_1", "3_1", "4_1", "3_2" })
+            Post("sc", new NameValueCollection { { "type", id.Substring(0, 1) }, { "userid", user }, { "scid", id.Substring(2) }, { "scimg", "/resource/user/icon.png" }, { "scname", id } });
+        OpenMine("Favourite");
+        string group = Fav + "CollentionScrollRect/ButtonGroup";
+        Assert.True(App.Until(() => Rows(group).Length == 5));
+        Assert.False(App.Active(Fav + "NoLoad"));
+
+        App.Do("click " + Fav + "TopHis/ButtonDelet");
+        App.Do("click " + group + "/3_2/Toggle");
+        App.Do("click " + Fav + "Botton/ButtonDelete");
+        Assert.True(App.Until(() => Rows(group).Length == 4));
+        Assert.DoesNotContain("3_2", Rows(group));
+        // Reopened, the list comes from the server again: the second book is gone there too.
+        App.Do("click " + Fav + "TopHis/ButtonBack");
+        App.Do("click " + Labels + "Favourite");
+        Assert.True(App.Until(() => Rows(group).Length == 4));
+        Assert.Equal(new[] { "1_1", "2_1", "3_1", "4_1" }, Rows(group).OrderBy(n => n));
+
+        var pages = new BaseContext[] { MovieItemInfoPanleContext.Instance, EnterPriseRevealsItemInfoPanleContext.Instance, BookItemInfoPanleContext.Instance, ActivityItemInfoPanleContext.Instance };
+        for (int type = 1; type <= 4; type++)
+        {
+            Assert.True(App.Until(() => App.Active(group + "/" + type + "_1")));
+            App.Do("click " + group + "/" + type + "_1");
+            Assert.Same(pages[type - 1], ContextManager.currentView);
+            ContextManager.Instance.Pop();
+            Assert.Same(MyCollectionPanleContext.Instance, ContextManager.currentView);
+        }
+    }
+
+    [Fact]
+    public void LoggedOutFavouritesHistoryAndMessagesShowTheirNoLoginPanels()
+    {
+        App.Start();
+        OpenMine("Favourite");
+        Assert.True(App.Until(() => App.Active(Fav + "NoLoad")));
+        App.Do("click " + Fav + "TopHis/ButtonBack");
+        App.Do("click " + Labels + "History");
+        Assert.True(App.Until(() => App.Active(History + "NoLoad")));
+        ContextManager.Instance.Push(MessageAboutPanleContext.Instance);
+        Assert.True(App.Until(() => App.Active("Canvas/MessageAboutPanleView/noLoad")));
+    }
+
+    [Fact]
+    public void HistoryListsScannedItemsOpensThemAndDeletesTheCheckedOnes()
+    {
+        string user = LogIn();
+        Post("history", new NameValueCollection { { "historytype", "1" }, { "userid", user }, { "historyid", "1" }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "星际旅行" } });
+        Post("history", new NameValueCollection { { "historytype", "3" }, { "userid", user }, { "historyid", "2" }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "太空探索" } });
+        OpenMine("History");
+        string group = History + "CollentionScrollRect/Content/ButtonGroup";
+        Assert.True(App.Until(() => Rows(group).Length == 2));
+
+        App.Do("click " + group + "/2");
+        Assert.Same(BookItemInfoPanleContext.Instance, ContextManager.currentView);
+        ContextManager.Instance.Pop();
+        Assert.True(App.Until(() => Rows(group).Length == 2));
+
+        App.Do("click " + History + "TopHis/ButtonDelet");
+        App.Do("click " + group + "/1/Toggle");
+        App.Do("click " + History + "Botton/ButtonDelete");
+        Assert.Equal(new[] { "2" }, Rows(group));
+        Assert.True(App.Until(() => !HistoryOf(user).Contains("星际旅行")));
+    }
+
+    [Fact]
+    public void CacheListsDownloadedFoldersWithTheirTitlesAndDeletesTheCheckedOnesFromDisk()
+    {
+        App.Start();
+        // A new install has no resource folder yet: the page is empty.
+        OpenMine("Settings");
+        App.Do("click Canvas/SetViewPanel/Cache");
+        Assert.True(App.Until(() => App.Active(Cache + "Empty")));
+        App.Do("click " + Cache + "TopHis/ButtonBack");
+        App.Do("click Canvas/SetViewPanel/Top/ReturnButton");
+        App.Do("click Canvas/BottomBarPanelView/HomeButton");
+
+        // The movie page downloads its pictures into resource/movie_1 and names the folder.
+        App.Do("click Canvas/MainPanleView/BackgroundScrollView/Content/HotItems/Movie/Item1");
+        string resource = Path.Combine(App.Data, "app", "resource");
+        Assert.True(App.Until(() => Directory.Exists(Path.Combine(resource, "movie_1", "image"))));
+        Directory.CreateDirectory(Path.Combine(resource, "other", "image"));
+        Directory.CreateDirectory(Path.Combine(resource, "expression", "image"));
+        Main.GetManager<SqlManager>().InsertForlderData(new ForlderDataModel { ForlderName = "other", ResourceName = "别的", UpdateTime = "2017-08-01T10:00:00" });
+        ContextManager.Instance.Pop();
+
+        OpenMine("Settings");
+        App.Do("click Canvas/SetViewPanel/Cache");
+        string group = Cache + "CollentionScrollRect/ButtonGroup";
+        Assert.True(App.Until(() => Rows(group).Length == 2));
+        Assert.Equal("星际旅行", GameObject.Find(group + "/movie_1/Title").GetComponent<Text>().text);
+        Assert.Equal("2017-08-01T10:00:00", GameObject.Find(group + "/other/Date").GetComponent<Text>().text);
+
+        App.Do("click " + group + "/movie_1/Toggle");
+        App.Do("click " + Cache + "Botton/ButtonDelete");
+        Assert.Equal(new[] { "other" }, Rows(group));
+        Assert.False(Directory.Exists(Path.Combine(resource, "movie_1")));
+        Assert.True(Directory.Exists(Path.Combine(resource, "other")));
+    }
+}
