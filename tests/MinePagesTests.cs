@@ -155,4 +155,170 @@ public class MinePagesTests
         Assert.False(Directory.Exists(Path.Combine(resource, "movie_1")));
         Assert.True(Directory.Exists(Path.Combine(resource, "other")));
     }
+
+    static GotoSeeServer.Store ServerStore()
+    {
+        return new GotoSeeServer.Store(Path.Combine(App.Data, "server", "server.db"), null);
+    }
+
+    static string TextOf(string path)
+    {
+        return GameObject.Find(path).GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void MessagesShowTheirTextAndTheBadgeGoesOutOnceEveryOneIsRead()
+    {
+        const string Menu = "Canvas/MainPanleView/BackgroundScrollView/TopBar/MenuBar/";
+        const string List = "Canvas/MessageAboutPanleView/parentGroup";
+        LogIn();
+        try
+        {
+            Assert.True(App.Until(() => App.Active(Menu + "red")));
+            App.Do("click " + Menu + "MenuButton");
+            App.Do("click " + Menu + "MenuItem/Item(消息提醒)");
+            Assert.True(App.Until(() => GameObject.Find(List).transform.childCount == 2));
+            for (int i = 0; i < 2; i++)
+            {
+                var row = GameObject.Find(List).transform.GetChild(i);
+                Assert.True(row.Find("red").gameObject.activeSelf);
+                row.GetComponent<Button>().onClick.Invoke();
+                Assert.True(App.Until(() => TextOf("Canvas/MessageOnePanleView/titleObj") == row.Find("Text").GetComponent<Text>().text));
+                Assert.NotEqual("", TextOf("Canvas/MessageOnePanleView/messageObj"));
+                Assert.False(row.Find("red").gameObject.activeSelf);
+                // Home again with one message still unread: the badge stays lit.
+                App.Do("click Canvas/MessageOnePanleView/Top/ReturnButton");
+                App.Do("click Canvas/MessageAboutPanleView/Top/ReturnButton");
+                EngineHost.Run(1);
+                Assert.Equal(i == 0, App.Active(Menu + "red"));
+                Assert.Equal(i == 0, GameObject.Find(Menu + "MenuButton").transform.parent.Find("MenuItem/Item(消息提醒)/red").gameObject.activeSelf);
+                if (i == 0)
+                {
+                    App.Do("click " + Menu + "MenuButton");
+                    App.Do("click " + Menu + "MenuItem/Item(消息提醒)");
+                    Assert.True(App.Until(() => GameObject.Find(List).transform.childCount == 2));
+                }
+            }
+        }
+        finally
+        {
+            using (var store = ServerStore())
+                store.Exec("UPDATE messages SET isread='0'");
+        }
+    }
+
+    [Fact]
+    public void UpdateCheckOffersTheNewerVersionOrSaysItIsTheLatest()
+    {
+        const string Box = "GameManager/TipsCanvas/YesNo(Clone)";
+        App.Start();
+        // The home page's own check comes first.
+        Assert.True(App.Until(() => App.Active(Box)));
+        App.Do("click " + Box + "/Image/No");
+        OpenMine("Settings");
+        App.Do("click Canvas/SetViewPanel/CheckUpdate");
+        Assert.True(App.Until(() => App.Active(Box)));
+        Assert.Equal("发现新版本是否更新。", TextOf(Box + "/Image/Context"));
+        App.Do("click " + Box + "/Image/No");
+        Assert.True(App.Until(() => !App.Active(Box)));
+
+        using (var store = ServerStore())
+            store.Exec("UPDATE appupdate SET appversion='1.0.8'");
+        try
+        {
+            App.Do("click Canvas/SetViewPanel/CheckUpdate");
+            Assert.True(App.Until(() => App.Active("GameManager/TipsCanvas/OK(Clone)")));
+            Assert.Equal("当前版本已是最新。", TextOf("GameManager/TipsCanvas/OK(Clone)/Image/Context"));
+        }
+        finally
+        {
+            using (var store = ServerStore())
+                store.Exec("UPDATE appupdate SET appversion='1.0.9'");
+        }
+        var update = GameObject.Find("Canvas/SetViewPanel/updatebutton").GetComponent<Image>();
+        var before = update.sprite;
+        App.Do("click Canvas/SetViewPanel/updatebutton");
+        Assert.NotSame(before, update.sprite);
+        App.Do("click Canvas/SetViewPanel/Top/ReturnButton");
+        Assert.Same(MinePanleContext.Instance, ContextManager.currentView);
+    }
+
+    [Fact]
+    public void HelpOpensOneTextAtATimeAndAboutLeadsToCooperationAndDisclaimer()
+    {
+        const string Items = "Canvas/HelpPanelView/Items/";
+        App.Start();
+        OpenMine("Settings");
+        App.Do("click Canvas/SetViewPanel/Help");
+        App.Do("click " + Items + "Question2");
+        Assert.Same(GameObject.Find(Items + "Question2/Answer2"), Assert.Single(GameObject.FindGameObjectsWithTag("help")));
+        App.Do("click " + Items + "Question1");
+        Assert.True(App.Active(Items + "Question1/Answer1"));
+        Assert.False(App.Active(Items + "Question2/Answer2"));
+        App.Do("click " + Items + "Question1");
+        Assert.False(App.Active(Items + "Question1/Answer1"));
+        App.Do("click Canvas/HelpPanelView/Top/ReturnButton");
+
+        App.Do("click Canvas/SetViewPanel/AboutMe");
+        Assert.Equal("V1.0.8", TextOf("Canvas/AboutMePanel/version"));
+        App.Do("click Canvas/AboutMePanel/Cooperation");
+        Assert.Same(CooperationPanelViewContext.Instance, ContextManager.currentView);
+        App.Do("click Canvas/CooperationPanelView/Top/ReturnButton");
+        App.Do("click Canvas/AboutMePanel/Disclaimer");
+        Assert.Same(DisclaimerPanelViewContext.Instance, ContextManager.currentView);
+        App.Do("click Canvas/DisclaimerPanelView/Top/ReturnButton");
+        Assert.Same(AboutMePanelContext.Instance, ContextManager.currentView);
+        App.Do("click Canvas/AboutMePanel/Top/ReturnButton");
+        Assert.Same(SetViewPanelContext.Instance, ContextManager.currentView);
+    }
+
+    [Fact]
+    public void IntroducePagesThroughItsThreePages()
+    {
+        const string Page = "Canvas/IntroducePanelView/";
+        App.Start();
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        App.Do("click Canvas/MinePanleView/MinePage/Introduce");
+        var strip = GameObject.Find(Page + "doMove").transform;
+        Assert.False(App.Active(Page + "up"));
+        foreach (var x in new[] { -1080f, -2160f })
+        {
+            App.Do("click " + Page + "dow");
+            Assert.True(App.Until(() => strip.localPosition.x == x));
+        }
+        Assert.False(App.Active(Page + "dow"));
+        App.Do("click " + Page + "up");
+        Assert.True(App.Until(() => strip.localPosition.x == -1080f));
+        Assert.True(App.Active(Page + "dow") && App.Active(Page + "up"));
+        App.Do("click " + Page + "ReturnButton");
+        Assert.Same(MinePanleContext.Instance, ContextManager.currentView);
+        Assert.False(strip.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FeedbackReachesTheServerAndAnEmptyTextIsRefusedBeforeAnyRequest()
+    {
+        const string Page = "Canvas/FeedBackPanel/";
+        const string Tip = "GameManager/TipsCanvas/TipsPlanelView/OptionTips/ContentText";
+        string user = LogIn();
+        OpenMine("Settings");
+        App.Do("click Canvas/SetViewPanel/Feedback");
+        App.Do("click " + Page + "SendButton");
+        Assert.Equal("请输入反馈内容", TextOf(Tip));
+        App.Do("type " + Page + "PhoneInput 13800000007");
+        App.Do("type " + Page + "ContentInput 扫描很快");
+        EngineHost.Run(1);
+        using (var store = ServerStore())
+            Assert.Empty(store.Query("SELECT * FROM suggestions WHERE userid=@p0", user));
+        App.Do("click " + Page + "SendButton");
+        Assert.True(App.Until(() => App.Active(Tip) && TextOf(Tip) == "感谢您的反馈"));
+        using (var store = ServerStore())
+        {
+            var row = Assert.Single(store.Query("SELECT phone, content FROM suggestions WHERE userid=@p0", user));
+            Assert.Equal("13800000007", row["phone"]);
+            Assert.Equal("扫描很快", row["content"]);
+        }
+        App.Do("click " + Page + "Top/ReturnButton");
+        Assert.Same(SetViewPanelContext.Instance, ContextManager.currentView);
+    }
 }
