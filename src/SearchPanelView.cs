@@ -148,10 +148,11 @@ public class SearchPanelView : View
             newCollectButton.transform.FindChild("Image/Text").GetComponent<Text>().text = title;
 
             // The cover loads from the local file when it exists, otherwise from the URL with up
-            // to two retries.
+            // to two retries, and is saved for the next time.
             if (!System.IO.File.Exists(localPath))
             {
                 SetImage(newCollectButton.transform.FindChild("Button").GetComponent<Image>(), url, 2);
+                StartCoroutine(LoadDate(url, localPath));
             }
             else
             {

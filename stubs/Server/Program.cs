@@ -429,6 +429,9 @@ namespace GotoSeeServer
                             "SELECT moviename AS referencename, id AS referenceid, '1' AS referencetype, movieimg AS referenceimg FROM movies WHERE moviename LIKE @p0 "
                             + "UNION ALL SELECT companyname, id, '2', companyimg FROM companies WHERE companyname LIKE @p0 "
                             + "UNION ALL SELECT bookname, id, '3', bookimg FROM books WHERE bookname LIKE @p0", "%" + r["Keyword"] + "%");
+                        // The search page downloads referenceimg as it comes: a whole address.
+                        foreach (var row in rows)
+                            row["referenceimg"] = Abs(r, row["referenceimg"]);
                         return rows.Count == 0 ? Ok("") : Ok(rows);
                     }
                 case "usermessage/receivemessage":
