@@ -285,8 +285,6 @@ public class ActivityItemInfoPanleView : View
         });
 
         userid = PlayerPrefs.GetString(PlayerPrefsEnum.User.ToString());
-        // movieId is used here while the favourite check below uses id, which comes from the
-        // activityid field, so the two keys can differ.
         GetMovieSC.SetShouCangInfo(userid, "4", HisImg, movieId, name);
         string url = img;
         //获取当前图片名称
@@ -303,7 +301,7 @@ public class ActivityItemInfoPanleView : View
       }, null);
 
         //检查是否被收藏过     
-        NetworkManagerInstance.SendPostSCExist(userid, "4", id, message =>
+        NetworkManagerInstance.SendPostSCExist(userid, "4", movieId, message =>
         {
             var data = (BestHTTP.HTTPResponse)message.Body;
             JsonData jsonData1 = JsonMapper.ToObject(data.DataAsText);

@@ -16,7 +16,7 @@ public class OpenWebController : UToWeb
     public void Tbonclick()
     {
         int height = (int)(UniWebViewHelper.screenHeight * 0.5f);
-        screenMargin = new Quaternion(5, 5, height, 5);
+        screenMargin = new Quaternion(height, 5, 5, 5);
         InitWebview();
         ShowWebview(ServerAPI.WebUrl + "/index.html?sb=0");
     }
