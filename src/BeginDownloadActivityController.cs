@@ -136,6 +136,11 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
         for (int i = 0; i < urlList.Count; i++)
         {
             string filename = Path.GetFileName(urlList[i]);
+            //已经在本地的资源不再下载（资源包清单每次都更新）
+            if (filename != "StreamingAssets.unity3d" && File.Exists(Util.GetLocalXMLPath(urlList[i])))
+            {
+                continue;
+            }
 
             if (ResourceMD5.ContainsKey(filename))
             {
@@ -154,6 +159,11 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
             }
         }
 
+        if (ThreadList.Count == 0)
+        {
+            EndDownloadAction();
+            return;
+        }
         isLading = true;
         ThreadManagerInstance.AddEvent(ThreadList, OnCompleted, OnProgressCalBack);
     }
@@ -395,12 +405,23 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
                         }
                         break;
                     case ResourceType.ConfigXML:
-                        CallBack();
+                        //其他类型的回复可能晚于这一条：等配置表里的文件都有了下载地址再开始下载
+                        StartCoroutine(WaitResourceUrl(CallBack));
                         break;
                 }
             });
         }
     }
+    IEnumerator WaitResourceUrl(Action CallBack)
+    {
+        float endTime = Time.time + 5;
+        while (Time.time < endTime && !ResourceMD5.Keys.All(name => DownLoadUrList.Exists(url => Path.GetFileName(url) == name)))
+        {
+            yield return null;
+        }
+        CallBack();
+    }
+
     void AddDownloadUrl(string Url)
     {
         string filename = Path.GetFileName(Url);

@@ -30,7 +30,7 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
     private MediaPlayerCtrl media;
 
     /// <summary>
-    /// 切换到这个播放器：模型模式下显示它面板下的模型（加载时实例化的 "(Clone)"），否则播放视频
+    /// 切换到这个播放器：播放它的视频；模型模式下还显示它面板下的模型（加载时实例化的 "(Clone)"）
     /// </summary>
     public void ChangeVideoAllInfo(MediaPlayerCtrl mediaPlayer)
     {
@@ -59,10 +59,7 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
             ObjModle = model;
             ObjModle.SetActive(true);
         }
-        else
-        {
-            media.Play();
-        }
+        media.Play();
     }
 
     /// <summary>

@@ -60,6 +60,8 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
         GetVuforiaDatAndXml(delegate (string Xmlname) {
             //加载配置文件
             GetConfigXml(delegate (string XmlPath) {
+                // 先取回视频地址：LoadResource 按配置把每个目标的视频交给它的播放器
+                GetMoiveURL(delegate {
                 //加载Dat并配置Vuforia组建
                 LoadVuforiaGameobject(Xmlname, delegate (List<GameObject> TrackableObj) {
                     ListTbs = TrackableObj;
@@ -69,7 +71,6 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                     // requested.
                     ShowLoadingConstroller.Instance.Execute(new Message("Stop"));
                 });
-                GetMoiveURL(delegate {
                 });
                 GetMP3(delegate (string MP3Path) {
                     StartCoroutine(LoadMp3Asset(MP3Path));
@@ -477,7 +478,11 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                         foreach (XmlNode itemMp3 in item.ChildNodes)
                         {
                             string name = (itemMp3 as XmlElement).GetAttribute("name");
-                           
+                            string url = resourceUrlList.Find(u => Path.GetFileName(u) == name);
+                            if (url != null)
+                            {
+                                TrackbleObj[i].GetComponent<MediaPlayerCtrl>().Load(url);
+                            }
                         }
                         // The video area is sized once per Mp4s node, whatever the node's children
                         // are.

@@ -89,8 +89,11 @@ public class MainPanleView : View
     //离开动画完成后触发
     public override void OnLeftExitComplete()
     {
-        //收藏界面按钮隐藏
-        manuMenu.gameObject.SetActive(false);
+        //收藏界面按钮隐藏（从扫描场景回来时，首页还没 Start 就被恢复的界面盖住）
+        if (manuMenu != null)
+        {
+            manuMenu.gameObject.SetActive(false);
+        }
     }
     //滑动结束
     public override void OnEndDrag(PointerEventData eventData)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Assets.SelfCreated.Scripts.Utility;
 using UnityEngine;
 public class AssetBundleInfo {
@@ -67,7 +68,15 @@ public class ResourceManager : Manager {
         if (m_LoadedAssetBundles.TryGetValue(abName, out info)) {
             return info;
         }
-        AssetBundle bundle = AssetBundle.LoadFromFile(Util.DataPath + abName);
+        string path = Util.DataPath + abName;
+        if (!File.Exists(path) && Directory.Exists(Util.DataPath + "resource")) {
+            // 资源包按服务器上的目录下载在 resource/ 下，清单 StreamingAssets.unity3d 在 DataPath 下
+            string[] found = Directory.GetFiles(Util.DataPath + "resource", abName, SearchOption.AllDirectories);
+            if (found.Length > 0) {
+                path = found[0];
+            }
+        }
+        AssetBundle bundle = AssetBundle.LoadFromFile(path);
         if (bundle == null) {
             return null;
         }
