@@ -447,7 +447,8 @@ public class BookButtonManager : ViewBase
                                                         video1.transform.FindChild("VideoCamera/BookVideoPlane/Loading").transform.localPosition = new Vector3(0.6f, 1f, 1.24f);
                                                         video1.transform.FindChild("VideoCamera/BookVideoPlane").name = VideoPlan.name + "_" + bitem.name;
                                                         video1.transform.FindChild("VideoCamera").transform.GetChild(0).transform.localScale = new Vector3(0.52f, 0.1f, 0.3f);
-                                                        BookPlayVideo.GetMediaPlayerCtrl();
+                                                        //视频列表先到时，播放器在这里才有
+                                                        UnitySingleton<ChangePlayVideoComand>.GetInstance().ChangeBookVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl());
                                                     }
                                                 }
                                             }

@@ -774,7 +774,8 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
     void ReturnMainSence()
     {
-
+        //BookScen 是直接加载的：回到首页前清掉，首页的 LoadingSenceView 启动时才不会再次进入 BookScen
+        LoadingSenceView.iphone = null;
         Application.LoadLevel("MainScene");
     }
     private void OnDestroy()

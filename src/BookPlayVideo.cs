@@ -31,6 +31,7 @@ public class BookPlayVideo : MonoBehaviour
     void Start()
     {
         instance = this;
+        ChangeUIValue();
         VolumPanel.value = 0.5f;
         PlayOrPause = GameObject.Find("Canvas/VerticalUI/TopBar/PlayOrPause").GetComponent<Image>();
         playOrPauseH = GameObject.Find("Canvas").transform.FindChild("HerizontalUI/TopBar/PlayOrPause").GetComponent<Image>();

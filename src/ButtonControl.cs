@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 图书扫描场景（BookScen）画布上的按钮：返回、菜单；进度条、音量和全屏按钮由 BookPlayVideo/BookFullScreen 读取
+/// 图书扫描场景（BookScen）画布上的按钮：返回、播放/暂停、菜单；进度条、音量和全屏按钮由 BookPlayVideo/BookFullScreen 读取
 /// </summary>
 public class ButtonControl : MonoBehaviour
 {
@@ -27,6 +27,14 @@ public class ButtonControl : MonoBehaviour
         {
             ReturnView();
         }
+    }
+
+    /// <summary>
+    /// 播放/暂停：BookPlayVideo 按 Paues 每帧控制播放器和按钮图标
+    /// </summary>
+    public void PlayOrPauseOnClick()
+    {
+        BookPlayVideo.Paues = !BookPlayVideo.Paues;
     }
 
     public void MenuButtonOnClick()

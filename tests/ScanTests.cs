@@ -40,6 +40,18 @@ public class ScanTests
         Assert.Equal("VideoScanner", Application.loadedLevelName);
     }
 
+    // Logged in, the seed book's page opened from the home page and its scan button tapped.
+    static void ScanSeedBook()
+    {
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), User);
+        Assert.True(App.Until(() => GameObject.Find(Home + "Content/HotItems/Book/Item1").GetComponent<Image>().sprite != null));
+        App.Do("click " + Home + "Content/HotItems/Book/Item1");
+        Assert.True(App.Until(() => File.Exists(Local("resource/book_1/TargetConfig.xml")) && File.Exists(Local("QCAR/book_1.xml"))));
+        App.Do("click Canvas/BookItemInfoPanleView/Panel/saomiao");
+        Assert.True(App.Until(() => Application.loadedLevelName == "BookScen" && GameObject.Find("Canvas/2/VideoPlan(Clone)/VideoCamera/VideoPlan_2") != null
+            && BookPlayVideo.mediaPlayer != null && BookPlayVideo.mediaPlayer.GetCurrentState() != MediaPlayerCtrl.MEDIAPLAYER_STATE.NOT_READY));
+    }
+
     [Fact]
     public void MovieScanDownloadsPlaysEachTargetsOwnVideoAndModelAndReturns()
     {
@@ -65,14 +77,10 @@ public class ScanTests
         Assert.True(Model("2").activeSelf);
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, Player("1").GetCurrentState());
 
-        // Return: MainScene again, with the page the scan started from on top; its back goes home.
+        // Return: MainScene again, with the page the scan started from on top.
         App.Do("click Canvas/Return");
         Assert.True(App.Until(() => App.Active("Canvas/MovieItemInfoPanleView")));
         Assert.Equal("MainScene", Application.loadedLevelName);
-        App.Do("click Canvas/MovieItemInfoPanleView/back");
-        Assert.True(App.Active("Canvas/MainPanleView"));
-        App.Do("click Canvas/BottomBarPanelView/MineButton");
-        Assert.True(App.Active("Canvas/MinePanleView"));
         Assert.Contains("星际旅行", History());
     }
 
@@ -83,6 +91,72 @@ public class ScanTests
         {
             return Regex.Unescape(client.DownloadString(ServerAPI.Get_HISTORY + "?userid=" + User));
         }
+    }
+
+    [Fact]
+    public void BookScanPlaysThePagesMp3OrVideoWithVideoChoicePlayPauseAndReturns()
+    {
+        App.Start();
+        ScanSeedBook();
+        Assert.True(File.Exists(Local("resource/book_1/media/3.mp3")));
+        Assert.True(File.Exists(Local("resource/book_1/media/book_1.unity3d")));
+        Assert.True(App.Active("Canvas/2/model(Clone)"));
+
+        // Page 1 has the background music 3.mp3.
+        App.Do("found 1");
+        AudioSource music = GameObject.Find("Canvas/1").GetComponent<AudioSource>();
+        Assert.True(App.Until(() => music.isPlaying));
+        App.Do("lost 1");
+        Assert.False(music.isPlaying);
+
+        // Page 2 has the video; the play button and the progress follow the player.
+        var video = GameObject.Find("Canvas/2/VideoPlan(Clone)/VideoCamera/VideoPlan_2").GetComponent<MediaPlayerCtrl>();
+        var playOrPause = GameObject.Find("Canvas/VerticalUI/TopBar/PlayOrPause").GetComponent<Image>();
+        var book = GameObject.Find("Canvas").GetComponent<BookPlayVideo>();
+        App.Do("found 2");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+        Assert.EndsWith("/resource/book_1/media/book_1.mp4", video.m_strFileName);
+        Assert.Same(book.PauseSprite, playOrPause.sprite);
+        Assert.True(App.Until(() => GameObject.Find("Canvas/VerticalUI/TopBar/Progress").GetComponent<Slider>().value > 0));
+        App.Do("click Canvas/VerticalUI/TopBar/PlayOrPause");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, video.GetCurrentState());
+        Assert.Same(book.PlaySprite, playOrPause.sprite);
+        App.Do("click Canvas/VerticalUI/TopBar/PlayOrPause");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+        // The menu's video choice loads the book's other video.
+        App.Do("click Canvas/VerticalUI/TopBar/Menu");
+        App.Do("click Canvas/VerticalUI/MenuPanel/Buttons/Video_1");
+        Assert.EndsWith("/resource/book_1/media/book_1b.mp4", video.m_strFileName);
+        Assert.True(App.Until(() => video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+        App.Do("lost 2");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, video.GetCurrentState());
+
+        App.Do("click Canvas/VerticalUI/TopBar/Return");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MainScene" && App.Active("Canvas/BookItemInfoPanleView")));
+        Assert.Contains("恐龙百科", History());
+    }
+
+    [Fact]
+    public void BackFromAScanSceneHomeMineAndLoginPagesWorkAsOnAFirstStart()
+    {
+        App.Start();
+        ScanSeedBook();
+        App.Do("click Canvas/VerticalUI/TopBar/Return");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MainScene" && App.Active("Canvas/BookItemInfoPanleView")));
+        // One GameManager with its managers; the copy that came with the scene is gone.
+        Assert.Single(Object.FindObjectsOfType<Main>());
+        Assert.True(TipsPlanelView.Instance != null && TipsPlanelView.Instance.gameObject.activeInHierarchy);
+        App.Do("click Canvas/BookItemInfoPanleView/back");
+        Assert.True(App.Active("Canvas/MainPanleView"));
+        // The home page's loading view must not take the book scene up again.
+        Assert.Null(LoadingSenceView.iphone);
+        App.Do("click " + Home + "TopBar/MenuBar/MenuButton");
+        Assert.True(App.Active(Home + "TopBar/MenuBar/MenuItem"));
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        Assert.True(App.Active("Canvas/MinePanleView"));
+        App.Do("click Canvas/MinePanleView/MinePage/IconLogin");
+        Assert.True(App.Active("Canvas/LoginPage"));
+        Assert.Equal("MainScene", Application.loadedLevelName);
     }
 
     [Fact]
