@@ -13,7 +13,8 @@ public class ShowLoadingConstroller
 
     /// <summary>
     /// A Start gets the cancel buttons (Type, when given, is their label); a press runs the action
-    /// and hides the tip. Repeated Starts while the tip is up only change the text.
+    /// and hides the tip. Repeated Starts while the tip is up change the text, and the action when
+    /// they bring one.
     /// </summary>
     public void Execute(IMessage message, Action cancelAction = null)
     {
@@ -52,6 +53,12 @@ public class ShowLoadingConstroller
                     label.text = message.Type;
                 }
             }
+        }
+        else if (cancelAction != null)
+        {
+            // A cancel action that comes while the tip is up (a download's progress) takes the cancel buttons.
+            TipsPlanelView.CancelUnityAction = cancelAction;
+            TipsPlanelView.CancelUnityAction += tips.HideAllTips;
         }
         loading.FindChild("Text").gameObject.SetActive(text.Length > 0);
         ViewBase.TipsDictionary["TipsName"] = "Loading";

@@ -160,6 +160,19 @@ public class ScanTests
     }
 
     [Fact]
+    public void ACancelActionThatComesWhileLoadingShowsTakesTheCancelButton()
+    {
+        App.Start();
+        // The scan button shows the tip first; the download's progress then brings its cancel.
+        ShowLoadingConstroller.Instance.Execute(new Assets.SelfCreated.Scripts.Framework.Core.Message("Start"));
+        bool cancelled = false;
+        ShowLoadingConstroller.Instance.Execute(new Assets.SelfCreated.Scripts.Framework.Core.Message("Start", "正在下载资源 1/3 0%", "取消"), () => cancelled = true);
+        App.Do("click GameManager/TipsCanvas/TipsPlanelView/Loading/CancelButton");
+        Assert.True(cancelled);
+        Assert.False(App.Active("GameManager/TipsCanvas/TipsPlanelView/Loading"));
+    }
+
+    [Fact]
     public void SecondScanFetchesOnlyTheFilesMissingOnDisk()
     {
         App.Start();
