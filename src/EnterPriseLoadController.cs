@@ -127,6 +127,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                     ShowLoadingConstroller.Instance.Execute(new Assets.SelfCreated.Scripts.Framework.Core.Message("Stop"));
                 });
                
+                GetMoiveURL(() => { });
                 GetMP3((MP3Path) => { StartCoroutine(LoadMp3Asset(MP3Path)); });
             });
         });
@@ -196,6 +197,8 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
             for (int i=0;i<jd.Count;i++)
             {
                 string resourceUrl = jd[i]["resourceurl"].ToString().Trim();
+                if (!resourceUrl.Contains("http://"))
+                    resourceUrl = ServerAPI.Url + resourceUrl;
                 string xmlName = Path.GetFileName(resourceUrl);
                 string xmlPath = Util.DataPath + Util.GetFileEndPath(resourceUrl, "resource");
                 Debug.Log(xmlPath + "      " + xmlName + "  \n   " + resourceUrl);
@@ -249,6 +252,8 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 string resourceid = jd_item["resourceid"].ToString();
                 string type = jd_item["type"].ToString();
                 string resourceUrl = jd_item["resourceurl"].ToString().Trim();
+                if (!resourceUrl.Contains("http://"))
+                    resourceUrl = ServerAPI.Url + resourceUrl;
                 string updatetime = jd_item["updatetime"].ToString();
                 Debug.Log("resourceUrl>>" + resourceUrl);
                 // The URL is assumed to end in a three-letter extension, which is swapped for
@@ -328,6 +333,8 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 string id = jd[i]["id"].ToString();
                 string resourceid = jd[i]["resourceid"].ToString();
                 string resourceUrl = jd[i]["resourceurl"].ToString();
+                if (!resourceUrl.Contains("http://"))
+                    resourceUrl = ServerAPI.Url + resourceUrl;
                 string resourcename = jd[i]["resourcename"].ToString();
                 Debug.Log(resourceid +resourceUrl+ resourcename+"    "+i);
                 resourceUrlList.Add(resourceUrl);

@@ -90,7 +90,9 @@ public class MainPanleView : View
     public override void OnLeftExitComplete()
     {
         //收藏界面按钮隐藏
-        manuMenu.gameObject.SetActive(false);
+        // Back in MainScene the last page is pushed before Start has found the menu.
+        if (manuMenu != null)
+            manuMenu.gameObject.SetActive(false);
     }
     //滑动结束
     public override void OnEndDrag(PointerEventData eventData)
