@@ -30,7 +30,7 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
     private MediaPlayerCtrl media;
 
     /// <summary>
-    /// 切换到这个播放器：显示它面板下的模型（加载时实例化的 "(Clone)"），模型模式以外还播放视频（还没有片源时取第一个视频）
+    /// 切换到这个播放器：显示它面板下的模型（加载时实例化的 "(Clone)"），并播放视频（还没有片源时取第一个视频）
     /// </summary>
     public void ChangeVideoAllInfo(MediaPlayerCtrl mediaPlayer)
     {
@@ -59,14 +59,11 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
             ObjModle = model;
             ObjModle.SetActive(true);
         }
-        if (model == null || typEnum != SacnModelEnum.Model)
+        if (string.IsNullOrEmpty(media.m_strFileName) && EnterPriseLoadController.resourceUrlList.Count > 0)
         {
-            if (string.IsNullOrEmpty(media.m_strFileName) && EnterPriseLoadController.resourceUrlList.Count > 0)
-            {
-                media.Load(EnterPriseLoadController.resourceUrlList[0]);
-            }
-            media.Play();
+            media.Load(EnterPriseLoadController.resourceUrlList[0]);
         }
+        media.Play();
     }
 
     /// <summary>

@@ -1,0 +1,121 @@
+using System.IO;
+using QuavaVan;
+using UnityEngine;
+using Xunit;
+
+public class EnterPriseScanTests
+{
+    const string Ui = "Canvas/VerticalUI/";
+
+    // From the home page's company to the scanner scene with its targets loaded, as a user taps it.
+    internal static void OpenScanner(int item)
+    {
+        string hot = "Canvas/MainPanleView/BackgroundScrollView/Content/HotItems/EnterPrise/Item" + item;
+        Assert.True(App.Until(() => GameObject.Find(hot).GetComponent<UnityEngine.UI.Image>().sprite != null));
+        App.Do("click " + hot);
+        // The page knows the company's resources once its gallery is in.
+        Assert.True(App.Until(() => App.Active("Canvas/EnterPriseRevealsItemInfoPanleView/Panel/JieShao/wanFa_1/ScanerBill/SpotBillPanel/VerticalPanel/Panel/Item_Bill_4")));
+        App.Do("click Canvas/EnterPriseRevealsItemInfoPanleView/Panel/saomiao");
+        Assert.True(App.Until(() => Application.loadedLevelName == "EnterPriseScanner" && GameObject.Find("ImageTargets/1/CameVideoPanel_1") != null
+            && GameObject.Find("ImageTargets/1/CameVideoPanel_1").transform.FindChild("model(Clone)") != null));
+        Assert.True(App.Until(() => EnterPriseLoadController.resourceUrlList.Count > 0));
+    }
+
+    static MediaPlayerCtrl Video(string target)
+    {
+        return GameObject.Find("ImageTargets/" + target + "/CameVideoPanel_" + target).GetComponent<MediaPlayerCtrl>();
+    }
+
+    static GameObject Model(string target)
+    {
+        return GameObject.Find("ImageTargets/" + target + "/CameVideoPanel_" + target).transform.FindChild("model(Clone)").gameObject;
+    }
+
+    [Fact]
+    public void AFoundTargetPlaysItsVideoAndShowsItsModelUntilLost()
+    {
+        App.Start();
+        OpenScanner(1);
+        Assert.False(Model("1").activeSelf);
+
+        App.Do("found 1");
+        Assert.True(App.Until(() => Video("1").GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+        Assert.True(Model("1").activeSelf);
+        Assert.EndsWith("/resource/company_1/media/company_1.mp4", Video("1").m_strFileName);
+
+        App.Do("lost 1");
+        Assert.False(Model("1").activeSelf);
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, Video("1").GetCurrentState());
+    }
+
+    [Fact]
+    public void AModelTheConfigKeepsStaysWhenItsTargetIsLost()
+    {
+        App.Start();
+        OpenScanner(2);
+        App.Do("found 1");
+        Assert.True(Model("1").activeSelf);
+        App.Do("lost 1");
+        Assert.True(Model("1").activeSelf);
+        Assert.True(Model("1").transform.parent.GetComponent<Renderer>().enabled);
+    }
+
+    [Fact]
+    public void TheBarsPauseSwitchLayoutTakePhotosShowPostersAndKeepTheFavourite()
+    {
+        App.Start();
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), "u-scan");
+        OpenScanner(1);
+        App.Do("found 1");
+        Assert.True(App.Until(() => Video("1").GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+
+        App.Do("click " + Ui + "TopBar/PlayOrPause");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, Video("1").GetCurrentState());
+        App.Do("click " + Ui + "TopBar/PlayOrPause");
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, Video("1").GetCurrentState());
+
+        App.Do("click " + Ui + "BottomBar/ChangeUI");
+        Assert.True(App.Active("Canvas/HerizontalUI/TopBar/Return"));
+        Assert.False(App.Active("Canvas/VerticalUI"));
+
+        int photos = Directory.GetFiles(Application.persistentDataPath, "*:*.png").Length;
+        App.Do("click Canvas/HerizontalUI/BottomBar/Photo");
+        Assert.Equal(photos + 1, Directory.GetFiles(Application.persistentDataPath, "*:*.png").Length);
+
+        const string menu = "Canvas/HerizontalUI/MenuPanel/";
+        App.Do("click Canvas/HerizontalUI/TopBar/Menu");
+        App.Do("click " + menu + "Buttons/Button_0");
+        var posters = GameObject.Find(menu + "TipsButton/CanScannerPosterPanel/HorizontalPanel/Panel").transform;
+        Assert.True(App.Until(() => posters.childCount == 3));
+
+        App.Do("click Canvas/HerizontalUI/TopBar/Menu");
+        App.Do("click " + menu + "Buttons/Button_1");
+        Assert.Equal("1", PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString()));
+        Assert.True(App.Active("GameManager/TipsCanvas/TipsPlanelView/TipShouCang"));
+
+        // Leaving tells the server; the company page the user comes back to asks it again.
+        App.Do("click Canvas/HerizontalUI/TopBar/Return");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MainScene" && App.Active("Canvas/EnterPriseRevealsItemInfoPanleView")));
+        PlayerPrefs.SetString(PlayerPrefsEnum.ShouCang.ToString(), "");
+        Assert.True(App.Until(() => PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString()) == "1"));
+    }
+
+    [Fact]
+    public void BackInMainSceneTheHomeMineAndAccountPagesWork()
+    {
+        App.Start();
+        OpenScanner(1);
+        App.Do("click " + Ui + "TopBar/Return");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MainScene" && App.Active("Canvas/EnterPriseRevealsItemInfoPanleView")));
+        Assert.Same(EnterPriseRevealsItemInfoPanleContext.Instance, ContextManager.currentView);
+
+        App.Do("click Canvas/EnterPriseRevealsItemInfoPanleView/back");
+        Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
+        Assert.True(App.Until(() => GameObject.Find("Canvas/MainPanleView/BackgroundScrollView/Content/HotItems/Book/Item1").GetComponent<UnityEngine.UI.Image>().sprite != null));
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        Assert.True(App.Active("Canvas/MinePanleView"));
+        App.Do("click Canvas/MinePanleView/MinePage/IconLogin");
+        Assert.Same(LoginPanelContext.Instance, ContextManager.currentView);
+        Assert.True(App.Active("Canvas/LoginPage/LoginButton"));
+    }
+}
