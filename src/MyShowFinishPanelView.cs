@@ -325,8 +325,9 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
             if (UpLoadFilesDic.ContainsKey("MyShowRecordUrl") && !UpLoadFilesDic.ContainsKey("MyShowPhotoUrl"))
             {
                 SSS = "上传成功";
-                UploadFile(UpLoadFilesDic["MyShowRecordUrl"], ContentType.Record,guid);
+                string recordPath = UpLoadFilesDic["MyShowRecordUrl"];
                 UpLoadFilesDic.Remove("MyShowRecordUrl");
+                UploadFile(recordPath, ContentType.Record,guid);
             }
 
               

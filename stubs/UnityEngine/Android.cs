@@ -1,4 +1,4 @@
-// Stand-in for Unity's Android bridge (AndroidJavaObject/AndroidJavaClass): records each call; no Java runs here.
+// Stand-in for Unity's Android bridge (AndroidJavaObject/AndroidJavaClass): records each call; no Java runs here (a recording writes an empty clip file).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,9 @@ namespace UnityEngine
         {
             args = args ?? new object[0];
             lock (Calls) Calls.Add(m_ClassName + "." + method + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")");
+            // The phone's recorder: StartRecord(name) writes the clip persistentDataPath/name.amr (empty here).
+            if (method == "StartRecord" && args.Length > 0)
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, args[0] + ".amr"), new byte[0]);
             var f = Answer;
             return f == null ? null : f(m_ClassName, method, args);
         }

@@ -313,6 +313,16 @@ namespace UnityEngine
 
         static void Set(object target, string key, string value, GameObject top, List<GameObject> tops, string where)
         {
+            // "a.b": field b of the [Serializable] class in field a, made as Unity's serializer makes it.
+            int dot = key.IndexOf('.');
+            if (dot > 0)
+            {
+                var outer = Member(target.GetType(), key.Substring(0, dot)) as FieldInfo;
+                if (outer == null || !outer.FieldType.IsSerializable) { Debug.LogError(where + ": " + target.GetType().Name + " has no serializable " + key.Substring(0, dot)); return; }
+                if (outer.GetValue(target) == null) outer.SetValue(target, Activator.CreateInstance(outer.FieldType));
+                Set(outer.GetValue(target), key.Substring(dot + 1), value, top, tops, where);
+                return;
+            }
             var m = Member(target.GetType(), key);
             var f = m as FieldInfo;
             var p = m as PropertyInfo;
