@@ -12,7 +12,7 @@ using Vuforia;
 /// loads the image target data set, then attaches model, voice recording and background music to
 /// each tracked target.
 /// </summary>
-public class MyShowLoad : View
+public class MyShowLoad : View, ITrackableEventHandler
 {
     public static MyShowLoad Instance;
     string XmlPath;
@@ -77,6 +77,7 @@ public class MyShowLoad : View
             foreach (var trackable in Trackbs)
             {
                 trackable.gameObject.name = trackable.TrackableName;
+                trackable.RegisterTrackableEventHandler(this);
                 // Every trackable reads the same ImageTarget1 node, so all targets get the same
                 // model and sounds.
                 var node = XmlManagerInstance.LoadResoucePathXmlByName(xdoc, "Root/ImageTarget1");
@@ -90,7 +91,7 @@ public class MyShowLoad : View
                         // "car.prefab" gives "car"; a name with no dot makes LastIndexOf return -1
                         // and Substring throw.
                         string reslutname = node["Modles"].FirstChild.InnerText.Substring(0, node["Modles"].FirstChild.InnerText.LastIndexOf("."));
-                        ResourceManagerInstance.LoadPrefab(node["Modles"].FirstChild.InnerText, reslutname, (objs) =>
+                        ResourceManagerInstance.LoadPrefab("resource/" + ContentId + "/" + node["Modles"].FirstChild.InnerText, reslutname, (objs) =>
                         {
                             // An empty result from the bundle leaves the target without a model
                             // and without a tracking handler.
@@ -148,11 +149,28 @@ public class MyShowLoad : View
             }
         });
     }
+    /// <summary>
+    /// 识别到时播放录音和背景音乐，丢失时停止（isLostPlay 时继续播放）
+    /// </summary>
+    public void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus, TrackableBehaviour.Status newStatus)
+    {
+        if (newStatus == TrackableBehaviour.Status.DETECTED || newStatus == TrackableBehaviour.Status.TRACKED ||
+            newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
+        {
+            RecordAudioSource.Play();
+            BGMAS.Play();
+        }
+        else if (!isLostPlay)
+        {
+            RecordAudioSource.Stop();
+            BGMAS.Stop();
+        }
+    }
     IEnumerator LoadMp3(string path)
     {
         var mp3Www = new WWW("file://" + path);
         yield return mp3Www;
-        // Clips are only assigned here, never started; playback is left to other code.
+        // Clips are only assigned here; OnTrackableStateChanged plays them.
         if (mp3Www.isDone)
         {
             RecordAudio = mp3Www.audioClip;

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
+using GotoSeeServer;
 using LitJson;
 using QuavaVan;
 using UnityEngine;
@@ -32,6 +35,48 @@ public class MyShowTests
             PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), phone);
             return data["Userid"].ToString();
         }
+    }
+
+    static Dictionary<string, string> Post(string url, NameValueCollection form)
+    {
+        using (var client = new WebClient())
+        {
+            var json = JsonMapper.ToObject(Encoding.UTF8.GetString(client.UploadValues(url, form)));
+            return new Dictionary<string, string> { { "code", json["code"].ToString() }, { "msg", json["msg"].ToString() } };
+        }
+    }
+
+    static Store ServerStore()
+    {
+        return (Store)typeof(ContentServer).GetField("store", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(App.Server);
+    }
+
+    // A content of the user in the server's store as its review left it; returns its invite code.
+    static string Content(string user, string name, string status)
+    {
+        string code;
+        lock (random)
+            code = random.Next(100000, 999999).ToString();
+        var store = ServerStore();
+        lock (store)
+            store.Exec("INSERT INTO contents (contentid, userid, contentname, sharecode, contentstatus, contenturl1, createtime) VALUES (@p0, @p1, @p2, @p3, @p4, '/resource/banner/1.png', @p5)",
+                Guid.NewGuid().ToString(), user, name, code, status, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        return code;
+    }
+
+    // A content made as the finish page makes it: the upload callbacks for the photo and the recording, then the effect and the text.
+    static string UploadedContent(string user)
+    {
+        string id = Guid.NewGuid().ToString(), uploads = Path.Combine(App.Data, "server", "uploads");
+        Directory.CreateDirectory(uploads);
+        File.Copy(Photo(), Path.Combine(uploads, id + ".png"), true);
+        File.WriteAllBytes(Path.Combine(uploads, id + ".amr"), new byte[0]);
+        Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contentname", "我的贺卡" } });
+        foreach (var part in new[] { new[] { "1", id + ".png" }, new[] { "3", id + ".amr" }, new[] { "4", "01" }, new[] { "2", "生日快乐" } })
+            Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contenttype", part[0] }, { "contenturl", part[1] } });
+        var store = ServerStore();
+        lock (store)
+            return store.Row("SELECT sharecode FROM contents WHERE contentid=@p0", id)["sharecode"];
     }
 
     // A fresh start whose update offer (the seed's newer version) is declined, so the next message box can show.
@@ -164,5 +209,135 @@ public class MyShowTests
         Assert.Equal("我的贺卡", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowContentTitle.ToString()));
         Assert.Equal("生日快乐", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowWenZi.ToString()));
         Assert.Equal("file://" + Application.persistentDataPath + "/MyShowRecord.amr", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowRecordUrl.ToString()));
+    }
+
+    static void TypeCode(string code)
+    {
+        App.Do("click Canvas/MyShowPanelView/ScanButton");
+        App.Do("type " + Tips + "TipsPlanelView/InputInviteCodeTip/InputField " + code);
+        App.Do("click " + Tips + "TipsPlanelView/InputInviteCodeTip/ConfirmButton");
+    }
+
+    [Fact]
+    public void MyCreationsListsTheUsersContents()
+    {
+        Start();
+        string user = LogIn();
+        string code = Content(user, "我的贺卡", "审核成功");
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        App.Do("click Canvas/MinePanleView/MinePage/LabelButtons/MyCreat");
+        const string row = "Canvas/MyCreatPanel/ScrollView/ButtonParent/ButtonPrefab(Clone)/";
+        Assert.True(App.Until(() => GameObject.Find(row + "Image").GetComponent<Image>().sprite != null));
+        Assert.Equal("我的贺卡", Shown(row + "Name"));
+        Assert.Equal("审核状态： 审核成功", Shown(row + "Status"));
+        Assert.Equal("邀请码： " + code, Shown(row + "Code"));
+        // An approved one opens the invite-code scan.
+        App.Do("click Canvas/MyCreatPanel/ScrollView/ButtonParent/ButtonPrefab(Clone)");
+        Assert.True(App.Active(Tips + "TipsPlanelView/InputInviteCodeTip"));
+    }
+
+    [Fact]
+    public void ContentsUnderReviewOrRejectedShowTheirBox()
+    {
+        Start();
+        string user = LogIn();
+        Content(user, "a", "待审核");
+        Content(user, "b", "审核中");
+        Content(user, "c", "审核失败");
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        App.Do("click Canvas/MinePanleView/MinePage/LabelButtons/MyCreat");
+        var parent = "Canvas/MyCreatPanel/ScrollView/ButtonParent";
+        Assert.True(App.Until(() => GameObject.Find(parent).transform.childCount == 3));
+        foreach (Transform row in GameObject.Find(parent).transform)
+        {
+            string status = row.Find("Status").GetComponent<Text>().text;
+            row.GetComponent<Button>().onClick.Invoke();
+            EngineHost.Run(0.2f);
+            Assert.Equal(status.EndsWith("审核失败") ? "该内容未通过审核，请修改后重新提交审核" : "该内容正在审核中，请稍后查看", Shown(Tips + "OK(Clone)/Image/Context"));
+            Assert.Equal("", row.Find("Code").GetComponent<Text>().text);
+            App.Do("click " + Tips + "OK(Clone)/Image/OK");
+        }
+    }
+
+    [Fact]
+    public void MyInvitesListsTheContentsOpenedByCode()
+    {
+        Start();
+        App.Do("click Canvas/BottomBarPanelView/MineButton");
+        App.Do("click Canvas/MinePanleView/MinePage/LabelButtons/MyInvite");
+        Assert.True(App.Active("Canvas/MyInvitePanel/MeiDengluPanel"));
+        App.Do("click Canvas/MyInvitePanel/ReturnButton");
+        string user = LogIn();
+        App.Do("click Canvas/MinePanleView/MinePage/LabelButtons/MyInvite");
+        Assert.True(App.Until(() => App.Active("Canvas/MyInvitePanel/MeiShuJuPanel")));
+        Assert.False(App.Active("Canvas/MyInvitePanel/MeiDengluPanel"));
+        App.Do("click Canvas/MyInvitePanel/ReturnButton");
+        string code = Content(Guid.NewGuid().ToString(), "别人的贺卡", "审核成功");
+        using (var client = new WebClient())
+            client.DownloadString(ServerAPI.MYSHOW_GET_CONTENT_BY_CODE + "?sharecode=" + code + "&userid=" + user);
+        App.Do("click Canvas/MinePanleView/MinePage/LabelButtons/MyInvite");
+        const string row = "Canvas/MyInvitePanel/ScrollView/ButtonParent/ButtonPrefab(Clone)";
+        Assert.True(App.Until(() => GameObject.Find(row) != null));
+        Assert.Equal("别人的贺卡", Shown(row + "/Name"));
+        Assert.False(App.Active("Canvas/MyInvitePanel/MeiShuJuPanel"));
+        App.Do("click " + row);
+        Assert.True(App.Active(Tips + "TipsPlanelView/InputInviteCodeTip"));
+    }
+
+    [Fact]
+    public void AnInviteCodeDownloadsTheContentAndItsTargetPlaysIt()
+    {
+        Start();
+        string code = UploadedContent(Guid.NewGuid().ToString());
+        LogIn();
+        App.Do("click Canvas/BottomBarPanelView/MyShowButton");
+        TypeCode(code);
+        Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
+        Assert.True(App.Until(() => GameObject.Find("MyShowLoad/1/ModelParent(Clone)/01(Clone)") != null));
+        var load = MyShowLoad.Instance;
+        Assert.Equal("我的贺卡", load.VerContentNameText.text);
+        App.Do("found 1");
+        Assert.True(load.RecordAudioSource.isPlaying);
+        Assert.True(load.BGMAS.isPlaying);
+        App.Do("lost 1");
+        Assert.False(load.RecordAudioSource.isPlaying);
+        Assert.False(load.BGMAS.isPlaying);
+        App.Do("click MyShowLoad/Canvas/MenuButton");
+        App.Do("click MyShowLoad/Canvas/ButtonPanel/PhotoButton");
+        Assert.True(App.Until(() => Directory.GetFiles(Application.persistentDataPath, "*.png").Any(f => File.GetLastWriteTime(f) > DateTime.Now.AddSeconds(-5))));
+        App.Do("click MyShowLoad/Canvas/BackButton");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MainScene"));
+    }
+
+    [Fact]
+    public void TheDownloadFetchesTheDatasetTheConfigAndEachPartOfTheContent()
+    {
+        Start();
+        string code = UploadedContent(Guid.NewGuid().ToString());
+        LogIn();
+        App.Do("click Canvas/BottomBarPanelView/MyShowButton");
+        TypeCode(code);
+        Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
+        string id = PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()), data = Application.persistentDataPath + "/";
+        var files = new[]
+        {
+            "QCAR/" + id + ".xml", "QCAR/" + id + ".dat", "resource/" + id + "/TargetConfig.xml", "resource/" + id + "/01.unity3d",
+            "resource/" + id + "/" + id + ".mp3", "resource/" + id + "/image/filmimg.jpg", "resource/" + id + "/image/" + id + ".png",
+            "resource/expression/01/01.unity3d", "resource/expression/01/01.mp3", "StreamingAssets.unity3d"
+        };
+        Assert.All(files, f => Assert.True(File.Exists(data + f), f));
+        Assert.Equal(id + ".png", PlayerPrefs.GetString(PlayerPrefsEnum.ImageName.ToString()));
+    }
+
+    [Fact]
+    public void AWrongInviteCodeLeavesTheCheckingTip()
+    {
+        Start();
+        LogIn();
+        App.Do("click Canvas/BottomBarPanelView/MyShowButton");
+        TypeCode("000000x");
+        EngineHost.Run(1);
+        Assert.Equal("MainScene", Application.loadedLevelName);
+        Assert.Equal("正在验证邀请码", Shown(Tips + "TipsPlanelView/Loading/Text"));
     }
 }
