@@ -199,8 +199,9 @@ public class TipsPlanelView : ViewBase
         {
             GameObject CodeInputer = tipGameObject.transform.FindChild("InputField").gameObject;
             CodeInputer.GetComponent<InputField>().Select();
-            // These listeners are added without clearing, so each call adds one more and a click
-            // runs the callback once per earlier call.
+            // The buttons are reused for every showing, so the earlier callbacks are cleared first.
+            tipGameObject.transform.FindChild("CancelButton").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
+            tipGameObject.transform.FindChild("ConfirmButton").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
             tipGameObject.transform.FindChild("CancelButton").gameObject.GetComponent<Button>().onClick.AddListener(() =>
             {
                 CodeCallBack(

@@ -335,6 +335,9 @@ public class MyShowTests
         Start();
         LogIn();
         App.Do("click Canvas/BottomBarPanelView/MyShowButton");
+        // The tip shown before and cancelled leaves no second confirm behind.
+        App.Do("click Canvas/MyShowPanelView/ScanButton");
+        App.Do("click " + Tips + "TipsPlanelView/InputInviteCodeTip/CancelButton");
         TypeCode("000000x");
         EngineHost.Run(1);
         Assert.Equal("MainScene", Application.loadedLevelName);
