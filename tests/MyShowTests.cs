@@ -310,7 +310,7 @@ public class MyShowTests
     }
 
     [Fact]
-    public void TheDownloadFetchesTheDatasetTheConfigAndEachPartOfTheContent()
+    public void TheDownloadFetchesEachPartAndASecondScanKeepsWhatIsThere()
     {
         Start();
         string code = UploadedContent(Guid.NewGuid().ToString());
@@ -327,6 +327,16 @@ public class MyShowTests
         };
         Assert.All(files, f => Assert.True(File.Exists(data + f), f));
         Assert.Equal(id + ".png", PlayerPrefs.GetString(PlayerPrefsEnum.ImageName.ToString()));
+        // Again from MainScene (the hub is back on top): the dataset and the voice are not fetched again.
+        var kept = new[] { "QCAR/" + id + ".dat", "resource/" + id + "/" + id + ".mp3" };
+        foreach (var f in kept)
+            File.SetLastWriteTimeUtc(data + f, new DateTime(2020, 1, 1));
+        App.Do("click MyShowLoad/Canvas/BackButton");
+        Assert.True(App.Until(() => App.Active("Canvas/MyShowPanelView")));
+        TypeCode(code);
+        Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
+        Assert.True(App.Until(() => GameObject.Find("MyShowLoad/1/ModelParent(Clone)/01(Clone)") != null));
+        Assert.All(kept, f => Assert.Equal(new DateTime(2020, 1, 1), File.GetLastWriteTimeUtc(data + f)));
     }
 
     [Fact]
