@@ -8,6 +8,16 @@ using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestFramework("AppFramework", "GotoSee.Tests")]
+
+// Sets GOTOSEE_SERVER before any test runs: Mono reads ServerAPI's fields when it compiles a method that names them.
+public class AppFramework : Xunit.Sdk.XunitTestFramework
+{
+    public AppFramework(Xunit.Abstractions.IMessageSink sink) : base(sink)
+    {
+        App.Data.ToString();
+    }
+}
 
 // One server and one data folder for the whole run: ServerAPI.Url and AppConst.AppConstr are read once a process.
 static class App
