@@ -76,6 +76,13 @@ public class PanelManagerInstance : Manager {
         SingleDialoge.SetActive(false);
 	}
 	
+    // Back in MainScene the kept manager takes the new scene's dialog; the scan scenes have none.
+    void OnLevelWasLoaded () {
+        if (GameObject.Find("Canvas/SingleDialogePanel") != null) {
+            Awake();
+        }
+    }
+
 	public void PlayerForward () {
 		
 	}

@@ -146,6 +146,11 @@ public class ScanTests
         // One GameManager with its managers; the copy that came with the scene is gone.
         Assert.Single(Object.FindObjectsOfType<Main>());
         Assert.True(TipsPlanelView.Instance != null && TipsPlanelView.Instance.gameObject.activeInHierarchy);
+        // The kept dialog manager hid the new scene's single dialog and shows through it.
+        Assert.False(App.Active("Canvas/SingleDialogePanel"));
+        Main.GetManager<PanelManagerInstance>().ShowSingleDialoge("x");
+        Assert.True(App.Active("Canvas/SingleDialogePanel"));
+        Main.GetManager<PanelManagerInstance>().HideSingleDialoge();
         App.Do("click Canvas/BookItemInfoPanleView/back");
         Assert.True(App.Active("Canvas/MainPanleView"));
         // The home page's loading view must not take the book scene up again.
