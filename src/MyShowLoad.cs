@@ -91,7 +91,7 @@ public class MyShowLoad : View, ITrackableEventHandler
                         // "car.prefab" gives "car"; a name with no dot makes LastIndexOf return -1
                         // and Substring throw.
                         string reslutname = node["Modles"].FirstChild.InnerText.Substring(0, node["Modles"].FirstChild.InnerText.LastIndexOf("."));
-                        ResourceManagerInstance.LoadPrefab("resource/" + ContentId + "/" + node["Modles"].FirstChild.InnerText, reslutname, (objs) =>
+                        ResourceManagerInstance.LoadPrefab(node["Modles"].FirstChild.InnerText, reslutname, (objs) =>
                         {
                             // An empty result from the bundle leaves the target without a model
                             // and without a tracking handler.
