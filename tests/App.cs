@@ -71,6 +71,12 @@ static class App
         return cond();
     }
 
+    // The server's store, opened beside the running server.
+    public static Store ServerStore()
+    {
+        return new Store(Path.Combine(Data, "server", "server.db"), null);
+    }
+
     public static bool Active(string path)
     {
         var go = GameObject.Find(path);

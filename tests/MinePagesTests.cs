@@ -156,11 +156,6 @@ public class MinePagesTests
         Assert.True(Directory.Exists(Path.Combine(resource, "other")));
     }
 
-    static GotoSeeServer.Store ServerStore()
-    {
-        return new GotoSeeServer.Store(Path.Combine(App.Data, "server", "server.db"), null);
-    }
-
     static string TextOf(string path)
     {
         return GameObject.Find(path).GetComponent<Text>().text;
@@ -202,7 +197,7 @@ public class MinePagesTests
         }
         finally
         {
-            using (var store = ServerStore())
+            using (var store = App.ServerStore())
                 store.Exec("UPDATE messages SET isread='0'");
         }
     }
@@ -222,7 +217,7 @@ public class MinePagesTests
         App.Do("click " + Box + "/Image/No");
         Assert.True(App.Until(() => !App.Active(Box)));
 
-        using (var store = ServerStore())
+        using (var store = App.ServerStore())
             store.Exec("UPDATE appupdate SET appversion='1.0.8'");
         try
         {
@@ -232,7 +227,7 @@ public class MinePagesTests
         }
         finally
         {
-            using (var store = ServerStore())
+            using (var store = App.ServerStore())
                 store.Exec("UPDATE appupdate SET appversion='1.0.9'");
         }
         var update = GameObject.Find("Canvas/SetViewPanel/updatebutton").GetComponent<Image>();
@@ -308,11 +303,11 @@ public class MinePagesTests
         App.Do("type " + Page + "PhoneInput 13800000007");
         App.Do("type " + Page + "ContentInput 扫描很快");
         EngineHost.Run(1);
-        using (var store = ServerStore())
+        using (var store = App.ServerStore())
             Assert.Empty(store.Query("SELECT * FROM suggestions WHERE userid=@p0", user));
         App.Do("click " + Page + "SendButton");
         Assert.True(App.Until(() => App.Active(Tip) && TextOf(Tip) == "感谢您的反馈"));
-        using (var store = ServerStore())
+        using (var store = App.ServerStore())
         {
             var row = Assert.Single(store.Query("SELECT phone, content FROM suggestions WHERE userid=@p0", user));
             Assert.Equal("13800000007", row["phone"]);

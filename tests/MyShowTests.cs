@@ -4,9 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
-using GotoSeeServer;
 using LitJson;
 using QuavaVan;
 using UnityEngine;
@@ -46,19 +44,13 @@ public class MyShowTests
         }
     }
 
-    static Store ServerStore()
-    {
-        return (Store)typeof(ContentServer).GetField("store", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(App.Server);
-    }
-
     // A content of the user in the server's store as its review left it; returns its invite code.
     static string Content(string user, string name, string status)
     {
         string code;
         lock (random)
             code = random.Next(100000, 999999).ToString();
-        var store = ServerStore();
-        lock (store)
+        using (var store = App.ServerStore())
             store.Exec("INSERT INTO contents (contentid, userid, contentname, sharecode, contentstatus, contenturl1, createtime) VALUES (@p0, @p1, @p2, @p3, @p4, '/resource/banner/1.png', @p5)",
                 Guid.NewGuid().ToString(), user, name, code, status, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
         return code;
@@ -74,8 +66,7 @@ public class MyShowTests
         Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contentname", "我的贺卡" } });
         foreach (var part in new[] { new[] { "1", id + ".png" }, new[] { "3", id + ".amr" }, new[] { "4", "01" }, new[] { "2", "生日快乐" } })
             Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contenttype", part[0] }, { "contenturl", part[1] } });
-        var store = ServerStore();
-        lock (store)
+        using (var store = App.ServerStore())
             return store.Row("SELECT sharecode FROM contents WHERE contentid=@p0", id)["sharecode"];
     }
 
