@@ -415,7 +415,7 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
     IEnumerator WaitResourceUrl(Action CallBack)
     {
         float endTime = Time.time + 5;
-        while (Time.time < endTime && !ResourceMD5.Keys.All(name => DownLoadUrList.Exists(url => Path.GetFileName(url) == name)))
+        while (Time.time < endTime && !ResourceMD5.Keys.All(name => DownLoadUrList.Exists(url => Path.GetFileName(url) == Path.GetFileName(name))))
         {
             yield return null;
         }

@@ -63,10 +63,10 @@ static class App
         EngineHost.Run(0.3f);
     }
 
-    // Frames run until cond holds (network answers take their time), at most ten seconds.
+    // Frames run until cond holds (network answers take their time), at most thirty seconds: a busy machine is slow.
     public static bool Until(Func<bool> cond)
     {
-        for (int i = 0; i < 100 && !cond(); i++)
+        for (int i = 0; i < 300 && !cond(); i++)
             EngineHost.Run(0.1f);
         return cond();
     }

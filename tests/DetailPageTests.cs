@@ -15,9 +15,9 @@ public class DetailPageTests
     }
 
     static readonly Page Movie = new Page { Module = "Movie", List = "MovieModulePanleView", Row = "movie_1", View = "MovieItemInfoPanleView", Title = "Panel/name", Unfold = "Panel/jianjie/OpenBtn", Star = "Panel/shoucang", Name = "星际旅行", Folder = "movie_1" };
-    static readonly Page Book = new Page { Module = "Book", List = "BookModulePanleView", Row = "1", View = "BookItemInfoPanleView", Title = "Panel/bookName", Unfold = "Panel/jianjie/ButtonOpen", Star = "Panel/ButtonCollent", Name = "恐龙百科", Folder = "book_1" };
-    static readonly Page Company = new Page { Module = "EnterPrise", List = "EnterPriseRevealsPanleView", Row = "1", View = "EnterPriseRevealsItemInfoPanleView", Title = "Panel/name", Unfold = "Panel/jianjie/OpenBtn", Star = "Panel/shoucang", Name = "未来汽车", Folder = "company_1" };
-    static readonly Page Activity = new Page { Module = "Activity", List = "ActivityModulePanleView", Row = "1", View = "ActivityItemInfoPanleView", Title = "Panel/name", Unfold = "Panel/jianjie/OpenBtn", Star = "Panel/shoucang", Name = "公园寻宝", Folder = "activity_1", Picture = "1.png" };
+    static readonly Page Book = new Page { Module = "Book", List = "BookModulePanleView", Row = "3", View = "BookItemInfoPanleView", Title = "Panel/bookName", Unfold = "Panel/jianjie/ButtonOpen", Star = "Panel/ButtonCollent", Name = "恐龙百科", Folder = "book_1" };
+    static readonly Page Company = new Page { Module = "EnterPrise", List = "EnterPriseRevealsPanleView", Row = "5", View = "EnterPriseRevealsItemInfoPanleView", Title = "Panel/name", Unfold = "Panel/jianjie/OpenBtn", Star = "Panel/shoucang", Name = "未来汽车", Folder = "company_1" };
+    static readonly Page Activity = new Page { Module = "Activity", List = "ActivityModulePanleView", Row = "7", View = "ActivityItemInfoPanleView", Title = "Panel/name", Unfold = "Panel/jianjie/OpenBtn", Star = "Panel/shoucang", Name = "公园寻宝", Folder = "activity_1", Picture = "1.png" };
 
     static Transform Gallery(Page p)
     {

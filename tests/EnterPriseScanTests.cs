@@ -100,6 +100,39 @@ public class EnterPriseScanTests
         Assert.True(App.Until(() => PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString()) == "1"));
     }
 
+    // Full screen shows the found target's video through its own camera in the horizontal layout; the
+    // button again, or ChangeUI, goes back to the AR camera.
+    [Fact]
+    public void FullScreenShowsTheFoundVideoThroughItsCameraUntilLeft()
+    {
+        App.Start();
+        OpenScanner(1);
+        App.Do("found 1");
+        Assert.True(App.Until(() => Video("1").GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+        var ar = GameObject.Find("ARCamera").GetComponent<Camera>();
+        var video = Video("1").transform.FindChild("VideoCamera").GetComponent<Camera>();
+        var horizontal = GameObject.Find("Canvas").transform.FindChild("HerizontalUI");
+        var icon = horizontal.FindChild("TopBar/FullScreen").GetComponent<UnityEngine.UI.Image>();
+        var bars = horizontal.GetComponent<CanvasGroup>();
+
+        App.Do("click " + Ui + "TopBar/FullScreen");
+        Assert.True(video.enabled && !ar.enabled);
+        Assert.False(App.Active("Canvas/VerticalUI"));
+        Assert.Equal("exit", icon.sprite.texture.name);
+        Assert.True(App.Until(() => bars.alpha == 0));
+
+        App.Do("click Canvas/HerizontalUI/TopBar/FullScreen");
+        Assert.True(ar.enabled && !video.enabled);
+        Assert.Equal("fullscreen", icon.sprite.texture.name);
+        Assert.Equal(1, bars.alpha);
+        Assert.False(App.Active("Canvas/Fullobj"));
+
+        App.Do("click Canvas/HerizontalUI/TopBar/FullScreen");
+        App.Do("click Canvas/HerizontalUI/BottomBar/ChangeUI");
+        Assert.True(ar.enabled && !video.enabled);
+        Assert.True(App.Active("Canvas/VerticalUI"));
+    }
+
     [Fact]
     public void BackInMainSceneTheHomeMineAndAccountPagesWork()
     {

@@ -99,26 +99,35 @@ public class MinePagesTests
         Assert.True(App.Until(() => App.Active("Canvas/MessageAboutPanleView/noLoad")));
     }
 
+    // The seed's movie and book under the ids their scans record: a delete carries only the id, so it must
+    // leave the other kind's item.
     [Fact]
     public void HistoryListsScannedItemsOpensThemAndDeletesTheCheckedOnes()
     {
         string user = LogIn();
-        Post("history", new NameValueCollection { { "historytype", "1" }, { "userid", user }, { "historyid", "1" }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "星际旅行" } });
-        Post("history", new NameValueCollection { { "historytype", "3" }, { "userid", user }, { "historyid", "2" }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "太空探索" } });
+        string movie, book;
+        using (var store = App.ServerStore())
+        {
+            movie = store.Row("SELECT id FROM movies WHERE moviename=@p0", "星际旅行")["id"];
+            book = store.Row("SELECT id FROM books WHERE bookname=@p0", "恐龙百科")["id"];
+        }
+        Post("history", new NameValueCollection { { "historytype", "1" }, { "userid", user }, { "historyid", movie }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "星际旅行" } });
+        Post("history", new NameValueCollection { { "historytype", "3" }, { "userid", user }, { "historyid", book }, { "historyimg", "/resource/user/icon.png" }, { "historyname", "恐龙百科" } });
         OpenMine("History");
         string group = History + "CollentionScrollRect/Content/ButtonGroup";
         Assert.True(App.Until(() => Rows(group).Length == 2));
 
-        App.Do("click " + group + "/2");
+        App.Do("click " + group + "/" + book);
         Assert.Same(BookItemInfoPanleContext.Instance, ContextManager.currentView);
         ContextManager.Instance.Pop();
         Assert.True(App.Until(() => Rows(group).Length == 2));
 
         App.Do("click " + History + "TopHis/ButtonDelet");
-        App.Do("click " + group + "/1/Toggle");
+        App.Do("click " + group + "/" + book + "/Toggle");
         App.Do("click " + History + "Botton/ButtonDelete");
-        Assert.Equal(new[] { "2" }, Rows(group));
-        Assert.True(App.Until(() => !HistoryOf(user).Contains("星际旅行")));
+        Assert.Equal(new[] { movie }, Rows(group));
+        Assert.True(App.Until(() => !HistoryOf(user).Contains("\"historyid\":\"" + book + "\"")));
+        Assert.Contains("\"historyid\":\"" + movie + "\"", HistoryOf(user));
     }
 
     [Fact]

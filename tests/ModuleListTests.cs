@@ -31,9 +31,9 @@ public class ModuleListTests
         var cases = new[]
         {
             new { Button = "Movie", Page = "MovieModulePanleView", Row = "movie_2", Name = "海底世界", Detail = "MovieItemInfoPanleView", Title = "Panel/name", Context = (BaseContext)MovieItemInfoPanleContext.Instance },
-            new { Button = "Book", Page = "BookModulePanleView", Row = "2", Name = "星际探索", Detail = "BookItemInfoPanleView", Title = "Panel/bookName", Context = (BaseContext)BookItemInfoPanleContext.Instance },
-            new { Button = "EnterPrise", Page = "EnterPriseRevealsPanleView", Row = "2", Name = "绿色家居", Detail = "EnterPriseRevealsItemInfoPanleView", Title = "Panel/name", Context = (BaseContext)EnterPriseRevealsItemInfoPanleContext.Instance },
-            new { Button = "Activity", Page = "ActivityModulePanleView", Row = "2", Name = "科技馆答题", Detail = "ActivityItemInfoPanleView", Title = "Panel/name", Context = (BaseContext)ActivityItemInfoPanleContext.Instance },
+            new { Button = "Book", Page = "BookModulePanleView", Row = "4", Name = "星际探索", Detail = "BookItemInfoPanleView", Title = "Panel/bookName", Context = (BaseContext)BookItemInfoPanleContext.Instance },
+            new { Button = "EnterPrise", Page = "EnterPriseRevealsPanleView", Row = "6", Name = "绿色家居", Detail = "EnterPriseRevealsItemInfoPanleView", Title = "Panel/name", Context = (BaseContext)EnterPriseRevealsItemInfoPanleContext.Instance },
+            new { Button = "Activity", Page = "ActivityModulePanleView", Row = "8", Name = "科技馆答题", Detail = "ActivityItemInfoPanleView", Title = "Panel/name", Context = (BaseContext)ActivityItemInfoPanleContext.Instance },
         };
         foreach (var c in cases)
         {

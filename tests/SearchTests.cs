@@ -35,12 +35,12 @@ public class SearchTests
     public void AWordListsItsItemsWhichOpenTheirPagesAndBackClearsThePage()
     {
         Search("星际");
-        // 星际旅行 is movie 1, 星际探索 book 2: a row is named by its id.
-        Assert.True(App.Until(() => Drawn("1") && Drawn("2")));
+        // 星际旅行 is movie 1, 星际探索 book 4: a row is named by its id.
+        Assert.True(App.Until(() => Drawn("1") && Drawn("4")));
         Assert.Equal(2, Rows());
         Assert.Equal("星际旅行", Row("1").transform.FindChild("Image/Text").GetComponent<Text>().text);
 
-        App.Do("click " + Page + "searchInfo/2/Button");
+        App.Do("click " + Page + "searchInfo/4/Button");
         Assert.Same(BookItemInfoPanleContext.Instance, ContextManager.currentView);
         Assert.True(App.Until(() => GameObject.Find("Canvas/BookItemInfoPanleView/Panel/bookName").GetComponent<Text>().text == "星际探索"));
         App.Do("click Canvas/BookItemInfoPanleView/back");
@@ -64,8 +64,8 @@ public class SearchTests
         App.Do("click Canvas/MovieItemInfoPanleView/back");
 
         App.Do("type " + Page + "SearchText 未来汽车");
-        Assert.True(App.Until(() => Row("1") != null));
-        App.Do("click " + Page + "searchInfo/1/Button");
+        Assert.True(App.Until(() => Row("5") != null));
+        App.Do("click " + Page + "searchInfo/5/Button");
         Assert.Same(EnterPriseRevealsItemInfoPanleContext.Instance, ContextManager.currentView);
     }
 

@@ -101,6 +101,9 @@ namespace Vuforia
             // The change command is looked up by the trackable name, so media player selection
             // depends on the names set when the data set was loaded.
             UnitySingleton<EnterPriseChangeComand>.GetInstance().ChangeVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl(mTrackableBehaviour.TrackableName));
+            //全屏播放：识别到的视频播放器和显示它的摄像机交给全屏组件
+            BookFullScreen.MediaPlayerMgr = BookPlayVideo.mediaPlayer;
+            BookFullScreen.VideoCamera = BookPlayVideo.mediaPlayer.transform.FindChild("VideoCamera").GetComponent<Camera>();
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
         }
 

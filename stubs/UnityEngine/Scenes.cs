@@ -10,11 +10,17 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
+    public enum LoadSceneMode { Single, Additive }
+
     public static class SceneManager
     {
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
         public static Scene GetActiveScene() { return new Scene { name = SceneLoader.current }; }
         public static void LoadScene(string sceneName) { SceneLoader.Request(sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return SceneLoader.RequestAsync(sceneName); }
+
+        internal static void Loaded() { if (sceneLoaded != null) sceneLoaded(GetActiveScene(), LoadSceneMode.Single); }
     }
 }
 
@@ -67,6 +73,7 @@ namespace UnityEngine
             current = name;
             foreach (var t in tops) Engine.MakeLive(t);
             foreach (var t in tops) if (t.Running) Engine.Activate(t);
+            SceneManagement.SceneManager.Loaded();
             // Unity sends OnLevelWasLoaded after a load, not for the first scene.
             if (first) return true;
             foreach (var mb in Engine.behaviours.ToArray())

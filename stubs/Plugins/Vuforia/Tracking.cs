@@ -149,6 +149,12 @@ namespace Vuforia
         public static readonly CameraDevice Instance = new CameraDevice();
         internal bool started = true; // the AR camera starts it with the scene
 
+        static CameraDevice()
+        {
+            // A camera stopped in one scene (full screen, a form) runs again in the next: its AR camera starts it.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Instance.started = true;
+        }
+
         public bool Start()
         {
             started = true;
