@@ -113,7 +113,13 @@ public class ScanTests
         var video = GameObject.Find("Canvas/2/VideoPlan(Clone)/VideoCamera/VideoPlan_2").GetComponent<MediaPlayerCtrl>();
         var playOrPause = GameObject.Find("Canvas/VerticalUI/TopBar/PlayOrPause").GetComponent<Image>();
         var book = GameObject.Find("Canvas").GetComponent<BookPlayVideo>();
-        App.Do("found 2");
+        // The found handler runs to its end (the log is standard error).
+        TextWriter error = System.Console.Error;
+        var log = new StringWriter();
+        System.Console.SetError(log);
+        try { App.Do("found 2"); }
+        finally { System.Console.SetError(error); }
+        Assert.DoesNotContain("[Exception]", log.ToString());
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
         Assert.EndsWith("/resource/book_1/media/book_1.mp4", video.m_strFileName);
         Assert.Same(book.PauseSprite, playOrPause.sprite);

@@ -103,7 +103,7 @@ namespace Vuforia
             UnitySingleton<EnterPriseChangeComand>.GetInstance().ChangeVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl(mTrackableBehaviour.TrackableName));
             //全屏播放：识别到的视频播放器和显示它的摄像机交给全屏组件
             BookFullScreen.MediaPlayerMgr = BookPlayVideo.mediaPlayer;
-            BookFullScreen.VideoCamera = BookPlayVideo.mediaPlayer.transform.FindChild("VideoCamera").GetComponent<Camera>();
+            BookFullScreen.VideoCamera = BookPlayVideo.mediaPlayer.GetComponentInChildren<Camera>(true);
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
         }
 
