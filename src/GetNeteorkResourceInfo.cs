@@ -52,6 +52,11 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
     /// <param name="CallbackAction">數據回掉</param>
     public void GetResourceInfo(string resourceid, ResourceType resourcetype, Action<object> CallbackAction = null)
     {
+        // Without a callback the reply is still handled, and nothing is called back.
+        if (CallbackAction == null)
+        {
+            CallbackAction = delegate { };
+        }
 
 
         // Only the listed types reach a request; any other value is logged and CallbackAction is
@@ -65,8 +70,6 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
             case ResourceType.VIDEO:
             case ResourceType.ALPHA_VIDEO:
 
-                // CallbackAction has no null check here, so a caller passing the default null gets
-                // an exception when the response arrives.
                 SendGetResource(resourceid, (int)resourcetype, resData =>
                 {
                     CallbackAction(resData);
@@ -85,6 +88,7 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
                     // array; each element must carry id, resourceid, resourceurl and resourcename
                     // or the indexer throws.
                     JsonData jsonObject = JsonMapper.ToObject(JsonMapper.ToJson(resData1));
+                    AlphaImageInfoList = new List<Dictionary<string, string>>();
                     for (int i = 0; i < jsonObject.Count; i++)
                     {
 
@@ -108,8 +112,8 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
                         TempData["Url"] = resourceurl;
                         TempData["Name"] = resourcename;
 
-                        // AlphaImageInfoList is a field and is never cleared, so each call appends
-                        // to earlier results and the callback gets the whole accumulated list.
+                        // AlphaImageInfoList starts anew with each reply, so the callback gets only
+                        // this request's images.
                         AlphaImageInfoList.Add(TempData);
 
                     }

@@ -197,6 +197,11 @@ public class NetworkManager : Manager
             ResourceModleId = table.ResourceModleId,
             ResourceTypeId = table.ResourceTypeId
         });
+        if (tables.Count >= 1)
+        {
+            return;
+        }
+
         SqlManagerInstance.Insert(table);
     }
 

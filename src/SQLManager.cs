@@ -56,10 +56,13 @@ public class SqlManager : Manager
             // The table script is loaded from a Resources asset named "Sql". If it is missing,
             // Load returns null and ToString throws, which the catch below reports.
             string Sql = Resources.Load("Sql").ToString();
-            // A failing script is reported inside ExecuteNonQuery and returns -1 without throwing,
-            // so the success message below still goes out. The file then stays on disk and Initial
-            // will not try to create it again.
-            ExecuteNonQuery(path, Sql);
+            // A failing script is reported inside ExecuteNonQuery and returns -1 without throwing.
+            // The file is then deleted, so the next start creates the database again.
+            if (ExecuteNonQuery(path, Sql) == -1)
+            {
+                File.Delete(file.Name);
+                return;
+            }
             SqlConstroller.Instance.Execute(new Message("DataBaseSuccess", "创建数据库成功！"));
         }
         catch (Exception ex)
@@ -116,8 +119,8 @@ public class SqlManager : Manager
     {
         try
         {
-            // The connection is left open because the reader still needs it. It is never closed
-            // here, so it lives until the reader and connection are finalized.
+            // The connection is left open because the reader still needs it. Closing the reader
+            // closes it too, so every caller closes the reader once it has read the rows.
             SqliteConnection conn = new SqliteConnection(constr);
             SqliteCommand cmd = new SqliteCommand(cmdText, conn);
 
@@ -126,7 +129,7 @@ public class SqlManager : Manager
                 cmd.Parameters.AddRange(parameters);
             }
             conn.Open();
-            SqliteDataReader reader = cmd.ExecuteReader();
+            SqliteDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             cmd.Parameters.Clear();
             return reader;
         }
@@ -391,6 +394,7 @@ public class SqlManager : Manager
                 UIT.IsDelete = TempSDR["IsDelete"].ToString();
                 users.Add(UIT);
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -654,6 +658,7 @@ public class SqlManager : Manager
                 users.ResourceName = TempSDR["ResourceName"].ToString();
                 users.UpdateTime = TempSDR["UpdateTime"].ToString();
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -732,9 +737,9 @@ public class SqlManager : Manager
         {
             while (TempSDR.Read())
             {
-                // The reader writes into the caller's object and adds that same instance every
-                // time. With several rows the list holds one object repeated, showing the values
-                // of the last row, and the caller's argument is changed as well.
+                // Each row is read into a new object, so every list entry holds its own row and the
+                // caller's argument is left as it was.
+                userInfo = new UserInfoTable();
                 userInfo.Id = TempSDR["Id"].ToString();
                 userInfo.IsDelete = TempSDR["IsDelete"].ToString();
                 userInfo.Name = TempSDR["Name"].ToString();
@@ -744,6 +749,7 @@ public class SqlManager : Manager
                 userInfo.WeChat = TempSDR["WeChat"].ToString();
                 users.Add(userInfo);
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -754,9 +760,8 @@ public class SqlManager : Manager
         stringBuilder2.Append("select * from ResourceClassifyTable ");
         List<SqliteParameter> para2 = new List<SqliteParameter>();
         List<ResourceClassifyTable> users = new List<ResourceClassifyTable>();
-        // Id alone does not open the where clause. When only Id is set it is ignored and every row
-        // is returned; it filters only together with one of the checked fields.
-        if (!string.IsNullOrEmpty(userInfo.ResourceClassifyId) || !string.IsNullOrEmpty(userInfo.ResourceClassName)
+        // Any field that is set, Id included, opens the where clause.
+        if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceClassifyId) || !string.IsNullOrEmpty(userInfo.ResourceClassName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
             stringBuilder2.Append(" where ");
@@ -797,12 +802,14 @@ public class SqlManager : Manager
         {
             while (TempSDR.Read())
             {
+                userInfo = new ResourceClassifyTable();
                 userInfo.Id = TempSDR["Id"].ToString();
                 userInfo.ResourceClassifyId = TempSDR["ResourceClassifyId"].ToString();
                 userInfo.ResourceClassName = TempSDR["ResourceClassName"].ToString();
                 userInfo.IsDelete = TempSDR["IsDelete"].ToString();
                 users.Add(userInfo);
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -813,9 +820,8 @@ public class SqlManager : Manager
         stringBuilder2.Append("select * from ResourceTable ");
         List<SqliteParameter> para2 = new List<SqliteParameter>();
         List<ResourceTable> users = new List<ResourceTable>();
-        // Id is left out of this check, so when it is the only field set the whole table is
-        // returned.
-        if (!string.IsNullOrEmpty(userInfo.ResourceId) || !string.IsNullOrEmpty(userInfo.ResourceTypeId)
+        // Any field that is set, Id included, opens the where clause.
+        if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceId) || !string.IsNullOrEmpty(userInfo.ResourceTypeId)
             || !string.IsNullOrEmpty(userInfo.ResourceNetworkUrl) || !string.IsNullOrEmpty(userInfo.ResourceLocationUrl) || !string.IsNullOrEmpty(userInfo.ResourceClassifyId) || !string.IsNullOrEmpty(userInfo.ResourceModleId) || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
             stringBuilder2.Append(" where ");
@@ -879,8 +885,7 @@ public class SqlManager : Manager
         {
             while (TempSDR.Read())
             {
-                // A new object is made for each row here, so unlike the other GetTableInfos
-                // overloads every list entry holds its own row.
+                // A new object is made for each row, so every list entry holds its own row.
                 ResourceTable UIT = new ResourceTable();
                 UIT.Id = TempSDR["Id"].ToString();
                 UIT.IsDelete = TempSDR["IsDelete"].ToString();
@@ -892,6 +897,7 @@ public class SqlManager : Manager
                 UIT.ResourceModleId = TempSDR["ResourceModleId"].ToString();
                 users.Add(UIT);
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -902,9 +908,8 @@ public class SqlManager : Manager
         stringBuilder2.Append("select * from ResourceTypeTable ");
         List<SqliteParameter> para2 = new List<SqliteParameter>();
         List<ResourceTypeTable> users = new List<ResourceTypeTable>();
-        // Only ResourceTypeId, ResourceTypeName or IsDelete open the where clause, so an Id set
-        // alone is ignored.
-        if (!string.IsNullOrEmpty(userInfo.ResourceTypeId) || !string.IsNullOrEmpty(userInfo.ResourceTypeName)
+        // Any field that is set, Id included, opens the where clause.
+        if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceTypeId) || !string.IsNullOrEmpty(userInfo.ResourceTypeName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
             stringBuilder2.Append(" where ");
@@ -945,14 +950,15 @@ public class SqlManager : Manager
         {
             while (TempSDR.Read())
             {
-                // The caller's object is reused for every row, so all entries in the list are the
-                // same instance holding the last row.
+                // Each row is read into a new object, so every list entry holds its own row.
+                userInfo = new ResourceTypeTable();
                 userInfo.Id = TempSDR["Id"].ToString();
                 userInfo.ResourceTypeId = TempSDR["ResourceTypeId"].ToString();
                 userInfo.ResourceTypeName = TempSDR["ResourceTypeName"].ToString();
                 userInfo.IsDelete = TempSDR["IsDelete"].ToString();
                 users.Add(userInfo);
             }
+            TempSDR.Close();
         }
         return users;
     }
@@ -962,9 +968,8 @@ public class SqlManager : Manager
         stringBuilder2.Append("select * from ResourceModleTable ");
         List<SqliteParameter> para2 = new List<SqliteParameter>();
         List<ResourceModleTable> users = new List<ResourceModleTable>();
-        // Only ResourceModleId, ResourceModleName or IsDelete open the where clause, so an Id set
-        // alone is ignored.
-        if (!string.IsNullOrEmpty(userInfo.ResourceModleId) || !string.IsNullOrEmpty(userInfo.ResourceModleName)
+        // Any field that is set, Id included, opens the where clause.
+        if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceModleId) || !string.IsNullOrEmpty(userInfo.ResourceModleName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
             stringBuilder2.Append(" where ");
@@ -1005,14 +1010,15 @@ public class SqlManager : Manager
         {
             while (TempSDR.Read())
             {
-                // The caller's object is reused for every row, so all entries in the list are the
-                // same instance holding the last row.
+                // Each row is read into a new object, so every list entry holds its own row.
+                userInfo = new ResourceModleTable();
                 userInfo.Id = TempSDR["Id"].ToString();
                 userInfo.ResourceModleId = TempSDR["ResourceModleId"].ToString();
                 userInfo.ResourceModleName = TempSDR["ResourceModleName"].ToString();
                 userInfo.IsDelete = TempSDR["IsDelete"].ToString();
                 users.Add(userInfo);
             }
+            TempSDR.Close();
         }
         return users;
     }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using QuavaVan;
@@ -107,5 +109,70 @@ public class LocalDatabaseTests
         Assert.Equal(1, sql.InsertForlderData(folder));
         Assert.Equal(0, sql.InsertForlderData(folder));
         Assert.Equal("星际", sql.GetForlderInfos(new ForlderDataModel { ForlderName = "movie_9" }).ResourceName);
+    }
+
+    [Fact]
+    public void EachRowIsItsOwnObjectAnIdAloneFindsOneRowAndLookupsCloseTheirFiles()
+    {
+        App.Start();
+        var sql = Main.GetManager<SqlManager>();
+        foreach (var n in new[] { "1", "2" })
+        {
+            sql.Insert(new UserInfoTable { UserId = "u" + n, IsDelete = "0" });
+            sql.Insert(new ResourceClassifyTable { ResourceClassifyId = n, ResourceClassName = "c" + n, IsDelete = "0" });
+            sql.Insert(new ResourceTypeTable { ResourceTypeId = n, ResourceTypeName = "t" + n, IsDelete = "0" });
+            sql.Insert(new ResourceModleTable { ResourceModleId = n, ResourceModleName = "m" + n, IsDelete = "0" });
+        }
+        var filter = new UserInfoTable { IsDelete = "0" };
+        Assert.Equal(new[] { "u1", "u2" }, sql.GetTableInfos(filter).Select(u => u.UserId));
+        Assert.Null(filter.UserId);
+        var classes = sql.GetTableInfos(new ResourceClassifyTable { IsDelete = "0" });
+        Assert.Equal(new[] { "c1", "c2" }, classes.Select(c => c.ResourceClassName));
+        var types = sql.GetTableInfos(new ResourceTypeTable { IsDelete = "0" });
+        Assert.Equal(new[] { "t1", "t2" }, types.Select(t => t.ResourceTypeName));
+        var modles = sql.GetTableInfos(new ResourceModleTable { IsDelete = "0" });
+        Assert.Equal(new[] { "m1", "m2" }, modles.Select(m => m.ResourceModleName));
+        Assert.Equal("c2", Assert.Single(sql.GetTableInfos(new ResourceClassifyTable { Id = classes[1].Id })).ResourceClassName);
+        Assert.Equal("t2", Assert.Single(sql.GetTableInfos(new ResourceTypeTable { Id = types[1].Id })).ResourceTypeName);
+        Assert.Equal("m2", Assert.Single(sql.GetTableInfos(new ResourceModleTable { Id = modles[1].Id })).ResourceModleName);
+
+        // A book picture saved again keeps its one row; another book gets its own.
+        foreach (var modle in new[] { "97", "97", "96" })
+            Main.GetManager<NetworkManager>().SaveBookImage(Path.Combine(App.Data, "app", "book_" + modle), new ResourceTable { ResourceTypeId = "2", ResourceClassifyId = "3", ResourceModleId = modle, IsDelete = "0" }, "1.png", new byte[1]);
+        var saved = Assert.Single(sql.GetTableInfos(new ResourceTable { IsDelete = "0", ResourceModleId = "97" }));
+        Assert.Equal("97", Assert.Single(sql.GetTableInfos(new ResourceTable { Id = saved.Id })).ResourceModleId);
+
+        // Lookups leave no database file open behind them.
+        int open = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+        for (int i = 0; i < 20; i++)
+            sql.GetTableInfos(new ResourceTable { Id = saved.Id });
+        Assert.InRange(Directory.GetFileSystemEntries("/proc/self/fd").Length, 0, open + 5);
+    }
+
+    [Fact]
+    public void AlphaImagesComeBackOncePerRequestAndNeedNoCallback()
+    {
+        App.Start();
+        using (var store = App.ServerStore())
+            foreach (var n in new[] { "1", "2" })
+                store.Exec("INSERT INTO resources (resourceid, type, resourceurl, resourcename) VALUES ('alpha_9', '7', @p0, @p1)", "/resource/a" + n + ".png", "a" + n);
+        var sql = Main.GetManager<SqlManager>();
+        List<Dictionary<string, string>> images = null;
+        TextWriter error = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            GetNeteorkResourceInfo.GetInstance().GetResourceInfo("alpha_9", ResourceType.ALPHA_IMAGE);
+            Assert.True(App.Until(() => sql.GetTableInfos(new ResourceTable { ResourceId = "alpha_9" }).Count == 2));
+            GetNeteorkResourceInfo.GetInstance().GetResourceInfo("alpha_9", ResourceType.ALPHA_IMAGE, d => images = (List<Dictionary<string, string>>)d);
+            Assert.True(App.Until(() => images != null));
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        Assert.DoesNotContain("[Exception]", log.ToString());
+        Assert.Equal(new[] { "a1", "a2" }, images.Select(i => i["Name"]));
     }
 }
