@@ -248,6 +248,11 @@ public class NetworkManager : Manager
     {
         WWW res = new WWW(Url);
         yield return res;
+        if (!string.IsNullOrEmpty(res.error))
+        {
+            yield break;
+        }
+
         byte[] dataBytes = res.bytes;
         if (!Directory.Exists(savePath))
         {

@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Threading;
 using Assets.SelfCreated.Scripts.Manager.Interface;
+using Assets.SelfCreated.Scripts.Network;
 using Assets.SelfCreated.Scripts.Utility;
 using QuavaVan;
 using UnityEngine;
@@ -122,6 +125,48 @@ public class TestSceneTests
         Assert.False(File.Exists(bad));
         Assert.False(File.Exists(bad + ".tmp"));
         Assert.True(File.Exists(last));
+        // A download that fails leaves the file that was there.
+        IEnumerator save = Main.GetManager<NetworkManager>().WwwDownloadSave(Server + "/Musics/none.mp3", Path.GetDirectoryName(good), "Panic.mp3");
+        while (save.MoveNext()) { }
+        Assert.Equal("GotoSee placeholder Musics/Panic.mp3\n", File.ReadAllText(good));
+    }
+
+    [Fact]
+    public void NetworkDownloadFetchesEveryQueuedFileAndQueuesAgainAfterADispose()
+    {
+        string dir = Path.Combine(App.Data, "nd");
+        var first = new NetworkDownload();
+        first.AddEvent(new List<ThreadEventModel>
+        {
+            new ThreadEventModel(Server + "/Musics/Panic.mp3", Path.Combine(dir, "Panic.mp3"), 0),
+            new ThreadEventModel(Server + "/open/maoyan/v1/movie/76365/shows.json", Path.Combine(dir, "shows.json"), 1)
+        });
+        Assert.True(App.Until(() => File.Exists(Path.Combine(dir, "shows.json"))));
+        first.Dispose();
+        var second = new NetworkDownload();
+        second.AddEvent(new List<ThreadEventModel> { new ThreadEventModel(Server + "/Resources/5.zip", Path.Combine(dir, "5.zip"), 0) });
+        Assert.True(App.Until(() => File.Exists(Path.Combine(dir, "5.zip"))));
+        second.Dispose();
+    }
+
+    [Fact]
+    public void ARawUploadStartedWhileAnotherRunsStillLands()
+    {
+        string url = Server + "/Scripts/UploadFile.ashx";
+        var firstEnded = new ManualResetEvent(false);
+        NetworkBase.UploadFile(url, new byte[100], "first.bin", m => { if (!m.Body.ToString().StartsWith("已经上传")) firstEnded.Set(); });
+        bool held = false;
+        // The second upload holds after its first chunk until the first one has ended.
+        NetworkBase.UploadFile(url, new byte[3000], "second.bin", m =>
+        {
+            if (!held)
+            {
+                held = true;
+                firstEnded.WaitOne(30000);
+                Thread.Sleep(1000);
+            }
+        });
+        Assert.True(App.Until(() => File.Exists(Path.Combine(App.Data, "server/uploads/second.bin"))));
     }
 
     [Fact]

@@ -52,7 +52,7 @@ namespace Assets.SelfCreated.Scripts.Network
             // must not occur inside the file bytes.
             string boundary = "----------" + DateTime.Now.Ticks.ToString("x");
             // Closing delimiter, written after the file bytes.
-            byte[] endBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+            byte[] endBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
             StringBuilder sbHeader = new StringBuilder();
             //添加头
             sbHeader.Append("--");
@@ -118,7 +118,7 @@ namespace Assets.SelfCreated.Scripts.Network
                     else
                     {
                         fileStream.Close();
-                        uploadFileThread.Abort();
+                        Thread.CurrentThread.Abort();
                     }
                 }
 
@@ -142,10 +142,10 @@ namespace Assets.SelfCreated.Scripts.Network
             }
             finally
             {
-                // Runs after success or failure. It closes the source stream and aborts the thread
-                // held in uploadFileThread.
+                // Runs after success or failure. It closes the source stream and aborts this
+                // upload's own thread, not a later upload held in uploadFileThread.
                 fileStream.Close();
-                uploadFileThread.Abort();
+                Thread.CurrentThread.Abort();
             }
         }
 

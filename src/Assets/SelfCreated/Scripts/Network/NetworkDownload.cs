@@ -24,7 +24,8 @@ namespace Assets.SelfCreated.Scripts.Network
         private bool IsBeginDown;
         public NetworkDownload()
         {
-            downThread = new Thread(Update);
+            // The worker calls Update over and over until Dispose aborts it.
+            downThread = new Thread(() => { while (true) { Update(); Thread.Sleep(10); } });
             downThread.IsBackground = true;
             downThread.Start();
         }
@@ -37,7 +38,7 @@ namespace Assets.SelfCreated.Scripts.Network
 
         /// <summary>
         /// Takes at most one queued item per call, and only after StartDown. IsNext is cleared
-        /// before the download starts.
+        /// before the download starts and set again when it ends.
         /// </summary>
         void Update()
         {
@@ -59,6 +60,7 @@ namespace Assets.SelfCreated.Scripts.Network
                     }
                     catch (Exception)
                     {
+                        IsNext = true;
                     }
                 }
             }
@@ -66,7 +68,7 @@ namespace Assets.SelfCreated.Scripts.Network
 
         /// <summary>
         /// Creates the target folder if needed, then starts an asynchronous download to SavePath.
-        /// No completion is reported here.
+        /// Its end, whether done or failed, lets the next queued file start.
         /// </summary>
         void OnDownLoadFile(ThreadEventModel model)
         {
@@ -76,6 +78,7 @@ namespace Assets.SelfCreated.Scripts.Network
             }
             using (System.Net.WebClient client = new System.Net.WebClient())
             {
+                client.DownloadFileCompleted += (sender, e) => IsNext = true;
                 client.DownloadFileAsync(new System.Uri(model.Url), model.SavePath);
             }
         }
@@ -98,13 +101,16 @@ namespace Assets.SelfCreated.Scripts.Network
         }
 
         /// <summary>
-        /// Aborts the worker and drops the queue. Because the queue is static, other instances lose
-        /// it too.
+        /// Aborts the worker and empties the queue. Because the queue is static, other instances lose
+        /// its files too, but can still queue new ones.
         /// </summary>
         public void Dispose()
         {
             downThread.Abort();
-            downFileQueue = null;
+            lock (m_lockObj)
+            {
+                downFileQueue.Clear();
+            }
             model = null;
             IsNext = false;
             IsBeginDown = false;
