@@ -239,7 +239,7 @@ public class FindPasswordBehaviours : FindPasswordView
     }
     /// <summary>
     /// Submit on page two. It re-checks the phone number because it can still be edited on page
-    /// one. An empty new password is not rejected here.
+    /// one. An empty new password is rejected once the code is accepted.
     /// </summary>
     void FindPutUp()
     {
@@ -261,7 +261,15 @@ public class FindPasswordBehaviours : FindPasswordView
                              case "000000":
                                  // The password change is chained inside the verification
                                  // callback, so it runs only when the code check succeeds.
-                                 ChangePassword();
+                                 if (FindPassWordInput.text != string.Empty)
+                                 {
+                                     ChangePassword();
+                                 }
+                                 else
+                                 {
+                                     ViewBase.TipsDictionary["ContentText"] = "请输入密码";
+                                     TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null);
+                                 }
                                  break;
                              case "100216":
                                  ViewBase.TipsDictionary["ContentText"] = LoginModel.msg;
@@ -274,6 +282,8 @@ public class FindPasswordBehaviours : FindPasswordView
                          }
                      }, (obj) =>
                      {
+                         ViewBase.TipsDictionary["ContentText"] = "验证请求发送失败";
+                         TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null);
                      });
                 }
                 else

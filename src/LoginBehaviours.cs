@@ -125,7 +125,7 @@ public class LoginBehaviours : LoginPage
     }
     /// <summary>
     /// The loading overlay starts before validation. Validation failures show a tip, but only the
-    /// response callback sends "Stop".
+    /// request's callbacks send "Stop".
     /// </summary>
     void PhoneLogin()
     {
@@ -184,9 +184,12 @@ public class LoginBehaviours : LoginPage
 
                                 }, delegate (IMessage objsss)
                                 {
-                                    // If the icon request fails, another Pop runs on top of the
-                                    // one below.
-                                    ContextManager.Instance.Pop();
+                                    // The page is popped once, below; a failed icon request pops
+                                    // only a login page that is still showing.
+                                    if (ContextManager.currentView == LoginPanelContext.Instance)
+                                    {
+                                        ContextManager.Instance.Pop();
+                                    }
                                 });
 
                                 Dic["ContentText"] = "登陆成功";
@@ -228,7 +231,12 @@ public class LoginBehaviours : LoginPage
                                 break;
                         }
 
-                    }, null);
+                    }, (obj) =>
+                    {
+                        ShowLoadingConstroller.Instance.Execute(new Message("Stop"));
+                        Dic["ContentText"] = "登陆请求发送失败";
+                        TipsPlanelView.Instance.ShowTips(Dic, null);
+                    });
                 }
                 else
                 {

@@ -251,6 +251,7 @@ public class SignBehaviours : SignView {
                             break;
                       
                         default:
+                            ShowLoadingConstroller.Instance.Execute(new Message("Stop"));
                             break;
                     }
                 }, 
@@ -259,6 +260,11 @@ public class SignBehaviours : SignView {
                     Dic["ContentText"] = "注册请求发送失败";
                     TipsPlanelView.Instance.ShowTips(Dic, null, null);
                 });
+        }
+        else
+        {
+            Dic["ContentText"] = "请输入密码";
+            TipsPlanelView.Instance.ShowTips(Dic, null, null);
         }
         
 
@@ -297,11 +303,13 @@ public class SignBehaviours : SignView {
                                 TipsPlanelView.Instance.ShowTips(Dic, null, null);
                                 break;
                             default:
+                                ShowLoadingConstroller.Instance.Execute(new Message("Stop"));
                                 break;
                         }
                     }, obj =>
                     {
-                        
+                        Dic["ContentText"] = "验证请求发送失败";
+                        TipsPlanelView.Instance.ShowTips(Dic, null, null);
                     });
                 }
                 else

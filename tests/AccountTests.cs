@@ -46,6 +46,11 @@ public class AccountTests
         return App.Until(() => Tip() == text);
     }
 
+    static bool Loading()
+    {
+        return App.Active("GameManager/TipsCanvas/TipsPlanelView/Loading");
+    }
+
     static string Pref(PlayerPrefsEnum key)
     {
         return PlayerPrefs.GetString(key.ToString(), "");
@@ -83,6 +88,10 @@ public class AccountTests
         App.Do("type Canvas/SignPage/PhoneNumberInput " + phone);
         App.Do("click Canvas/SignPage/SendSecretCodeButton");
         App.Do("type Canvas/SignPage/SignCodeInput " + Code(phone));
+        // An accepted code without a password ends in a tip, not under the spinner.
+        App.Do("click Canvas/SignPage/SignLoginButton");
+        Assert.True(TipIs("请输入密码"));
+        Assert.False(Loading());
         App.Do("type Canvas/SignPage/PassWordInput pw123");
         App.Do("click Canvas/SignPage/SignLoginButton");
         string name = "用户" + phone.Substring(7);
@@ -121,6 +130,18 @@ public class AccountTests
         App.Do("click Canvas/SignPage/SignLoginButton");
         Assert.True(TipIs("验证码已过期，请重新获取"));
         Assert.Same(SignPanelContext.Instance, ContextManager.currentView);
+        // With the server gone the check ends in a tip, not under the spinner.
+        App.Server.Stop();
+        try
+        {
+            App.Do("click Canvas/SignPage/SignLoginButton");
+            Assert.True(TipIs("验证请求发送失败"));
+            Assert.False(Loading());
+        }
+        finally
+        {
+            App.Restart();
+        }
     }
 
     [Fact]
@@ -137,8 +158,25 @@ public class AccountTests
         Login(phone, "wrong1");
         Assert.True(TipIs("密码错误"));
         Assert.Equal("", Pref(PlayerPrefsEnum.UserID));
+        // With the server gone the login ends in a tip, not under the overlay.
+        App.Server.Stop();
+        try
+        {
+            Login(phone, "right1");
+            Assert.True(TipIs("登陆请求发送失败"));
+            Assert.False(Loading());
+        }
+        finally
+        {
+            App.Restart();
+        }
+        // An icon that cannot be fetched leaves the user on the mine page.
+        using (var store = App.ServerStore())
+            store.Exec("UPDATE users SET UserImgUri=@p0 WHERE UserPhone=@p1", "http://127.0.0.1:1/icon.png", phone);
         Login(phone, "right1");
         Assert.True(App.Until(() => ContextManager.currentView == MinePanleContext.Instance));
+        App.Do("wait 2");
+        Assert.Same(MinePanleContext.Instance, ContextManager.currentView);
         Assert.Equal("用户" + phone.Substring(7), LoginView.Instance.UserName.text);
         Assert.Equal(phone, Pref(PlayerPrefsEnum.UserID));
         Assert.Equal(Util.GetMD5("right1").ToUpper(), Pref(PlayerPrefsEnum.UserPassword));
@@ -161,6 +199,19 @@ public class AccountTests
         App.Do("click Canvas/FindPasswordPage/NextStepButton");
         App.Do("click " + page2 + "SendSecretCodeButton");
         App.Do("type " + page2 + "SignCodeInput " + Code(phone));
+        // No new password: the password stays, as the next step's answer shows.
+        App.Do("click " + page2 + "PutUpButton");
+        Assert.True(TipIs("请输入密码"));
+        App.Server.Stop();
+        try
+        {
+            App.Do("click " + page2 + "PutUpButton");
+            Assert.True(TipIs("验证请求发送失败"));
+        }
+        finally
+        {
+            App.Restart();
+        }
         App.Do("type " + page2 + "PassWordInput old111");
         App.Do("click " + page2 + "PutUpButton");
         Assert.True(TipIs("新密码不能与原密码相同"));
