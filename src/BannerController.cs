@@ -45,6 +45,8 @@ public class BannerController : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 	{  
 		//判断画布滚动是否开启，玩家停留在画面的时候不要自动滚动
 		paused = false;
+		// A drag from before the disable must not start a second coroutine beside this one.
+		isTime = false;
 	}  
 	void Update () 
 	{	
@@ -176,7 +178,8 @@ public class BannerController : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 		if (!eventData.dragging) 
 		{
 			// Index 6 is the duplicate of the first image, so it opens entry 0. Indexes above 6 do
-			// nothing.
+			// nothing, nor does a slot whose banner the list has not brought (yet).
+			if (!bannerInfo.dic.ContainsKey(imgIndex % 6)) return;
 			switch (imgIndex) {
 			case 0:
 				Debug.Log (0);

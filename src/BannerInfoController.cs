@@ -17,8 +17,8 @@ public class BannerInfoController : ViewBase
     public Dictionary<int, string> dicbutton = new Dictionary<int, string>();
     public override void Begin()
     {
-        // The cached images are shown first; the network list then overwrites slots as downloads
-        // arrive.
+        // The cached images are shown first (each once its file is read); the network list then
+        // overwrites slots as downloads arrive.
         StartCoroutine (LoadImage ());
         StartCoroutine (GetBannerList ());
     }
@@ -39,8 +39,9 @@ public class BannerInfoController : ViewBase
         {
             if (System.IO.File.Exists(list[i].ResourceLocationUrl))
             {
-                // The WWW is not yielded on; loading relies on a local file being ready at once.
+                // The file is read before its texture is taken; until then the texture is a placeholder.
                 WWW www = new WWW("file://" + list[i].ResourceLocationUrl);
+                yield return www;
                 Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height),
                     new Vector2(0.5f, 0.5f));
                 // Cached rows are mapped to children by list order, not by banner Id, so the
@@ -124,10 +125,10 @@ public class BannerInfoController : ViewBase
             string id = currentBanner["Id"].ToString();
             string bannerid = currentBanner["BannerId"].ToString();
             string type = currentBanner["Type"].ToString();
-            // Both maps are keyed by position in the server list; dic holds the target type and
-            // dicbutton the target id used when the banner is tapped.
-            this.dic.Add(i,type);
-            this.dicbutton.Add(i,bannerid);
+            // Both maps are keyed by the slot the picture goes to (Id - 1, below); dic holds the
+            // target type and dicbutton the target id used when the banner is tapped.
+            this.dic.Add(Convert.ToInt32(id) - 1,type);
+            this.dicbutton.Add(Convert.ToInt32(id) - 1,bannerid);
 
             // Server Id is 1-based while child slots are 0-based, so Id 1 fills child 0; an Id of
             // 0 or above the child count makes GetChild throw.
@@ -146,8 +147,8 @@ public class BannerInfoController : ViewBase
         {
             case "1":
                 ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);
-                // Each tap adds another handler to the static return event, so repeated taps
-                // subscribe the pop more than once.
+                // Removed first, so repeated taps keep a single handler on the static return event.
+                MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureCollectView;
                 MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureCollectView;
                 if (MovieItemInfoPanleView._instance != null)
                 {
@@ -160,6 +161,7 @@ public class BannerInfoController : ViewBase
                 break;
             case "3":
                 ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
+                BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturnMy;
                 BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturnMy;
                 if (BookItemInfoPanleView.instance != null)
                 {
@@ -173,6 +175,7 @@ public class BannerInfoController : ViewBase
                 break;
             case "2":
                 ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
+                ViewBase.ReturnpanelEvent -= ReturnEnterPriseRevealsItemInfoPanleView;
                 ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
                 if (EnterPriseRevealsItemInfoPanleView._instance != null)
                 {

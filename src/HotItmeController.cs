@@ -16,8 +16,8 @@ public class HotItmeController : ViewBase
     string url;
     public override void Begin()
     {
-        // The cached pictures are applied synchronously before the first yield, so they show
-        // before any server reply can overwrite them.
+        // The cached pictures are applied as their files are read, a frame or so, long before
+        // any server reply can overwrite them.
         StartCoroutine(LoadImage());
 
         //首次进入系统，去检测更新是否有活动推荐
@@ -55,6 +55,7 @@ public class HotItmeController : ViewBase
                     if (File.Exists(list[i].ResourceLocationUrl))
                     {
                         WWW www = new WWW("file://" + list[i].ResourceLocationUrl);
+                        yield return www;
                         Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)); //本地获取图片
                         // Slot i goes to child i + 1 because child 0 of each group is not a
                         // picture slot.
@@ -77,6 +78,7 @@ public class HotItmeController : ViewBase
                     if (File.Exists(list[i].ResourceLocationUrl))
                     {
                         WWW www = new WWW("file://" + list[i].ResourceLocationUrl);
+                        yield return www;
                         Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)); //本地获取图片
                                                                                                                                                  //获取子物体上的Image
                         transform.GetChild(itemIndex).GetChild(i + 1).GetComponent<Image>().sprite = sp;
@@ -97,6 +99,7 @@ public class HotItmeController : ViewBase
                     if (File.Exists(list[i].ResourceLocationUrl))
                     {
                         WWW www = new WWW("file://" + list[i].ResourceLocationUrl);
+                        yield return www;
                         Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)); //本地获取图片
                         // 3 - 1 - 1 = 1, so module 33 goes to the book group at child 1.
                         transform.GetChild(itemIndex - 1 - 1).GetChild(i + 1).GetComponent<Image>().sprite = sp;
@@ -117,6 +120,7 @@ public class HotItmeController : ViewBase
                     if (File.Exists(list[i].ResourceLocationUrl))
                     {
                         WWW www = new WWW("file://" + list[i].ResourceLocationUrl);
+                        yield return www;
                         Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)); //本地获取图片
                         transform.GetChild(itemIndex - 1).GetChild(i + 1).GetComponent<Image>().sprite = sp;
                     }
@@ -290,9 +294,10 @@ public class HotItmeController : ViewBase
                 transform.GetChild(itemIndex - 1).GetChild(index + 1).GetComponent<Button>().onClick.AddListener(() =>
                 {
                     TipsDictionary["TipsName"] = "loadPanel";
+                    // The retry taps this item again, so it reloads the page of its own type.
                     TipsPlanelView.Instance.ShowTips(TipsDictionary, () =>
                     {
-                        MovieItemInfoPanleView._instance.InitData(id);
+                        transform.GetChild(itemIndex - 1).GetChild(index + 1).GetComponent<Button>().onClick.Invoke();
 
                     }, null, null, null);
                     // These checks use the same child order as LoadImage: 0 movie, 1 book, 2
@@ -300,6 +305,7 @@ public class HotItmeController : ViewBase
                     if (itemIndex - 1 == 0)
                     {
                         ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);
+                        MovieItemInfoPanleView.ReturnpanelMoiveEvent -= MobieItemReturnMainPanle;
                         MovieItemInfoPanleView.ReturnpanelMoiveEvent += MobieItemReturnMainPanle;
                         // If the detail view does not exist yet, the id is stored in a static
                         // field for the view to pick up when it starts. Otherwise it is loaded
@@ -316,6 +322,7 @@ public class HotItmeController : ViewBase
                     if (itemIndex - 1 == 1)
                     {
                         ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
+                        BookItemInfoPanleView.ReturnMinepanelEvent -= BookItemReturnMainPanle;
                         BookItemInfoPanleView.ReturnMinepanelEvent += BookItemReturnMainPanle;
                         if (BookItemInfoPanleView.instance != null)
                         {
@@ -331,6 +338,7 @@ public class HotItmeController : ViewBase
                     if (itemIndex - 1 == 2)
                     {
                         ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
+                        EnterPriseRevealsItemInfoPanleView.ReturnpanelEvent -= EnterPriseItenReturnMainPanel;
                         EnterPriseRevealsItemInfoPanleView.ReturnpanelEvent += EnterPriseItenReturnMainPanel;
                         if (EnterPriseRevealsItemInfoPanleView._instance != null)
                         {
@@ -344,6 +352,7 @@ public class HotItmeController : ViewBase
                     if (itemIndex - 1 == 3)
                     {
                         ContextManager.Instance.Push(ActivityItemInfoPanleContext.Instance);
+                        ActivityItemInfoPanleView.ReturnpanelEvent -= EnterActivityReturnMainPanel;
                         ActivityItemInfoPanleView.ReturnpanelEvent += EnterActivityReturnMainPanel;
                         if (ActivityItemInfoPanleView._instance != null)
                         {

@@ -167,14 +167,19 @@ public class MainPanleView : View
     public void EnterSearchPanel()
     {
         ContextManager.Instance.Push(SearchPanelContext.Instance);
-        // The handler is added on every entry to search and never removed here, so repeated visits
-        // add it again.
+        // Removed first, so repeated visits keep a single handler; OnDestroy removes it for good.
+        SearchPanelView.ReturnMinepanelEvent -= ReturnMainView;
         SearchPanelView.ReturnMinepanelEvent += ReturnMainView;
     }
 
     void ReturnMainView()
     {
         ContextManager.Instance.Pop();
+    }
+
+    public override void OnDestroy()
+    {
+        SearchPanelView.ReturnMinepanelEvent -= ReturnMainView;
     }
 
     /// <summary>

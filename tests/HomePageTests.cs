@@ -43,6 +43,14 @@ public class HomePageTests
             Assert.True(Drawn(Home + "Content/Banner/Banner1"));
             Assert.True(Drawn(Home + "Content/HotItems/Book/Item1"));
             Assert.False(Drawn(Home + "Content/HotItems/Movie/Item3"));
+            // A banner tapped before its list came opens nothing, and throws nothing (the log is standard error).
+            TextWriter error = System.Console.Error;
+            var log = new StringWriter();
+            System.Console.SetError(log);
+            try { App.Do("click " + Home + "Content/Banner"); }
+            finally { System.Console.SetError(error); }
+            Assert.DoesNotContain("[Exception]", log.ToString());
+            Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
             // The menu still opens: the failed requests ended in the code's error paths.
             App.Do("click " + Home + "TopBar/MenuBar/MenuButton");
             Assert.True(App.Active(Home + "TopBar/MenuBar/MenuItem"));
