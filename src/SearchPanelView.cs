@@ -77,11 +77,12 @@ public class SearchPanelView : View
         }
         else
         {
-            // Old rows are cleared before the request, so a slow reply for an earlier keyword can
-            // still add rows next to newer ones.
+            // Old rows are cleared before the request; a slow reply for an earlier keyword is
+            // dropped, so it cannot add rows next to newer ones.
             Util.ClearChild(buttonGroup.transform);
             NetworkManagerInstance.GetSearch(text, P =>
             {
+                if (text != wordInput.text.Trim()) return;
                 HTTPResponse response = (HTTPResponse)P.Body;
                 JsonData json = JsonMapper.ToObject(response.DataAsText);
                 // Only code "000000" fills the list; any other code is logged and leaves the list
@@ -94,8 +95,9 @@ public class SearchPanelView : View
                     case "000000":
                         {
                             Util.Log("获取成功" + response.DataAsText);
-                            // An empty data field shows the "no result" hint instead of rows.
-                            if (!string.IsNullOrEmpty(data.ToString()))
+                            // A data field that is empty, null or an empty list shows the "no result"
+                            // hint instead of rows.
+                            if (data != null && data.IsArray && data.Count > 0)
                             {
                                 noSearch.gameObject.SetActive(false);
                                 AnalyseCollectData(data);
@@ -167,8 +169,8 @@ public class SearchPanelView : View
                 {
                     case "1":
                         {
-                            // Handlers are added on every click and never removed here, so
-                            // repeated opens stack up handlers.
+                            // Removed first, so repeated opens keep a single handler.
+                            MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureSearchView;
                             MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureSearchView;
                             ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);
 
@@ -193,6 +195,7 @@ public class SearchPanelView : View
                     case "3":
                         {
                             ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
+                            BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturn;
                             BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturn;
 
                             if (BookItemInfoPanleView.instance != null)
@@ -217,6 +220,7 @@ public class SearchPanelView : View
                     case "2":
                         {
                             ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
+                            ViewBase.ReturnpanelEvent -= CompanyInfoReturn;
                             ViewBase.ReturnpanelEvent += CompanyInfoReturn;
 
 

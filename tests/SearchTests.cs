@@ -81,6 +81,12 @@ public class SearchTests
         Assert.False(App.Active(Page + "noSearch"));
         App.Do("type " + Page + "SearchText  ");
         Assert.Equal(0, Rows());
+        // Typed faster than the replies come: the earlier word's reply adds no rows.
+        Assert.True(Program.Command("type " + Page + "SearchText 星际"));
+        App.Do("type " + Page + "SearchText 未来汽车");
+        Assert.True(App.Until(() => Row("5") != null));
+        EngineHost.Run(1);
+        Assert.Equal(1, Rows());
     }
 
     [Fact]
