@@ -54,8 +54,8 @@ public class PanelManagerInstance : Manager {
     public void ShowSingleDialoge(string context,System.Action confirmButtonAction=null) {
         SingleDialoge.SetActive(true);
         SingleDialoge.transform.GetChild(0).GetChild(0).gameObject.GetComponent<Text>().text = context;
-        // A new listener is added on every show, so earlier ones stay attached and also run on the
-        // next click.
+        // The listener of an earlier show is removed first, so only this show's action runs.
+        SingleDialoge.transform.GetChild(0).GetChild(1).gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         SingleDialoge.transform.GetChild(0).GetChild(1).gameObject.GetComponent<Button>().onClick.AddListener(delegate () {
             if (confirmButtonAction==null) {
                 HideSingleDialoge();

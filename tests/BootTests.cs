@@ -73,5 +73,12 @@ public class BootTests
         App.Do("click GameManager/TipsCanvas/OK(Clone)/Image/OK");
         Assert.Equal(1, ok);
         Assert.Null(GameObject.Find("GameManager/TipsCanvas/OK(Clone)"));
+        // The single dialog's OK runs the action of its last showing only.
+        var panel = Main.GetManager<PanelManagerInstance>();
+        panel.ShowSingleDialoge("a", () => ok += 10);
+        panel.HideSingleDialoge();
+        panel.ShowSingleDialoge("b", () => ok += 100);
+        App.Do("click Canvas/SingleDialogePanel/Panel/OK");
+        Assert.Equal(101, ok);
     }
 }
