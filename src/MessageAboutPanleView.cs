@@ -82,10 +82,10 @@ public class MessageAboutPanleView : View {
                 case "000000": //成功
                     Util.Log("获取成功" + resMessage.DataAsText);
                     var dataJson = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(jsData));
-                    // An empty data array shows the placeholder. Nothing here hides it again on a
-                    // later non-empty load.
+                    // An empty data array shows the placeholder; a later non-empty load hides it.
                     if (dataJson.Count > 0)
                     {
+                        empty.SetActive(false);
                         AnalyseMessageData(jsData);
                     }
                     else 

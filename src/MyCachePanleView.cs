@@ -221,6 +221,7 @@ public class MyCachePanleView : View
 
         #region 编辑按钮组
         //为删除按钮绑定删除事件
+        TopButtonDelete.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         TopButtonDelete.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             //打开toggle 按钮权限
@@ -232,6 +233,7 @@ public class MyCachePanleView : View
             isClick = false;
         });
 
+        ButtonCanel.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         ButtonCanel.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             doTween.DOPlayBackwards();
@@ -251,6 +253,7 @@ public class MyCachePanleView : View
         });
 
         //点击不管全选还是部分选中，点击一次取消全部选择
+        ButtonOff.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         ButtonOff.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             SetActiveToggle();
@@ -280,6 +283,7 @@ public class MyCachePanleView : View
         goTemp.Clear();
         #region 编辑按钮组
         //为删除按钮绑定删除事件
+        TopButtonDelete.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         TopButtonDelete.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             //打开toggle 按钮权限
@@ -291,6 +295,7 @@ public class MyCachePanleView : View
             isClick = false;
         });
 
+        ButtonCanel.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         ButtonCanel.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             isClick = true;
@@ -309,6 +314,7 @@ public class MyCachePanleView : View
         });
 
         //点击不管全选还是部分选中，点击一次取消全部选择
+        ButtonOff.transform.GetComponent<Button>().onClick.RemoveAllListeners();
         ButtonOff.transform.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             SetActiveToggle();

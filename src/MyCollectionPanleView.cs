@@ -200,6 +200,7 @@ public class MyCollectionPanleView : View
         if (!string.IsNullOrEmpty(userID))
         {
             //打开按钮
+            TopButtonDelete.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             TopButtonDelete.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 ControllToggle(true);
@@ -210,6 +211,7 @@ public class MyCollectionPanleView : View
                 isClick = false;
             });
             //关闭按钮
+            ButtonCanel.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonCanel.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 doTween.DOPlayBackwards();
@@ -226,6 +228,7 @@ public class MyCollectionPanleView : View
                 isClick = true;
             });
             //反选
+            ButtonOff.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonOff.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 SetActiveToggle();
@@ -263,6 +266,7 @@ public class MyCollectionPanleView : View
         if (userID!=null)
         {
             //打开按钮
+            TopButtonDelete.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             TopButtonDelete.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 ControllToggle(true);
@@ -273,6 +277,7 @@ public class MyCollectionPanleView : View
                 isClick = false;
             });
             //关闭按钮
+            ButtonCanel.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonCanel.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 doTween.DOPlayBackwards();
@@ -286,6 +291,7 @@ public class MyCollectionPanleView : View
                 isClick = true;
             });
             //反选
+            ButtonOff.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonOff.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 SetActiveToggle();
@@ -405,8 +411,8 @@ public class MyCollectionPanleView : View
                     // is stored in a static field for the view to read when it is created.
                     case "1":
                         ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);   
-                        // Each click adds this handler again, so after n openings the return event
-                        // pops n times unless the detail view removes the handler.
+                        // Removed first, so repeated opens keep a single handler.
+                        MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureCollectView;
                         MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureCollectView;
                         if (MovieItemInfoPanleView._instance != null)
                         {
@@ -419,6 +425,7 @@ public class MyCollectionPanleView : View
                         break;
                     case "3":
                         ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
+                        BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturnMy;
                         BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturnMy;
                         if (BookItemInfoPanleView.instance != null)
                         {
@@ -432,6 +439,7 @@ public class MyCollectionPanleView : View
                         break;
                     case "2":
                         ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
+                        ViewBase.ReturnpanelEvent -= ReturnEnterPriseRevealsItemInfoPanleView;
                         ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
                         
                         if (EnterPriseRevealsItemInfoPanleView._instance != null)

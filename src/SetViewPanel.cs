@@ -71,8 +71,7 @@ public class SetViewPanel : View
     {
         //关闭loadingToast
         ViewBase.TipsDictionary["TipsName"] = "LoadingFrame";
-        // The loading frame is shown before the request and closed in both handled reply branches;
-        // a reply with any other code leaves it open.
+        // The loading frame is shown before the request and closed by every reply.
         TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null, null, null, null);
         // This version string must match the version shown on the about page.
         NetworkManagerInstance.GetCheckUpdate("1.0.8", P =>
@@ -149,6 +148,9 @@ public class SetViewPanel : View
                     break;
                 }
             default:
+                ViewBase.TipsDictionary["TipsName"] = "LoadingFrame";
+                ViewBase.TipsDictionary["ContentText"] = string.Empty;
+                TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null, null, null, null);
                 break;
 
 

@@ -189,8 +189,9 @@ public class ViewingHistoryPanleView : View
         Util.ClearChild(ButtonGroup.transform);
         if (!String.IsNullOrEmpty(userID))
         {
-            // Listeners are added on every entry without removing old ones, so each visit stacks
-            // another copy of these handlers.
+            // The listeners of the last entry are removed first, so each visit keeps one copy of
+            // these handlers.
+            TopButtonDelete.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             TopButtonDelete.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 ControllToggle(true);
@@ -202,6 +203,7 @@ public class ViewingHistoryPanleView : View
                 isClick = false;
 
             });
+            ButtonCanel.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonCanel.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 doTween.DOPlayBackwards();
@@ -218,6 +220,7 @@ public class ViewingHistoryPanleView : View
                 isClick = true;
             });
 
+            ButtonOff.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             ButtonOff.transform.GetComponent<Button>().onClick.AddListener(() =>
             {
                 SetActiveToggle();
@@ -353,8 +356,8 @@ public class ViewingHistoryPanleView : View
                  switch (type)
                  {
                      case "1":
-                         // Each subscription is added on every click and never removed, so
-                         // repeated opens stack this handler.
+                         // Removed first, so repeated opens keep a single handler.
+                         MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureHistoryView;
                          MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureHistoryView;
                          ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);
                          // If the detail view already exists it is loaded straight away. Otherwise
@@ -370,6 +373,7 @@ public class ViewingHistoryPanleView : View
                          break;
                      case "3":
                          ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
+                         BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturn;
                          BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturn;
                          if (BookItemInfoPanleView.instance != null)
                          {
@@ -385,6 +389,7 @@ public class ViewingHistoryPanleView : View
                          break;
                      case "2":
                          ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
+                         ViewBase.ReturnpanelEvent -= ReturnEnterPriseRevealsItemInfoPanleView;
                          ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
                          if (EnterPriseRevealsItemInfoPanleView._instance != null)
                          {
@@ -579,6 +584,7 @@ public class ViewingHistoryPanleView : View
             goTemp[j].gameObject.SetActive(false);
             buttonArray.Remove(goTemp[j]);
         }
+        goTemp.Clear();
         doTween.DOPlayBackwards();
         bottomDot.DOPlayBackwards();
         ButtonCanel.SetActive(false);

@@ -53,6 +53,14 @@ public class MinePagesTests
         return GameObject.Find(group).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
     }
 
+    // Selection mode opened and cancelled takes the bottom buttons with it, however often the page was entered.
+    static void OpenAndCancelSelection(string page)
+    {
+        App.Do("click " + page + "TopHis/ButtonDelet");
+        App.Do("click " + page + "TopHis/ButtonCanel");
+        Assert.False(App.Active(page + "Botton/ButtonDelete"));
+    }
+
     [Fact]
     public void FavouritesDeleteOnlyTheCheckedRowsAndOpenEachRowByType()
     {
@@ -74,6 +82,7 @@ public class MinePagesTests
         App.Do("click " + Labels + "Favourite");
         Assert.True(App.Until(() => Rows(group).Length == 4));
         Assert.Equal(new[] { "1_1", "2_1", "3_1", "4_1" }, Rows(group).OrderBy(n => n));
+        OpenAndCancelSelection(Fav);
 
         var pages = new BaseContext[] { MovieItemInfoPanleContext.Instance, EnterPriseRevealsItemInfoPanleContext.Instance, BookItemInfoPanleContext.Instance, ActivityItemInfoPanleContext.Instance };
         for (int type = 1; type <= 4; type++)
@@ -84,6 +93,7 @@ public class MinePagesTests
             ContextManager.Instance.Pop();
             Assert.Same(MyCollectionPanleContext.Instance, ContextManager.currentView);
         }
+        OpenAndCancelSelection(Fav);
     }
 
     [Fact]
@@ -128,6 +138,10 @@ public class MinePagesTests
         Assert.Equal(new[] { movie }, Rows(group));
         Assert.True(App.Until(() => !HistoryOf(user).Contains("\"historyid\":\"" + book + "\"")));
         Assert.Contains("\"historyid\":\"" + movie + "\"", HistoryOf(user));
+        App.Do("click " + History + "TopHis/ButtonBack");
+        App.Do("click " + Labels + "History");
+        Assert.True(App.Until(() => Rows(group).Length == 1));
+        OpenAndCancelSelection(History);
     }
 
     [Fact]
@@ -163,6 +177,7 @@ public class MinePagesTests
         Assert.Equal(new[] { "other" }, Rows(group));
         Assert.False(Directory.Exists(Path.Combine(resource, "movie_1")));
         Assert.True(Directory.Exists(Path.Combine(resource, "other")));
+        OpenAndCancelSelection(Cache);
     }
 
     static string TextOf(string path)
@@ -175,13 +190,25 @@ public class MinePagesTests
     {
         const string Menu = "Canvas/MainPanleView/BackgroundScrollView/TopBar/MenuBar/";
         const string List = "Canvas/MessageAboutPanleView/parentGroup";
+        const string Empty = "Canvas/MessageAboutPanleView/empty";
         LogIn();
         try
         {
+            // Opened while there are no messages, the page shows its empty picture; opened once there are, the list alone.
+            using (var store = App.ServerStore())
+                store.Exec("CREATE TABLE held AS SELECT * FROM messages; DELETE FROM messages");
+            App.Do("click " + Menu + "MenuButton");
+            App.Do("click " + Menu + "MenuItem/Item(消息提醒)");
+            bool empty = App.Until(() => App.Active(Empty));
+            using (var store = App.ServerStore())
+                store.Exec("INSERT INTO messages SELECT * FROM held; DROP TABLE held");
+            Assert.True(empty);
+            App.Do("click Canvas/MessageAboutPanleView/Top/ReturnButton");
             Assert.True(App.Until(() => App.Active(Menu + "red")));
             App.Do("click " + Menu + "MenuButton");
             App.Do("click " + Menu + "MenuItem/Item(消息提醒)");
             Assert.True(App.Until(() => GameObject.Find(List).transform.childCount == 2));
+            Assert.False(App.Active(Empty));
             for (int i = 0; i < 2; i++)
             {
                 var row = GameObject.Find(List).transform.GetChild(i);
