@@ -53,7 +53,7 @@ public class SortButtonView : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     void Update()
     {
 
-        ;
+        AutoShow();
     }
 
     void OnEnable()
@@ -79,12 +79,13 @@ public class SortButtonView : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         {
             yield return new WaitForSeconds(3);
             // At the last image the strip jumps back by moveValue*imgMax, for example 2160 pixels
-            // with imgMax 2, before it slides on again.
+            // with imgMax 2, and shows the first image until the next turn.
             if (imgIndex == imgMax)
             {
                 imgIndex = 0;
                 transform.DOBlendableMoveBy(new Vector3(moveValue * imgMax, 0, 0), 0.01f);
                 //最后一个图片自动播放完之后返回第一个
+                continue;
             }
             transform.DOBlendableMoveBy(new Vector3(-moveValue, 0, 0), 0.5f);
             imgIndex++;
@@ -122,6 +123,8 @@ public class SortButtonView : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
         }
         delta = touchOffset = Vector2.zero;
+        // The drag is over: Update's AutoShow starts the auto-slide again.
+        IsDrag = false;
     }
 
     public void OnDrag(PointerEventData eventData)
@@ -132,8 +135,9 @@ public class SortButtonView : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         time = 0;
         IsDrag = true;
         isTime = true;
-        // Dragging stops the auto-slide coroutine, and nothing shown here starts it again.
+        // Dragging stops the auto-slide coroutine; once OnPointerUp clears IsDrag it starts again.
         StopAllCoroutines();//停止自动滚动协合程序
+        paused = false;
 
     }
     private void MoveRight()

@@ -40,6 +40,8 @@ public class TopView1 : MonoBehaviour,IDragHandler, IPointerDownHandler, IPointe
     void OnEnable()//应用开始的时候会调用（应用进程开启）切换场景
     {
         paused = false;//判断当前页面是否被激活————图像有没播放
+        // A drag from before the disable must not start a second coroutine beside this one.
+        isTime = false;
     }
 
     void Update()

@@ -23,8 +23,7 @@ public class UIEvents : View
     void Start()
     {
         string targetImageName = PlayerPrefs.GetString(PlayerPrefsEnum.ImageName.ToString());
-        // On start the picture is taken from the content's image subfolder, while ShowImagePanel
-        // reads the content folder itself.
+        // The picture is taken from the content's image subfolder, here and in ShowImagePanel.
         string path = Util.DataPath + "resource/" + PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()) + "/image/" + targetImageName;
         StartCoroutine(LoadTargetImage(path));
     }
@@ -83,7 +82,7 @@ public class UIEvents : View
         if (TargetImage.sprite == Zhanwei)
         {
             string targetImageName = PlayerPrefs.GetString(PlayerPrefsEnum.ImageName.ToString());
-            string path = Util.DataPath + "resource/" + PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()) + "/" + targetImageName;
+            string path = Util.DataPath + "resource/" + PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()) + "/image/" + targetImageName;
             StartCoroutine(LoadTargetImage(path));
             ImagePanel.SetActive(true);
             ButtonPanel.SetActive(!ButtonPanel.activeSelf);

@@ -102,6 +102,11 @@ public class UToWeb : View
 
     public void HideWebview()
     {
+        // The page may have closed the view already (OnWebViewShouldClose cleared the field).
+        if (myWebView == null)
+        {
+            return;
+        }
         myWebView.Hide();
         // Destroy takes effect at the end of the frame, so unsubscribing after this call still
         // reaches the live component.
