@@ -40,6 +40,7 @@ public class ActivityItemInfoPanleView : View
     public Sprite ShouCangOff;
     public Sprite ShouCangOn;
     private bool isShouCang;
+    private bool isShouCangChanged;
 
     List<Sprite> HorizontalImageList_0 = new List<Sprite>();
     List<Sprite> HorizontalImageList_1 = new List<Sprite>();
@@ -143,6 +144,7 @@ public class ActivityItemInfoPanleView : View
     {
         ShoucangButton.onClick.RemoveAllListeners();
         OpenBtn_Text.onClick.RemoveAllListeners();
+        isShouCangChanged = false;
         VerticalImageList.Clear();
         HorizontalImageList_0.Clear();
         HorizontalImageList_1.Clear();
@@ -335,11 +337,12 @@ public class ActivityItemInfoPanleView : View
         });
 
         // The toggle only flips local state and the icon. The server is updated only when the view
-        // is destroyed or exits, using the final value of isShouCang.
+        // is destroyed or exits, using the final value of isShouCang, and only after a tap here.
         ShoucangButton.onClick.AddListener(() =>
         {
             if (!String.IsNullOrEmpty(userid))
             {
+                isShouCangChanged = true;
                 //切换收藏状态
                 Dictionary<string, string> tipsDic = new Dictionary<string, string>();
                 tipsDic["TipsName"] = "TipShouCang";
@@ -390,15 +393,15 @@ public class ActivityItemInfoPanleView : View
     }
     /// <summary>
     /// The final favourite state is sent when the view is destroyed, whatever the original state
-    /// was.
+    /// was, if the user tapped the favourite button on this page.
     /// </summary>
     public override void OnDestroy()
     {
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }
@@ -408,11 +411,11 @@ public class ActivityItemInfoPanleView : View
     {
         // This calls the enter-complete base method from the exit handler.
         base.OnRightEnterComplete();
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }

@@ -107,6 +107,25 @@ public class DetailPageTests
     }
 
     [Fact]
+    public void LeavingTheActivityPageBeforeItLoadedSendsNoFavourite()
+    {
+        App.Start();
+        string user = "fav-" + Guid.NewGuid().ToString("N");
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), user);
+        Open(Movie);
+        App.Do("click Canvas/" + Movie.View + "/" + Movie.Star);
+        Leave(Movie);
+        // The activity page is left at once, before its favourite check: the movie stays a favourite.
+        App.Do("click Canvas/MainPanleView/BackgroundScrollView/Content/Modules/Activity");
+        Assert.True(App.Until(() => App.Active("Canvas/" + Activity.List + "/List/" + Activity.Row)));
+        Assert.True(Program.Command("click Canvas/" + Activity.List + "/List/" + Activity.Row));
+        Leave(Activity);
+        App.Do("wait 1");
+        using (var store = App.ServerStore())
+            Assert.Equal("1", Assert.Single(store.Query("SELECT type FROM favourites WHERE userid=@p0", user))["type"]);
+    }
+
+    [Fact]
     public void AGuestIsSentToTheLogInPage()
     {
         // The second start shows no guide pages, which back would close first.
