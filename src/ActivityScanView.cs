@@ -674,8 +674,8 @@ public class ActivityScanView : View
         // its "Options" child, cloned from the hidden "Option" template.
         var DaTiPanel = TipsPanel.transform.FindChild("DaTi").gameObject;
         DaTiPanel.SetActive(true);
-        // QuestionIndex must be within TargetQuestions. An empty list (no rows for this card)
-        // throws here.
+        // QuestionIndex must be within TargetQuestions; OnTargetBeFound opens no quiz for a card
+        // without rows.
         DaTiPanel.transform.FindChild("TiMu").gameObject.GetComponent<Text>().text = TargetQuestions[QuestionIndex].Question;
         OptionParent = DaTiPanel.transform.FindChild("Options").gameObject;
         // AnswerAmount comes from the server as a string. Only values 0..3 are given text; any
@@ -850,13 +850,14 @@ public class ActivityScanView : View
                     if (int.Parse(TargetQuestions[0].Type) < TargetCount)
                     {
                         int NameNumber = int.Parse(TargetQuestions[0].Type) + 1;
-                        // The search starts one past the first question's target and skips targets
-                        // already lit. It stops at TargetCount even if that one is lit, so the
-                        // clue may name a found target. If TargetCount is lit and lies under the
-                        // bound, the loop never ends.
+                        // The search starts one past the first question's target, skips targets
+                        // already lit and wraps from TargetCount to 1. The set is not complete
+                        // here, so it ends on an unlit target.
                         while (TargetParent.transform.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
                             if (NameNumber < TargetCount)
                                 NameNumber++;
+                            else
+                                NameNumber = 1;
                         string targetName = NameNumber.ToString();
                         resourceName = TargetParent.transform.FindChild(targetName).gameObject.GetComponentInChildren<Text>().text;
                     }
@@ -957,7 +958,7 @@ public class ActivityScanView : View
                 GameObject go = PanelGo.transform.FindChild(TargetName).gameObject;
                 // Only targets not yet collected open a quiz. Questions come from the local
                 // database filled by AnalyzeQuestionData, so a scan before the download finishes
-                // finds no rows, and indexing then throws in ShowQuestion.
+                // finds no rows and opens nothing; a later scan asks again.
                 if (!go.GetComponentInChildren<Toggle>().isOn)
                 {
                     QuestionModel _questionModel = new QuestionModel();
@@ -969,7 +970,8 @@ public class ActivityScanView : View
                     // QuestionAmount bounds how far the wrong-answer cycling can go.
                     QuestionAmount = TargetQuestions.Count;
 
-                    ShowQuestion();
+                    if (QuestionAmount > 0)
+                        ShowQuestion();
                     string a = JsonMapper.ToJson(TargetQuestions);
                 }
                 else if (!TipsPanel.activeSelf && !JudgeFinish())
@@ -1040,8 +1042,9 @@ public class ActivityScanView : View
             LingJiangPanel.transform.FindChild("tijiaochenggongPanel").gameObject.SetActive(false);
         else
             LingJiangPanel.transform.FindChild("tijiaochenggongPanel").gameObject.SetActive(true);
-        // Each call to ShowLingJiangPanel adds another listener to close, submit and cancel. They
-        // are never removed, so repeated opens run them several times.
+        // Each call to ShowLingJiangPanel replaces the listeners of close, submit and cancel, so
+        // repeated opens still run them once.
+        LingJiangPanel.transform.FindChild("CloseButton").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         LingJiangPanel.transform.FindChild("CloseButton").gameObject.GetComponent<Button>().onClick.AddListener(() =>
         {
             CameraDevice.Instance.Start();
@@ -1073,6 +1076,7 @@ public class ActivityScanView : View
 
         // Submit shows a loading overlay before any check, and the overlay stays if the fields are
         // incomplete.
+        LingJiangPanel.transform.FindChild("ButtonPanel/tijiao").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         LingJiangPanel.transform.FindChild("ButtonPanel/tijiao").gameObject.GetComponent<Button>().onClick.AddListener(() =>
         {
             ShowLoadingConstroller.Instance.Execute(new Message("Start", "正在提交领奖信息"), null);
@@ -1102,8 +1106,8 @@ public class ActivityScanView : View
                     string code = data["code"].ToString();
                     string msg = data["msg"].ToString();
 
-                    // The loading overlay is stopped only when a response arrives. Because the
-                    // failure callback is null, a failed request leaves the overlay showing.
+                    // The loading overlay is stopped when a response arrives; the failure
+                    // callback below stops it when the request fails.
                     ShowLoadingConstroller.Instance.Execute(new Message("Stop"), null);
 
                     switch (code)
@@ -1139,7 +1143,14 @@ public class ActivityScanView : View
                             break;
                     }
 
-                }, null);
+                }, (IMessage obj) =>
+                {
+                    ShowLoadingConstroller.Instance.Execute(new Message("Stop"), null);
+                    Dictionary<string, string> tsInfo = new Dictionary<string, string>();
+                    tsInfo["TipsName"] = "OptionTips";
+                    tsInfo["ContentText"] = obj.Body.ToString();
+                    TipsPlanelView.Instance.ShowTips(tsInfo, null);
+                });
             }
             else
             {
@@ -1153,6 +1164,7 @@ public class ActivityScanView : View
         });
 
         // Cancel closes the form and wires the gift buttons to reopen it.
+        LingJiangPanel.transform.FindChild("ButtonPanel/quxiao").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         LingJiangPanel.transform.FindChild("ButtonPanel/quxiao").gameObject.GetComponent<Button>().onClick.AddListener(() =>
         {
             // Cancel restarts the camera and returns to scanning. The success page is reset to on
@@ -1317,12 +1329,15 @@ public class ActivityScanView : View
                             {
                                 int NameNumber = int.Parse(itemBill_l.name) + 1;
                                 // This is the same next-unfound search as the one after a correct
-                                // answer. It starts after this tile's number and stops at
-                                // TargetCount, which it does not skip even if lit. Tile names must
-                                // be "1".."TargetCount" for the lookups to succeed.
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                // answer. It starts after this tile's number and wraps from
+                                // TargetCount to 1; with every target lit (the other layout's tiles
+                                // keep their listeners after JudgeFinish) it ends back on this tile.
+                                // Tile names must be "1".."TargetCount" for the lookups to succeed.
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != itemBill_l.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
+                                    else
+                                        NameNumber = 1;
                                 string targetName = NameNumber.ToString();
                                 resourceName = parent.FindChild(targetName).gameObject.GetComponentInChildren<Text>().text;
                             }
@@ -1330,7 +1345,7 @@ public class ActivityScanView : View
                             {
                                 // On the last tile the search wraps to target 1.
                                 int NameNumber = 1;
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != itemBill_l.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
                                 string targetName = NameNumber.ToString();
@@ -1385,9 +1400,11 @@ public class ActivityScanView : View
                             if (int.Parse(ItemBill_h.name) < TargetCount)
                             {
                                 int NameNumber = int.Parse(ItemBill_h.name) + 1;
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != ItemBill_h.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
+                                    else
+                                        NameNumber = 1;
                                 string targetName = NameNumber.ToString();
                                 resourceName = parent.FindChild(targetName).gameObject.GetComponentInChildren<Text>().text;
                             }
@@ -1395,7 +1412,7 @@ public class ActivityScanView : View
                             {
                                 // On the last tile the search begins again at 1.
                                 int NameNumber = 1;
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != ItemBill_h.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
                                 string targetName = NameNumber.ToString();
@@ -1449,9 +1466,11 @@ public class ActivityScanView : View
                             if (int.Parse(ItemBill_s.name) < TargetCount)
                             {
                                 int NameNumber = int.Parse(ItemBill_s.name) + 1;
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != ItemBill_s.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
+                                    else
+                                        NameNumber = 1;
                                 string targetName = NameNumber.ToString();
                                 resourceName = parent.FindChild(targetName).gameObject.GetComponentInChildren<Text>().text;
                             }
@@ -1459,7 +1478,7 @@ public class ActivityScanView : View
                             {
                                 // On the last tile the search restarts from 1.
                                 int NameNumber = 1;
-                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn)
+                                while (parent.FindChild(NameNumber.ToString()).gameObject.GetComponentInChildren<Toggle>().isOn && NameNumber.ToString() != ItemBill_s.name)
                                     if (NameNumber < TargetCount)
                                         NameNumber++;
                                 string targetName = NameNumber.ToString();

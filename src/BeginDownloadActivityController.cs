@@ -290,6 +290,10 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
     {
         WWW xml = new WWW(xmlUrl);
         yield return xml;
+        //下载失败不保存，免得错误内容被当成已缓存的配置表
+        if (!string.IsNullOrEmpty(xml.error))
+            yield break;
+        Directory.CreateDirectory(path);
         File.WriteAllBytes(path + name, xml.bytes);
         Callback(path + name);
     }
@@ -377,7 +381,7 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
                             {
                                 Directory.CreateDirectory(dateSavePath);
                             }
-                            if (File.Exists(dateSavePath + datName) || File.Exists(dateSavePath + xmlName))
+                            if (File.Exists(dateSavePath + datName) && File.Exists(dateSavePath + xmlName))
                             { 
                                 FileStream fs = new FileStream(dateSavePath + xmlName, FileMode.Open);
                                 try
@@ -435,8 +439,11 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
         yield return data;
         WWW xml = new WWW(xmlUrl);
         yield return xml;
+        if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+            yield break;
 
-        File.WriteAllBytes(dateSavePath + datName, data.bytes);
-        File.WriteAllBytes(dateSavePath + xmlName, xml.bytes);
+        //文件名取自本次的地址：循环里的字段会被后面的条目改掉
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(dataUrl), data.bytes);
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(xmlUrl), xml.bytes);
     }
 }

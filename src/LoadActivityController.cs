@@ -27,7 +27,6 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 	public static List<GameObject> ListTbs = new List<GameObject> ();
 	private string resourceid;
 	private string sizeTeb;
-	private int TbsSum;//设置子TrackableBeHaviour
 
 	//加载XML和Dat文件
 	private string xmlUrl;
@@ -63,8 +62,8 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				
 				//加载Vuforia推送资源
 				LoadVuforiaGameobject (Xmlname, (List<GameObject> TrackableObj) => {
-					// The list from LoadVuforiaGameobject is always empty, so the ListTbs[TbsSum]
-					// lookup in LoadAssetBundle has no entries to read.
+					// The list holds one video panel per target, in target order; LoadAssetBundle
+					// puts each model on the panel of its own target.
 					ListTbs=TrackableObj;
 					LoadResource (TrackableObj, XmlPath);
 				});
@@ -174,8 +173,9 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 		//获取Xml数据；
 		WWW xml= new WWW (xmlUrl);
 		yield return xml;
-		// The response bytes are written without an error check, so a failed request can leave an
-		// empty or wrong file that later runs treat as cached.
+		// A failed request writes nothing, so no empty or wrong file is later treated as cached.
+		if (!string.IsNullOrEmpty(xml.error))
+			yield break;
 		File.WriteAllBytes(path+name,xml.bytes);//保存
 		Callback.Invoke(path+name);
 	}
@@ -224,8 +224,9 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 	}
 
 	/// <summary>
-	/// Both files are written after both downloads finish. It uses the datName and xmlName fields,
-	/// which a later loop pass may already have replaced.
+	/// Both files are written after both downloads finish, under the names of these URLs (the
+	/// datName and xmlName fields may already belong to a later loop pass); a failed download
+	/// writes nothing.
 	/// </summary>
 	IEnumerator DownLoadDateXml(string dataUrl,string xmlUrl,Action<string> CallBackAction=null)
 	{
@@ -234,10 +235,12 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 		yield return data;
 		WWW xml=new WWW(xmlUrl);
 		yield return xml;
+		if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+			yield break;
 		
-		File.WriteAllBytes (dateSavePath + datName, data.bytes);
-		File.WriteAllBytes(dateSavePath+xmlName,xml.bytes);
-		CallBackAction.Invoke(xmlName);
+		File.WriteAllBytes (dateSavePath + Path.GetFileName (dataUrl), data.bytes);
+		File.WriteAllBytes(dateSavePath+Path.GetFileName (xmlUrl),xml.bytes);
+		CallBackAction.Invoke(Path.GetFileName (xmlUrl));
 	}
 
 	//加载视频内容
@@ -379,15 +382,12 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					//判断是背景音乐，Modle，Musics and Mp4
 					if (n.Name == "BackgroundMusic") {
 					} else if (n.Name == "Modles") {
-						// TbsSum restarts at zero for each Modles node. Each bundle load takes the
-						// next ListTbs entry in callback order, not in node order.
-						TbsSum = 0;
-
+						// Each model goes on the panel of this target (ListTbs[i]).
 						//nn节点为Name为Modle ,故BundName为Modle
 						foreach (XmlNode nn in n.ChildNodes) {
 							string BundName = ((XmlElement)nn).GetAttribute ("name");
 							//获取AssetBundle中的模型物体，加载到图片的的父节点下
-							LoadAssetBundle (nn.InnerText.Trim (), BundName);
+							LoadAssetBundle (nn.InnerText.Trim (), BundName, i);
 
 							//加载朋友圈中的AssetBundle名字
 							if (BundName == "StarPhotos") {
@@ -438,6 +438,14 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					item.gameObject.name = item.TrackableName ;
 					//添加父节点
 					item.transform.parent = ImageTargets.transform;
+					//每个目标下放一个视频面板，返回给LoadResource（名字下划线后是目标编号）
+					GameObject tar = Instantiate(MainCameraPlan) as GameObject;
+					tar.transform.parent = item.transform;
+					tar.name = "CameVideoPanel_" + item.TrackableName;
+					tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
+					tar.transform.localEulerAngles = new Vector3(90, 270, 0);
+					tar.transform.localScale = new Vector3(1f, 1f, 1f);
+					currentObj.Add(tar);
 				}	
 				CallAction.Invoke (currentObj);
 			});
@@ -461,6 +469,14 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					item.gameObject.name = item.TrackableName +"_"+resourceid;
 					//添加父节点
 					item.transform.parent = ImageTargets.transform;
+					//每个目标下放一个视频面板，返回给LoadResource（名字下划线后是目标编号）
+					GameObject tar = Instantiate(MainCameraPlan) as GameObject;
+					tar.transform.parent = item.transform;
+					tar.name = "CameVideoPanel_" + item.TrackableName;
+					tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
+					tar.transform.localEulerAngles = new Vector3(90, 270, 0);
+					tar.transform.localScale = new Vector3(1f, 1f, 1f);
+					currentObj.Add(tar);
 				}	
 				CallAction.Invoke (currentObj);
 			});
@@ -504,18 +520,17 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 
 
 	//加载AssetBundle
-	private void LoadAssetBundle (string assetBundName, string assetName)
+	private void LoadAssetBundle (string assetBundName, string assetName, int TbsCount)
 	{
 		//加载到图片父节点下
 		ResourceManagerInstance.Initialize ("StreamingAssets.unity3d", () => {
 			ResourceManagerInstance.LoadPrefab (assetBundName, assetName, (UnityEngine.Object[]objs) => {
-				// An empty prefab result is ignored and does not consume a target slot.
+				// An empty prefab result is ignored.
 				if (objs.Length == 0)
 					return;
 				GameObject modelObj = objs[0] as GameObject;
 				//找到子节点
-				GameObject tbs = ListTbs[TbsSum];
-				TbsSum++;
+				GameObject tbs = ListTbs[TbsCount];
 				//如果存在就不在加载了；
 				if (tbs.transform.FindChild (assetName + "(Clone)") != null)
 					return;
