@@ -1074,8 +1074,7 @@ public class ActivityScanView : View
         GameObject Htijiaochenggong = HLingJiangPanel.transform.FindChild("tijiaochenggongPanel").gameObject;
         GameObject Vtijiaochenggong = VLingJiangPanel.transform.FindChild("tijiaochenggongPanel").gameObject;
 
-        // Submit shows a loading overlay before any check, and the overlay stays if the fields are
-        // incomplete.
+        // Submit shows a loading overlay before any check; the tip for incomplete fields hides it.
         LingJiangPanel.transform.FindChild("ButtonPanel/tijiao").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
         LingJiangPanel.transform.FindChild("ButtonPanel/tijiao").gameObject.GetComponent<Button>().onClick.AddListener(() =>
         {
