@@ -303,6 +303,10 @@ public class BookButtonManager : ViewBase
 
         yield return www;
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
         byte[] audio = www.bytes;
         File.WriteAllBytes(localPath, audio);
     }
@@ -502,10 +506,14 @@ public class BookButtonManager : ViewBase
         yield return xml;
         Debug.Log(data.size + "  保存xml++++++  " + xml.size);
 
-        File.WriteAllBytes(dateSavePath + datName, data.bytes);
-        File.WriteAllBytes(dateSavePath + xmlName, xml.bytes);
+        if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(dataUrl), data.bytes);
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(xmlUrl), xml.bytes);
         
-        LoadResource(xmlName);
+        LoadResource(Path.GetFileName(xmlUrl));
     }
 
 

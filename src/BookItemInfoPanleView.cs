@@ -221,7 +221,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
     }
     public override void OnRightExitComplete()
     {
-        base.OnRightEnterComplete();
+        base.OnRightExitComplete();
         VerticalPanel.sizeDelta = new Vector2(969, 332);
 
         listPath.Clear();
@@ -1102,13 +1102,17 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
         XmlNodeList xmlNodeList;
 
-        XmlDocument xmlDouc = XmlManagerInstance.LoadResoucePathXml(Util.DataPath + "resource/" + xmlName.Substring(0,xmlName.LastIndexOf("."))+"/TargetConfig.xml");
+        ResourceMD5.Clear();
 
-        xmlNodeList = xmlDouc.ChildNodes.Item(0).ChildNodes;
+        string configPath = Util.DataPath + "resource/" + Path.GetFileNameWithoutExtension(xmlName) + "/TargetConfig.xml";
+
+        XmlDocument xmlDouc = File.Exists(configPath) ? XmlManagerInstance.LoadResoucePathXml(configPath) : new XmlDocument();
+
+        xmlNodeList = xmlDouc.SelectNodes("Root/*");
 
         XmlNode xmlNode = XmlManagerInstance.LoadResoucePathXmlByName(xmlDouc, "Root/Type");
 
-        if (xmlNode.InnerText == "5")
+        if (xmlNode != null && xmlNode.InnerText == "5")
         {
             foreach (XmlNode node in xmlNodeList)
             {
@@ -1124,7 +1128,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
                             case "BackgroundMusic":
                                 if (item.InnerXml != string.Empty) {
-                                    ResourceMD5.Add(item.InnerXml, ((XmlElement)item).GetAttribute("md5"));
+                                    ResourceMD5[item.InnerXml] = ((XmlElement)item).GetAttribute("md5");
                                 }
                                 break;
                             case "Musics":
@@ -1132,7 +1136,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                 {
                                     foreach (XmlNode item1 in item.ChildNodes)
                                     {
-                                        ResourceMD5.Add(item1.InnerXml, ((XmlElement)item).GetAttribute("md5"));
+                                        ResourceMD5[item1.InnerXml] = ((XmlElement)item1).GetAttribute("md5");
                                     }
                                 }
                                 break;
@@ -1142,7 +1146,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                 {
                                     foreach (XmlNode item1 in item.ChildNodes)
                                     {
-                                        ResourceMD5.Add(item1.InnerXml, ((XmlElement)item).GetAttribute("md5"));
+                                        ResourceMD5[item1.InnerXml] = ((XmlElement)item1).GetAttribute("md5");
                                     }
                                 }
                                 break;
@@ -1169,7 +1173,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                 if (!File.Exists(Util.GetLocalXMLPath(urlList[i])) && Path.GetFileName(urlList[i]) != "StreamingAssets.unity3d")
                 {
 
-                    ThreadEventModel updata = new ThreadEventModel(urlList[i], Util.GetLocalXMLPath(urlList[i]), i, ResourceMD5[Path.GetFileName(urlList[i])]);
+                    ThreadEventModel updata = new ThreadEventModel(urlList[i], Util.GetLocalXMLPath(urlList[i]), i, ResourceMD5.ContainsKey(Path.GetFileName(urlList[i])) ? ResourceMD5[Path.GetFileName(urlList[i])] : null);
                     list.Add(updata);
                 }
 
@@ -1228,6 +1232,10 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
         yield return www;
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
         File.WriteAllBytes(localPath, www.bytes);
 
     }
@@ -1256,8 +1264,12 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
         yield return data;
         WWW xml = new WWW(xmlUrl);
         yield return xml;
-        File.WriteAllBytes(dateSavePath + datName, data.bytes);
-        File.WriteAllBytes(dateSavePath + xmlName, xml.bytes);
+        if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(dataUrl), data.bytes);
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(xmlUrl), xml.bytes);
     }
 
 }

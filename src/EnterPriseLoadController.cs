@@ -223,8 +223,11 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
         Debug.Log(xmlUrl + "++++=XML =+++" + path + name);
         WWW xml = new WWW(xmlUrl);
         yield return xml;
-        // The response bytes are written without checking for an error, so a failed request can
-        // leave a file that later counts as cached.
+        // A failed request writes nothing, so no error body is left to count as the cached config.
+        if (!string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
         File.WriteAllBytes(path + name, xml.bytes);
         Callback(path + name);
     }
@@ -239,8 +242,8 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
     {
         dateSavePath = Util.DataPath + "QCAR/";
         // The callback runs once per returned item. Each run overwrites the shared fields xmlUrl,
-        // dataUrl, xmlName and datName, so with several items a download still pending may save
-        // under names taken from a later item.
+        // dataUrl, xmlName and datName; a pending download therefore takes its names from its own
+        // urls, not from these fields.
         GetNeteorkResourceInfo.GetInstance().GetResourceInfo(resourceid, ResourceType.DAT_XML, (resData) =>
         {
             JsonData jd = JsonMapper.ToObject(JsonMapper.ToJson(resData));
@@ -299,11 +302,15 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
         WWW xml = new WWW(xmlUrl);
         yield return xml;
         Debug.Log(data.size + "  保存xml++++++  " + xml.size);
-         // datName and xmlName are read from fields here rather than passed in. They hold whatever
-         // the last GetVuforiaDatAndXml item set when this coroutine resumes.
-         File.WriteAllBytes(dateSavePath  + datName, data.bytes);
-         File.WriteAllBytes(dateSavePath  + xmlName, xml.bytes);
-        CallBackAction.Invoke(xmlName);
+        if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
+         // The names come from this coroutine's urls, not from the fields datName and xmlName,
+         // which the last GetVuforiaDatAndXml item has set by the time this coroutine resumes.
+         File.WriteAllBytes(dateSavePath  + Path.GetFileName(dataUrl), data.bytes);
+         File.WriteAllBytes(dateSavePath  + Path.GetFileName(xmlUrl), xml.bytes);
+        CallBackAction.Invoke(Path.GetFileName(xmlUrl));
     }
     #endregion
 
@@ -454,9 +461,8 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
     {
         XmlDocument xml_Doc = XmlManagerInstance.LoadResoucePathXml(LocalXmlPath);
         XmlNode xmlNode_type = XmlManagerInstance.LoadResoucePathXmlByName(xml_Doc, "Root/Type");
-        // These are the children of the document's first node. A leading XML declaration would be
-        // that first node.
-        XmlNodeList xmn_NodeList = xml_Doc.ChildNodes.Item(0).ChildNodes;
+        // These are the children of the root element, so a leading XML declaration is skipped.
+        XmlNodeList xmn_NodeList = xml_Doc.DocumentElement.ChildNodes;
         int ImageTargetNumber = 0;
 
         // The flag is reset on each load, so a lastShow value from an earlier configuration does

@@ -367,7 +367,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
         // removed.
         if (string.IsNullOrEmpty(userid))
         {
-            ProhibitButton(MenuPanel.transform.FindChild("Buttons/Button_3/Text").transform, "添加收藏");
+            ProhibitButton(MenuPanel.transform.FindChild("Buttons/Button_1/Text").transform, "添加收藏");
         }
     }
 
@@ -945,6 +945,10 @@ public class EnterPriseMainBunttonManager :ViewBase {
         EnterPriseCameraCaptureStar.renderer.gameObject.SetActive(false);
         EnterPriseLoadController.VideoPlanel.gameObject.SetActive(true);
         EnterPriseLoadController.VideoPlanel.GetComponent<Renderer>().enabled = true;
+        // The chosen entry becomes the current video and plays on the found target's player.
+        CurrentMovieUrl = EnterPriseLoadController.resourceUrlList[count];
+        BookPlayVideo.mediaPlayer.Load(CurrentMovieUrl);
+        BookPlayVideo.mediaPlayer.Play();
         ChangeTabTipsButton();
     }
 

@@ -189,6 +189,10 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
     {
         WWW xml = new WWW(xmlUrl);
         yield return xml;
+        if (!string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
         File.WriteAllBytes(path + name, xml.bytes);
         Callback(path + name);
     }
@@ -251,17 +255,21 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
     /// </summary>
     IEnumerator DownLoadDateXml(string dataUrl, string xmlUrl, Action<string> CallBackAction)
     {
-        // The dat and xml are fetched one after the other and written only after both finish, with
-        // no check of the download error.
+        // The dat and xml are fetched one after the other and written only after both finish; a
+        // failed download writes nothing, so the next load fetches the pair again.
         WWW data = new WWW(dataUrl);
         yield return data;
         WWW xml = new WWW(xmlUrl);
         yield return xml;
-        // Writes use the fields datName and xmlName as they stand when the coroutine resumes, so a
-        // later entry in the loop can change which file names are used.
-        File.WriteAllBytes(dateSavePath + datName, data.bytes);
-        File.WriteAllBytes(dateSavePath + xmlName, xml.bytes);
-        CallBackAction(xmlName);
+        if (!string.IsNullOrEmpty(data.error) || !string.IsNullOrEmpty(xml.error))
+        {
+            yield break;
+        }
+        // The names come from this coroutine's own urls, not from the fields, which a later entry
+        // in the loop may have changed by then.
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(dataUrl), data.bytes);
+        File.WriteAllBytes(dateSavePath + Path.GetFileName(xmlUrl), xml.bytes);
+        CallBackAction(Path.GetFileName(xmlUrl));
     }
     #endregion
 

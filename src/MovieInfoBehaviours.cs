@@ -10,19 +10,19 @@ public class MovieInfoBehaviours : UToWeb {
 
     private Button TicketButton;
     private Button SaomiaoButton;
-    private Button ShoucangButton;
+    public Button ShoucangButton;
 
-    private Text JieshaoText;
-    private Text MignziText;
-    private Text XingText;
-    private Text YanyuanText;
-    private Text RiqiText;
-    private Text LeixingText;
-    private Text ChangduText;
+    public Text JieshaoText;
+    public Text MignziText;
+    public Text XingText;
+    public Text YanyuanText;
+    public Text RiqiText;
+    public Text LeixingText;
+    public Text ChangduText;
 
-    private Image Jieshao1Image;
-    private Image Jieshao2Image;
-    private Image TupianImage;
+    public Image Jieshao1Image;
+    public Image Jieshao2Image;
+    public Image TupianImage;
     private Image ShibietuImage;
 
     public bool issc;
@@ -70,7 +70,7 @@ public class MovieInfoBehaviours : UToWeb {
     public void APITEST(object movieInfo)
     {
         JsonData movieobj = JsonMapper.ToObject(JsonMapper.ToJson(movieInfo));
-        string userid = "00000000-0000-0000-0000-000000000000";
+        string userid = PlayerPrefs.GetString(PlayerPrefsEnum.User.ToString());
         string type = "1";
         Util.Log(movieobj["id"].ToString()+movieobj["movieimg"].ToString()+movieobj["moviename"].ToString());
         string scid = movieobj["id"].ToString();
@@ -84,7 +84,7 @@ public class MovieInfoBehaviours : UToWeb {
         string stars = movieobj["moviestars"].ToString();
         string City = movieobj["movietype"].ToString();
         string Length = movieobj["movielong"].ToString();
-        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), userid);
+        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), userid);
         PlayerPrefs.SetString(PlayerPrefsEnum.type.ToString(), type);
         PlayerPrefs.SetString(PlayerPrefsEnum.scid.ToString(), scid);
         PlayerPrefs.SetString(PlayerPrefsEnum.img.ToString(), img);
@@ -126,6 +126,7 @@ public class MovieInfoBehaviours : UToWeb {
 
         }, null);
 
+        ShoucangButton.onClick.RemoveAllListeners();
         ShoucangButton.onClick.AddListener(() =>
         {
             if (!issc)

@@ -52,6 +52,13 @@ public class EnterPriseScanTests
     public void AModelTheConfigKeepsStaysWhenItsTargetIsLost()
     {
         App.Start();
+        // The cached config starts with an XML declaration.
+        string config = Path.Combine(App.Data, "app", "resource", "company_2", "TargetConfig.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(config));
+        using (var client = new System.Net.WebClient())
+        {
+            File.WriteAllText(config, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + client.DownloadString(ServerAPI.Url + "/resource/company_2/TargetConfig.xml"));
+        }
         OpenScanner(2);
         App.Do("found 1");
         Assert.True(Model("1").activeSelf);
@@ -133,11 +140,38 @@ public class EnterPriseScanTests
         Assert.True(App.Active("Canvas/VerticalUI"));
     }
 
+    // Opened without the page's download, the scanner fetches its own files: a second dataset keeps its own name, and a
+    // dataset and a config that the server lacks leave no file.
+    [Fact]
+    public void TheScannersOwnDownloadsKeepEachDatasetsNameAndSaveNoFailedDownload()
+    {
+        ScanTests.Rows("INSERT INTO resources (id, resourceid, type, resourceurl) VALUES (-2, 'company_1', '10', '/resource/company_2/company_2.dat'), "
+            + "(-1, 'company_1', '10', '/resource/company_1/gone.dat'), (-3, 'company_1', '11', '/resource/company_1/gone.xml')");
+        try
+        {
+            App.Start();
+            EnterPriseMainBunttonManager.resourceId = "company_1";
+            Application.LoadLevel("EnterPriseScanner");
+            string qcar = Path.Combine(App.Data, "app", "QCAR");
+            Assert.True(App.Until(() => GameObject.Find("ImageTargets/1/CameVideoPanel_1") != null
+                && File.Exists(Path.Combine(qcar, "company_1.xml")) && File.Exists(Path.Combine(qcar, "company_2.xml"))));
+            Assert.Empty(Directory.GetFiles(Path.Combine(App.Data, "app"), "gone*", SearchOption.AllDirectories));
+        }
+        finally
+        {
+            ScanTests.Rows("DELETE FROM resources WHERE id < 0");
+        }
+    }
+
     [Fact]
     public void BackInMainSceneTheHomeMineAndAccountPagesWork()
     {
         App.Start();
         OpenScanner(1);
+        // With no user the menu's favourite entry does nothing.
+        App.Do("click " + Ui + "TopBar/Menu");
+        App.Do("click " + Ui + "MenuPanel/Buttons/Button_1");
+        Assert.NotEqual("1", PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString()));
         App.Do("click " + Ui + "TopBar/Return");
         Assert.True(App.Until(() => Application.loadedLevelName == "MainScene" && App.Active("Canvas/EnterPriseRevealsItemInfoPanleView")));
         Assert.Same(EnterPriseRevealsItemInfoPanleContext.Instance, ContextManager.currentView);

@@ -15,6 +15,15 @@ public class ScanTests
         return Path.Combine(App.Data, "app", path);
     }
 
+    // Changes the server's resource rows; each test that adds rows gives them negative ids, so they come first and go after it.
+    internal static void Rows(string sql)
+    {
+        using (var store = App.ServerStore())
+        {
+            store.Exec(sql);
+        }
+    }
+
     static MediaPlayerCtrl Player(string target)
     {
         return GameObject.Find("ImageTargets/" + target + "/CameVideoPanel_" + target).GetComponent<MediaPlayerCtrl>();
@@ -142,6 +151,68 @@ public class ScanTests
         Assert.Contains("恐龙百科", History());
     }
 
+    // Besides its own dataset the book lists a second one, and a dataset, a sound and a config that the server lacks.
+    [Fact]
+    public void BookScanKeepsEachDatasetsNameAndSavesNoFailedDownload()
+    {
+        Rows("INSERT INTO resources (id, resourceid, type, resourceurl) VALUES (-2, 'book_1', '10', '/resource/book_2/book_2.dat'), "
+            + "(-1, 'book_1', '10', '/resource/book_1/gone.dat'), (-3, 'book_1', '9', '/resource/book_1/media/gone.mp3'), "
+            + "(-4, 'book_1', '11', '/resource/book_1/gone.xml')");
+        try
+        {
+            App.Start();
+            Assert.True(App.Until(() => GameObject.Find(Home + "Content/HotItems/Book/Item1").GetComponent<Image>().sprite != null));
+            App.Do("click " + Home + "Content/HotItems/Book/Item1");
+            Assert.True(App.Until(() => File.Exists(Local("resource/book_1/TargetConfig.xml")) && File.Exists(Local("QCAR/book_1.xml"))
+                && File.Exists(Local("QCAR/book_2.xml"))));
+            // The scene fetches both datasets again itself.
+            File.Delete(Local("QCAR/book_1.xml"));
+            File.Delete(Local("QCAR/book_2.xml"));
+            // A double tap starts the download twice on the same page.
+            TextWriter error = System.Console.Error;
+            var log = new StringWriter();
+            System.Console.SetError(log);
+            try
+            {
+                Program.Command("click Canvas/BookItemInfoPanleView/Panel/saomiao");
+                Program.Command("click Canvas/BookItemInfoPanleView/Panel/saomiao");
+            }
+            finally { System.Console.SetError(error); }
+            Assert.DoesNotContain("[Exception]", log.ToString());
+            Assert.True(App.Until(() => Application.loadedLevelName == "BookScen" && GameObject.Find("Canvas/2/VideoPlan(Clone)/VideoCamera/VideoPlan_2") != null
+                && BookPlayVideo.mediaPlayer != null && BookPlayVideo.mediaPlayer.GetCurrentState() != MediaPlayerCtrl.MEDIAPLAYER_STATE.NOT_READY
+                && File.Exists(Local("QCAR/book_1.xml")) && File.Exists(Local("QCAR/book_2.xml"))));
+            Assert.Empty(Directory.GetFiles(Local(""), "gone*", SearchOption.AllDirectories));
+            App.Do("click Canvas/VerticalUI/TopBar/Return");
+            Assert.True(App.Until(() => Application.loadedLevelName == "MainScene"));
+        }
+        finally
+        {
+            Rows("DELETE FROM resources WHERE id < 0");
+        }
+    }
+
+    [Fact]
+    public void ABookWhoseDatasetIsNotListedStillOpensItsScene()
+    {
+        Rows("UPDATE resources SET isdelete='1' WHERE resourceid='book_2' AND type='10'");
+        try
+        {
+            App.Start();
+            Assert.True(App.Until(() => GameObject.Find(Home + "Content/HotItems/Book/Item2").GetComponent<Image>().sprite != null));
+            App.Do("click " + Home + "Content/HotItems/Book/Item2");
+            Assert.True(App.Until(() => File.Exists(Local("resource/book_2/TargetConfig.xml"))));
+            App.Do("click Canvas/BookItemInfoPanleView/Panel/saomiao");
+            Assert.True(App.Until(() => Application.loadedLevelName == "BookScen"));
+            App.Do("click Canvas/VerticalUI/TopBar/Return");
+            Assert.True(App.Until(() => Application.loadedLevelName == "MainScene"));
+        }
+        finally
+        {
+            Rows("UPDATE resources SET isdelete='0' WHERE resourceid='book_2' AND type='10'");
+        }
+    }
+
     [Fact]
     public void BackFromAScanSceneHomeMineAndLoginPagesWorkAsOnAFirstStart()
     {
@@ -197,6 +268,29 @@ public class ScanTests
         Assert.True(App.Until(() => Application.loadedLevelName == "VideoScanner" && GameObject.Find("ImageTargets/2/CameVideoPanel_2") != null));
         Assert.Equal("kept", File.ReadAllText(Local("resource/movie_1/media/movie_1.unity3d")));
         Assert.True(File.Exists(Local("resource/movie_1/media/movie_1.mp3")));
+    }
+
+    // The scanner fetches what is not on disk itself: a second dataset keeps its own name, and a dataset and a config that the
+    // server lacks leave no file.
+    [Fact]
+    public void MovieScannerKeepsEachDatasetsNameAndSavesNoFailedDownload()
+    {
+        Rows("INSERT INTO resources (id, resourceid, type, resourceurl) VALUES (-2, 'movie_1', '10', '/resource/movie_2/movie_2.dat'), "
+            + "(-1, 'movie_1', '10', '/resource/movie_1/gone.dat'), (-3, 'movie_1', '11', '/resource/movie_1/gone.xml')");
+        try
+        {
+            App.Start();
+            MainBunttonManager.RetrenAction = null;
+            MainBunttonManager.resourceId = "movie_1";
+            App.Do("click " + Home + "TopBar/Scan");
+            Assert.True(App.Until(() => Application.loadedLevelName == "VideoScanner" && GameObject.Find("ImageTargets/2/CameVideoPanel_2") != null
+                && File.Exists(Local("QCAR/movie_1.xml")) && File.Exists(Local("QCAR/movie_2.xml"))));
+            Assert.Empty(Directory.GetFiles(Local(""), "gone*", SearchOption.AllDirectories));
+        }
+        finally
+        {
+            Rows("DELETE FROM resources WHERE id < 0");
+        }
     }
 
     [Fact]
