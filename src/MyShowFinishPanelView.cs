@@ -125,6 +125,10 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
             }
 
         }
+        else
+        {
+            UpLoadFilesDic.Remove("MyShowRecordUrl");
+        }
         if (!string.IsNullOrEmpty(ImageTargetUrl))
         {
             if (!UpLoadFilesDic.ContainsKey("MyShowPhotoUrl"))
@@ -205,7 +209,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     {
         WWW ABWww = new WWW(ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectName+ "/" + EffectName + ".unity3d");
         yield return ABWww;
-        if (ABWww.isDone)
+        if (string.IsNullOrEmpty(ABWww.error))
         {
             if (!Directory.Exists(Util.DataPath + "resource/expression/" + EffectName))
             {
@@ -215,7 +219,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         }
         WWW SAWww = new WWW(ServerAPI.MYSHOW_CONTENT_ASSET_PATH + EffectName + "/StreamingAssets.unity3d");
         yield return SAWww;
-        if (SAWww.isDone)
+        if (string.IsNullOrEmpty(SAWww.error))
         {
                   File.WriteAllBytes(Util.DataPath + "StreamingAssets.unity3d", SAWww.bytes);
         }
@@ -280,11 +284,11 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     {
         yield return new WaitForSeconds(1.0f);
         ShowLoadingConstroller.Instance.Execute(new Message("Stop"), null);
-        UpLoadEffect();
-        UpLoadWenZi();
         TargetUpLoadThread.Abort();
         if (SSS == "上传成功")
         {
+            UpLoadEffect();
+            UpLoadWenZi();
             Util.ShowMessage("提示", "上传成功 ，是否继续？", MessageBoxButtons.YesNo, new Action(() =>
             {
                 QuavaVan.ContextManager.Instance.Push(MyShowPanelContext.Instance);
@@ -315,6 +319,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     /// <param name="e">包含文件上传信息的 PutRet 实例</param>
     private void target_PutFinished(object sender, PutRet e)
     {
+        target.PutFinished -= target_PutFinished;
         if (e.OK)
         {
             if (UpLoadFilesDic.ContainsKey("MyShowPhotoUrl"))
@@ -324,16 +329,19 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
             }
             if (UpLoadFilesDic.ContainsKey("MyShowRecordUrl") && !UpLoadFilesDic.ContainsKey("MyShowPhotoUrl"))
             {
-                SSS = "上传成功";
                 string recordPath = UpLoadFilesDic["MyShowRecordUrl"];
                 UpLoadFilesDic.Remove("MyShowRecordUrl");
                 UploadFile(recordPath, ContentType.Record,guid);
+                return;
             }
-
+            SSS = "上传成功";
               
            
         }
-        target.PutFinished -= target_PutFinished;
+        else
+        {
+            SSS = "上传失败";
+        }
         return;
     }
     private void UpLoadEffect()
@@ -415,6 +423,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         Assets.SelfCreated.Scripts.Utility.Util.ClearChild(
             ExpressionParent.transform);
         guid = Guid.NewGuid().ToString();
+        SSS = string.Empty;
         TargetUpLoadThread =new Thread(UpLoad);
         TargetUpLoadThread.Start();
         isCaroutine = false;

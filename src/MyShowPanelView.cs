@@ -61,13 +61,13 @@ public class MyShowPanelView : View
 
     public static void InvitGoSence()
     {
-        if (Instance != null)
+        if (Instance != null && Instance.gameObject.activeInHierarchy)
         {
             Instance.ScanButtonOnClick();
         }
         else
         {
-            Instance = new MyShowPanelView();
+            Instance = new GameObject("MyShowPanelView").AddComponent<MyShowPanelView>();
             Instance.ScanButtonOnClick();
         }
     }
@@ -187,10 +187,13 @@ public class MyShowPanelView : View
                         }
                         else
                         {
-                            Instance.StartCoroutine(Instance.LoadConfigXml(ConfigUrl));
+                            StartCoroutine(LoadConfigXml(ConfigUrl));
                         }
                         break;
                     default:
+                        ShowLoadingConstroller.Instance.Execute(
+                            new Message(Assets.SelfCreated.Scripts.Framework.Core.Message.MessageType.Stop), null);
+                        Util.ShowMessage("提示", msg, MessageBoxButtons.OK, () => { return; });
                         break;
                 }
             },
@@ -215,7 +218,7 @@ public class MyShowPanelView : View
 
         var www = new WWW(url);
         yield return www;
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             if (!Directory.Exists(Util.DataPath + LocalPath))
             {
@@ -233,13 +236,15 @@ public class MyShowPanelView : View
         var BGMWww = new WWW(url);
         yield return BGMWww;
         var localPath = Util.DataPath + "resource/expression/" + EffectId;
-        if (BGMWww.isDone)
+        if (string.IsNullOrEmpty(BGMWww.error))
+        {
             if (!Directory.Exists(localPath))
             {
                 Directory.CreateDirectory(localPath);
             }
-        File.WriteAllBytes(localPath + "/" +
-                           Path.GetFileName(url), BGMWww.bytes);
+            File.WriteAllBytes(localPath + "/" +
+                               Path.GetFileName(url), BGMWww.bytes);
+        }
     }
 
     //下载QCAR
@@ -249,6 +254,7 @@ public class MyShowPanelView : View
         yield return data;
         var xml = new WWW(xmlUrl);
         yield return xml;
+        if (string.IsNullOrEmpty(data.error) && string.IsNullOrEmpty(xml.error))
         {
             if (!Directory.Exists(Util.DataPath + "QCAR/"))
             {
@@ -256,7 +262,7 @@ public class MyShowPanelView : View
             }
             File.WriteAllBytes(Util.DataPath + "QCAR/" + Path.GetFileName(dataUrl), data.bytes);
             File.WriteAllBytes(Util.DataPath + "QCAR/" + Path.GetFileName(xmlUrl), xml.bytes);
-            Instance.StartCoroutine(Instance.LoadConfigXml(ConfigUrl));
+            StartCoroutine(LoadConfigXml(ConfigUrl));
         }
     }
 
@@ -300,6 +306,10 @@ public class MyShowPanelView : View
                                 if (item.InnerXml != string.Empty)
                                 {
                                     ResourceMD5.Add(item.InnerText, ((XmlElement)item).GetAttribute("md5"));
+                                }
+                                else
+                                {
+                                    break;
                                 }
 
                                 #region 背景音乐下载
@@ -371,11 +381,12 @@ public class MyShowPanelView : View
                     threads.Add(threadModel);
                 }
                 if (!File.Exists(LocalPath) &&
-                    Path.GetFileName(urlList[i]) != "StreamingAssets.unity3d" && Path.GetExtension(urlList[i]) != ".png" &&
+                    Path.GetExtension(urlList[i]) != ".unity3d" && Path.GetExtension(urlList[i]) != ".png" &&
                     Path.GetExtension(urlList[i]) != ".jpg")
                 {
-                    var threadModel = new ThreadEventModel(urlList[i], LocalPath, i,
-                        ResourceMD5[Path.GetFileName(urlList[i])]);
+                    string md5;
+                    ResourceMD5.TryGetValue(Path.GetFileName(urlList[i]), out md5);
+                    var threadModel = new ThreadEventModel(urlList[i], LocalPath, i, md5);
                     threads.Add(threadModel);
                 }
             }

@@ -106,8 +106,16 @@ public class MyShowStep3PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
         TipText.GetComponent<Text>().text = "点击录音";
         RecordButton.GetComponent<Image>().sprite = KaiShiLuYinSprite;
 
-        // Only the state is reset here; the old file is replaced when the next recording starts
-        // with the same name.
+        // A recording or playback still running is stopped; the old file is replaced when the next
+        // recording starts with the same name.
+        if (CurrentState == RecordState.Recording)
+        {
+            UnityPlugin.Instance.StopRecord();
+        }
+        else if (CurrentState == RecordState.Playing)
+        {
+            UnityPlugin.Instance.StopPlayRecord();
+        }
         CurrentState = RecordState.UnKnown;
         ReStartButton.SetActive(false);
     }
@@ -128,7 +136,12 @@ public class MyShowStep3PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
         }
         else
         {
-            MyShowRecordUrl = "file://" + Application.persistentDataPath + "/" + RecordFileName + ".amr";
+            // A recording still running is stopped first; with none made, no recording is saved.
+            if (CurrentState == RecordState.Recording)
+            {
+                RecordButtonEvents();
+            }
+            MyShowRecordUrl = CurrentState == RecordState.UnKnown ? string.Empty : "file://" + Application.persistentDataPath + "/" + RecordFileName + ".amr";
             MyShowWenZiContent = WenZi.GetComponent<InputField>().text;
             PlayerPrefs.SetString(PlayerPrefsEnum.MyShowRecordUrl.ToString(), MyShowRecordUrl);
             PlayerPrefs.SetString(PlayerPrefsEnum.MyShowWenZi.ToString(), MyShowWenZiContent);

@@ -56,15 +56,16 @@ public class MyShowTests
         return code;
     }
 
-    // A content made as the finish page makes it: the upload callbacks for the photo and the recording, then the effect and the text.
-    static string UploadedContent(string user)
+    // A content made as the finish page makes it: the upload callbacks for the photo and the recording, then the effect and the text
+    // (whole false: the photo alone).
+    static string UploadedContent(string user, bool whole = true)
     {
         string id = Guid.NewGuid().ToString(), uploads = Path.Combine(App.Data, "server", "uploads");
         Directory.CreateDirectory(uploads);
         File.Copy(Photo(), Path.Combine(uploads, id + ".png"), true);
         File.WriteAllBytes(Path.Combine(uploads, id + ".amr"), new byte[0]);
         Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contentname", "我的贺卡" } });
-        foreach (var part in new[] { new[] { "1", id + ".png" }, new[] { "3", id + ".amr" }, new[] { "4", "01" }, new[] { "2", "生日快乐" } })
+        foreach (var part in new[] { new[] { "1", id + ".png" }, new[] { "3", id + ".amr" }, new[] { "4", "01" }, new[] { "2", "生日快乐" } }.Take(whole ? 4 : 1))
             Post(ServerAPI.MYSHOW_CREAT_CONTENT, new NameValueCollection { { "contentid", id }, { "userid", user }, { "contenttype", part[0] }, { "contenturl", part[1] } });
         using (var store = App.ServerStore())
             return store.Row("SELECT sharecode FROM contents WHERE contentid=@p0", id)["sharecode"];
@@ -144,13 +145,37 @@ public class MyShowTests
         // The preview: the photo, the effect's bundle, the text.
         Assert.True(App.Until(() => GameObject.Find("3DCanvas/ExpressionParent/01(Clone)") != null));
         Assert.Equal("生日快乐", Shown("Canvas/Finish/Step1Panel/YulanwenziText"));
+        // Back and in again while the server is down: the bundle and the manifest already there are kept.
+        string bundle = Application.persistentDataPath + "/resource/expression/01/01.unity3d", manifest = Application.persistentDataPath + "/StreamingAssets.unity3d";
+        var sizes = new[] { new FileInfo(bundle).Length, new FileInfo(manifest).Length };
+        App.Server.Stop();
+        try
+        {
+            App.Do("click Canvas/Finish/LastButton");
+            App.Do("click " + Step3 + "NextButton");
+            EngineHost.Run(1);
+        }
+        finally
+        {
+            App.Restart();
+        }
+        Assert.Equal(sizes, new[] { new FileInfo(bundle).Length, new FileInfo(manifest).Length });
+        // The photo gone, the upload fails at once and sends nothing else; the retry sends it all.
+        string id = PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString());
+        File.Delete(Path.Combine(App.Data, "photo.png"));
         App.Do("click Canvas/Finish/UpLoadButton");
+        Assert.True(App.Until(() => App.Active(Tips + "YesNo(Clone)")));
+        Assert.Equal("上传失败，是否重试？", Shown(Tips + "YesNo(Clone)/Image/Context"));
+        EngineHost.Run(1);
+        using (var store = App.ServerStore())
+            Assert.Equal("", store.Row("SELECT contenturl2 FROM contents WHERE contentid=@p0", id)["contenturl2"]);
+        Photo();
+        App.Do("click " + Tips + "YesNo(Clone)/Image/Yes");
         Assert.True(App.Until(() => App.Active(Tips + "YesNo(Clone)")));
         Assert.Equal("上传成功 ，是否继续？", Shown(Tips + "YesNo(Clone)/Image/Context"));
         var uploads = Directory.GetFiles(Path.Combine(App.Data, "server", "uploads")).Select(Path.GetExtension).ToList();
         Assert.Contains(".png", uploads);
         Assert.Contains(".amr", uploads);
-        string id = PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString());
         Assert.True(App.Until(() => File.ReadAllText(Path.Combine(App.Data, "server", "resource", id, "TargetConfig.xml")).Contains("01.unity3d")));
         App.Do("click " + Tips + "YesNo(Clone)/Image/No");
         Assert.Same(MainPanleContext.Instance, ContextManager.currentView);
@@ -170,17 +195,31 @@ public class MyShowTests
         Assert.Equal("com.unity3d.player.UnityPlayerActivity.PlayRecord(MyShowRecord)", calls.Last());
         // Playing ends by itself after the recording's length (well under a second here).
         App.Do("wait 1");
+        // (A recording as long as the limit: this playing is still on at the re-record below.)
+        MyShowStep3PanelView.Instance.RecordLength = 30;
         App.Do("click " + Step3 + "RecordButton");
         Assert.Equal("com.unity3d.player.UnityPlayerActivity.PlayRecord(MyShowRecord)", calls.Last());
-        // Re-record: the next press records again, and the recording stops by itself at the limit.
+        // Re-record stops the playing (or the recording): the next press records again, and the recording stops by itself at the limit.
         App.Do("click " + Step3 + "ReStartButton");
+        Assert.Equal("com.unity3d.player.UnityPlayerActivity.StopPlayRecord()", calls.Last());
         Assert.Equal("点击录音", Shown(Step3 + "TipText"));
         Assert.False(App.Active(Step3 + "ReStartButton"));
-        typeof(MyShowStep3PanelView).GetField("RecordTimeLimit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .SetValue(MyShowStep3PanelView.Instance, 0.5f);
+        App.Do("click " + Step3 + "RecordButton");
+        App.Do("click " + Step3 + "ReStartButton");
+        Assert.Equal("com.unity3d.player.UnityPlayerActivity.StopRecord()", calls.Last());
+        var limit = typeof(MyShowStep3PanelView).GetField("RecordTimeLimit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        limit.SetValue(MyShowStep3PanelView.Instance, 0.5f);
         App.Do("click " + Step3 + "RecordButton");
         Assert.Equal("com.unity3d.player.UnityPlayerActivity.StartRecord(MyShowRecord)", calls.Last());
         Assert.True(App.Until(() => calls.Last() == "com.unity3d.player.UnityPlayerActivity.StopRecord()"));
+        // Next while recording stops the recording and keeps it.
+        limit.SetValue(MyShowStep3PanelView.Instance, 30f);
+        App.Do("click " + Step3 + "ReStartButton");
+        App.Do("click " + Step3 + "RecordButton");
+        App.Do("type " + Step3 + "TitleInputField 我的贺卡");
+        App.Do("click " + Step3 + "NextButton");
+        Assert.Equal("com.unity3d.player.UnityPlayerActivity.StopRecord()", calls.Last());
+        Assert.Equal("file://" + Application.persistentDataPath + "/MyShowRecord.amr", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowRecordUrl.ToString()));
     }
 
     [Fact]
@@ -200,6 +239,17 @@ public class MyShowTests
         Assert.Equal("我的贺卡", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowContentTitle.ToString()));
         Assert.Equal("生日快乐", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowWenZi.ToString()));
         Assert.Equal("file://" + Application.persistentDataPath + "/MyShowRecord.amr", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowRecordUrl.ToString()));
+        // Back, re-record and on without recording: no recording is kept, and the content goes up with its photo alone.
+        App.Do("click Canvas/Finish/LastButton");
+        App.Do("click " + Step3 + "ReStartButton");
+        App.Do("click " + Step3 + "NextButton");
+        Assert.Equal("", PlayerPrefs.GetString(PlayerPrefsEnum.MyShowRecordUrl.ToString()));
+        Assert.True(App.Until(() => GameObject.Find("3DCanvas/ExpressionParent/01(Clone)") != null));
+        App.Do("click Canvas/Finish/UpLoadButton");
+        Assert.True(App.Until(() => App.Active(Tips + "YesNo(Clone)")));
+        Assert.Equal("上传成功 ，是否继续？", Shown(Tips + "YesNo(Clone)/Image/Context"));
+        using (var store = App.ServerStore())
+            Assert.Equal("", store.Row("SELECT contenturl3 FROM contents WHERE contentid=@p0", PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()))["contenturl3"]);
     }
 
     static void TypeCode(string code)
@@ -222,9 +272,12 @@ public class MyShowTests
         Assert.Equal("我的贺卡", Shown(row + "Name"));
         Assert.Equal("审核状态： 审核成功", Shown(row + "Status"));
         Assert.Equal("邀请码： " + code, Shown(row + "Code"));
-        // An approved one opens the invite-code scan.
+        // An approved one opens the invite-code scan, which opens a content though the hub has not been shown.
         App.Do("click Canvas/MyCreatPanel/ScrollView/ButtonParent/ButtonPrefab(Clone)");
         Assert.True(App.Active(Tips + "TipsPlanelView/InputInviteCodeTip"));
+        App.Do("type " + Tips + "TipsPlanelView/InputInviteCodeTip/InputField " + UploadedContent(user));
+        App.Do("click " + Tips + "TipsPlanelView/InputInviteCodeTip/ConfirmButton");
+        Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
     }
 
     [Fact]
@@ -312,11 +365,13 @@ public class MyShowTests
         string id = PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString()), data = Application.persistentDataPath + "/";
         var files = new[]
         {
-            "QCAR/" + id + ".xml", "QCAR/" + id + ".dat", "resource/" + id + "/TargetConfig.xml", "resource/" + id + "/01.unity3d",
+            "QCAR/" + id + ".xml", "QCAR/" + id + ".dat", "resource/" + id + "/TargetConfig.xml",
             "resource/" + id + "/" + id + ".mp3", "resource/" + id + "/image/filmimg.jpg", "resource/" + id + "/image/" + id + ".png",
             "resource/expression/01/01.unity3d", "resource/expression/01/01.mp3", "StreamingAssets.unity3d"
         };
         Assert.All(files, f => Assert.True(File.Exists(data + f), f));
+        // The effect's bundle is fetched once, to the effects folder.
+        Assert.False(File.Exists(data + "resource/" + id + "/01.unity3d"));
         Assert.Equal(id + ".png", PlayerPrefs.GetString(PlayerPrefsEnum.ImageName.ToString()));
         // Again from MainScene (the hub is back on top): the dataset and the voice are not fetched again.
         var kept = new[] { "QCAR/" + id + ".dat", "resource/" + id + "/" + id + ".mp3" };
@@ -328,20 +383,43 @@ public class MyShowTests
         Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
         Assert.True(App.Until(() => GameObject.Find("MyShowLoad/1/ModelParent(Clone)/01(Clone)") != null));
         Assert.All(kept, f => Assert.Equal(new DateTime(2020, 1, 1), File.GetLastWriteTimeUtc(data + f)));
+        // A content with its photo alone (no effect, no voice) opens too.
+        code = UploadedContent(Guid.NewGuid().ToString(), false);
+        App.Do("click MyShowLoad/Canvas/BackButton");
+        Assert.True(App.Until(() => App.Active("Canvas/MyShowPanelView")));
+        TypeCode(code);
+        Assert.True(App.Until(() => Application.loadedLevelName == "MyShowScan"));
     }
 
     [Fact]
-    public void AWrongInviteCodeLeavesTheCheckingTip()
+    public void AWrongInviteCodeIsToldAndAContentMissingOnTheServerSavesNothing()
     {
         Start();
-        LogIn();
+        string user = LogIn();
         App.Do("click Canvas/BottomBarPanelView/MyShowButton");
-        // The tip shown before and cancelled leaves no second confirm behind.
+        // The tip shown before and cancelled leaves no second confirm behind (the checking tip keeps its text as the confirm ends).
         App.Do("click Canvas/MyShowPanelView/ScanButton");
         App.Do("click " + Tips + "TipsPlanelView/InputInviteCodeTip/CancelButton");
-        TypeCode("000000x");
-        EngineHost.Run(1);
-        Assert.Equal("MainScene", Application.loadedLevelName);
+        App.Do("click Canvas/MyShowPanelView/ScanButton");
+        App.Do("type " + Tips + "TipsPlanelView/InputInviteCodeTip/InputField 000000x");
+        Assert.True(Program.Command("click " + Tips + "TipsPlanelView/InputInviteCodeTip/ConfirmButton"));
         Assert.Equal("正在验证邀请码", Shown(Tips + "TipsPlanelView/Loading/Text"));
+        Assert.True(App.Until(() => App.Active(Tips + "OK(Clone)")));
+        Assert.Equal("MainScene", Application.loadedLevelName);
+        Assert.Equal("邀请码不存在", Shown(Tips + "OK(Clone)/Image/Context"));
+        Assert.False(App.Active(Tips + "TipsPlanelView/Loading"));
+        App.Do("click " + Tips + "OK(Clone)/Image/OK");
+        // A content whose files the server lacks: no error page is kept as its dataset, nor as its config once the dataset is there.
+        string code = Content(user, "我的贺卡", "审核成功"), data = Application.persistentDataPath + "/";
+        TypeCode(code);
+        EngineHost.Run(2);
+        string id = PlayerPrefs.GetString(PlayerPrefsEnum.ContentId.ToString());
+        Assert.False(File.Exists(data + "QCAR/" + id + ".xml"));
+        Directory.CreateDirectory(data + "QCAR");
+        File.WriteAllText(data + "QCAR/" + id + ".dat", "");
+        File.WriteAllText(data + "QCAR/" + id + ".xml", "");
+        TypeCode(code);
+        EngineHost.Run(2);
+        Assert.False(File.Exists(data + "resource/" + id + "/TargetConfig.xml"));
     }
 }
