@@ -409,8 +409,7 @@ public class ActivityItemInfoPanleView : View
 
     public override void OnRightExitComplete()
     {
-        // This calls the enter-complete base method from the exit handler.
-        base.OnRightEnterComplete();
+        base.OnRightExitComplete();
         if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();

@@ -60,7 +60,7 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
             ResourceMD5.Clear();
             var doc = XmlManagerInstance.LoadResoucePathXml(LocalXmlPath);
             //解析resourceinfo.xml表
-            XmlNodeList xnl = doc.ChildNodes.Item(0).ChildNodes;
+            XmlNodeList xnl = doc.DocumentElement.ChildNodes;
             XmlNode TypeNode= XmlManagerInstance.LoadResoucePathXmlByName(doc, "Root/Type");
             if (TypeNode.InnerText == "4_1")
             {

@@ -49,6 +49,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
     List<string> List_Image_Url = new List<string>();
 
     bool isShouCang = false;
+    bool isShouCangChanged;
     
     /// <summary>
     /// 用于解决点击UI 地图点击穿透
@@ -143,6 +144,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
     void ClearMovieInfo()
     {
         ShoucangButton.onClick.RemoveAllListeners();
+        isShouCangChanged = false;
         OpenBtn_Text.onClick.RemoveAllListeners();
         VerticalImageList.Clear();
         HorizontalImageList_0.Clear();
@@ -379,6 +381,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
             // With no stored user, the tap opens the login page instead of favouriting.
             if (!string.IsNullOrEmpty(userid))
             {
+                isShouCangChanged = true;
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic["TipsName"] = "TipShouCang";
@@ -430,15 +433,15 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
     /// <summary>
     /// Sends the final favourite state to the server when the view is destroyed, as
-    /// OnRightExitComplete does when leaving to the right.
+    /// OnRightExitComplete does when leaving to the right, if the user tapped the favourite button.
     /// </summary>
     public override void OnDestroy()
     {
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }
@@ -446,14 +449,13 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
     public override void OnRightExitComplete()
     {
-        // Calls the base OnRightEnterComplete, not the base exit handler.
-        base.OnRightEnterComplete();
+        base.OnRightExitComplete();
        
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }

@@ -48,6 +48,7 @@ public class MovieItemInfoPanleView : UToWeb
     public Sprite occupiedImage; //屏幕加载图片
 
     private bool isShouCang = false; //是否已经收藏
+    private bool isShouCangChanged;
     public static string movieId;
     private bool isSuspend = false;//是否停止
     public static MovieItemInfoPanleView _instance;
@@ -135,6 +136,7 @@ public class MovieItemInfoPanleView : UToWeb
     void ClearMovieInfo()
     {
         ShoucangButton.onClick.RemoveAllListeners();
+        isShouCangChanged = false;
         OpenBtn_Text.onClick.RemoveAllListeners();
         VerticalImageList.Clear();
         HorizontalImageList_0.Clear();
@@ -357,6 +359,7 @@ public class MovieItemInfoPanleView : UToWeb
             // instead of toggling.
             if (!string.IsNullOrEmpty(userid))
             {
+                isShouCangChanged = true;
                 Dictionary<string, string> ShouCangTipsDict = new Dictionary<string, string>();
                 ShouCangTipsDict["TipsName"] = "TipShouCang";
 
@@ -431,11 +434,11 @@ public class MovieItemInfoPanleView : UToWeb
 
     public override void OnDestroy()
     {
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }
@@ -443,11 +446,11 @@ public class MovieItemInfoPanleView : UToWeb
 
     public override void OnRightExitComplete()
     {
-        if (isShouCang)
+        if (isShouCangChanged && isShouCang)
         {
             GetMovieSC.Instance.AddSC();
         }
-        else
+        else if (isShouCangChanged)
         {
             GetMovieSC.Instance.RemoveSC();
         }

@@ -287,7 +287,7 @@ public class MyShowPanelView : View
         var doc = XmlManagerInstance.LoadResoucePathXml(Util.DataPath + "resource/" + ContentId +
                                                         "/TargetConfig.xml");
 
-        var targetsNodes = doc.ChildNodes.Item(0).ChildNodes;
+        var targetsNodes = doc.DocumentElement.ChildNodes;
 
         //ImageTarget
 

@@ -107,22 +107,27 @@ public class DetailPageTests
     }
 
     [Fact]
-    public void LeavingTheActivityPageBeforeItLoadedSendsNoFavourite()
+    public void LeavingAPageBeforeItLoadedSendsNoFavourite()
     {
-        App.Start();
         string user = "fav-" + Guid.NewGuid().ToString("N");
-        PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), user);
-        Open(Movie);
-        App.Do("click Canvas/" + Movie.View + "/" + Movie.Star);
-        Leave(Movie);
-        // The activity page is left at once, before its favourite check: the movie stays a favourite.
-        App.Do("click Canvas/MainPanleView/BackgroundScrollView/Content/Modules/Activity");
-        Assert.True(App.Until(() => App.Active("Canvas/" + Activity.List + "/List/" + Activity.Row)));
-        Assert.True(Program.Command("click Canvas/" + Activity.List + "/List/" + Activity.Row));
-        Leave(Activity);
-        App.Do("wait 1");
-        using (var store = App.ServerStore())
-            Assert.Equal("1", Assert.Single(store.Query("SELECT type FROM favourites WHERE userid=@p0", user))["type"]);
+        // On a new start a page is left at once, before its favourite check, after another page's favourite: that one stays.
+        foreach (var c in new[] { new { P = Activity, Fav = Movie, Type = "1" }, new { P = Company, Fav = Movie, Type = "1" }, new { P = Movie, Fav = Company, Type = "2" } })
+        {
+            App.Start();
+            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), user);
+            Open(c.Fav);
+            // In the company's round the movie is a favourite already.
+            if (c.P != Company)
+                App.Do("click Canvas/" + c.Fav.View + "/" + c.Fav.Star);
+            Leave(c.Fav);
+            App.Do("click Canvas/MainPanleView/BackgroundScrollView/Content/Modules/" + c.P.Module);
+            Assert.True(App.Until(() => App.Active("Canvas/" + c.P.List + "/List/" + c.P.Row)));
+            Assert.True(Program.Command("click Canvas/" + c.P.List + "/List/" + c.P.Row));
+            Leave(c.P);
+            App.Do("wait 1");
+            using (var store = App.ServerStore())
+                Assert.Single(store.Query("SELECT type FROM favourites WHERE userid=@p0 AND type=@p1", user, c.Type));
+        }
     }
 
     [Fact]

@@ -615,7 +615,7 @@ namespace GotoSeeServer
             if (c["contenturl3"] != "" && File.Exists(dataDir + c["contenturl3"]))
                 voice = "<Music " + Md5Attr(dataDir + c["contenturl3"]) + " isLoop=\"true\" loastPlay=\"false\">" + Path.GetFileName(c["contenturl3"]) + "</Music>";
             File.WriteAllText(Path.Combine(dir, "TargetConfig.xml"),
-                "<Root>\n  <Type>2</Type>\n  <ImageTarget1 sizeTeb=\"1\">\n"
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<Root>\n  <Type>2</Type>\n  <ImageTarget1 sizeTeb=\"1\">\n"
                 + "    <BackgroundMusic" + (bgm == "" ? ">" : " " + bgm) + "</BackgroundMusic>\n"
                 + "    <Musics>" + voice + "</Musics>\n    <Modles>" + model + "</Modles>\n    <Mp4s />\n  </ImageTarget1>\n</Root>\n");
             store.Exec("UPDATE contents SET contentstatus='审核成功' WHERE contentid=@p0", id);
