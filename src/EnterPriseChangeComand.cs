@@ -30,7 +30,7 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
     private MediaPlayerCtrl media;
 
     /// <summary>
-    /// 切换到这个播放器：显示它面板下的模型（加载时实例化的 "(Clone)"），并播放视频（还没有片源时取第一个视频）
+    /// 切换到这个播放器：显示它面板下的模型（加载时实例化的 "(Clone)"），并播放视频（还没有片源时取第一个视频），它就是上一个/下一个切换的当前视频
     /// </summary>
     public void ChangeVideoAllInfo(MediaPlayerCtrl mediaPlayer)
     {
@@ -63,6 +63,7 @@ public class EnterPriseChangeComand : UnitySingleton<EnterPriseChangeComand>
         {
             media.Load(EnterPriseLoadController.resourceUrlList[0]);
         }
+        EnterPriseMainBunttonManager.CurrentMovieUrl = media.m_strFileName;
         media.Play();
     }
 

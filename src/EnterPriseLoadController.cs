@@ -119,6 +119,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 // ListTbs is replaced only when the data set finishes loading. LoadResource has to
                 // run after that, or LoadAssetBundle would index an empty list.
                 LoadVuforiaGameobject(Xmlname, (TrackableObj) => { 
+                    EnterPriseChangeComand.ActivteImgtarget += actionActivte;
              
                     ListTbs = TrackableObj;
 

@@ -48,6 +48,32 @@ public class EnterPriseScanTests
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, Video("1").GetCurrentState());
     }
 
+    // Next and previous step on from the video the found target plays, and wrap at either end.
+    [Fact]
+    public void NextAndPreviousStepThroughTheCompanysVideosFromTheFoundOne()
+    {
+        ScanTests.Rows("INSERT INTO resources (id, resourceid, type, resourceurl, resourcename) VALUES (1000, 'company_1', '5', '/resource/company_1/media/company_1b.mp4', '视频二')");
+        try
+        {
+            App.Start();
+            OpenScanner(1);
+            App.Do("found 1");
+            Assert.True(App.Until(() => Video("1").GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+
+            App.Do("click " + Ui + "BottomBar/Right_Button");
+            Assert.EndsWith("/company_1/media/company_1b.mp4", Video("1").m_strFileName);
+            Assert.True(App.Until(() => Video("1").GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING));
+            App.Do("click " + Ui + "BottomBar/Right_Button");
+            Assert.EndsWith("/company_1/media/company_1.mp4", Video("1").m_strFileName);
+            App.Do("click " + Ui + "BottomBar/Left_Button");
+            Assert.EndsWith("/company_1/media/company_1b.mp4", Video("1").m_strFileName);
+        }
+        finally
+        {
+            ScanTests.Rows("DELETE FROM resources WHERE id = 1000");
+        }
+    }
+
     [Fact]
     public void AModelTheConfigKeepsStaysWhenItsTargetIsLost()
     {
