@@ -168,6 +168,7 @@ public class ActivityScanTests
     {
         string app = Path.Combine(App.Data, "app");
         // A third card (a vertical picture); the data set and the config on the phone list three targets, a model on each of the first two.
+        // The models' bundle is on the phone too: the scanner does not wait for its download.
         using (var store = App.ServerStore())
             store.Exec("INSERT INTO resources (resourceid, type, resourceurl, resourcename) VALUES ('activity_2', '3', '/resource/banner/3.png', '卫星_在展馆三层的顶上')");
         try
@@ -180,6 +181,9 @@ public class ActivityScanTests
                 Directory.CreateDirectory(Path.Combine(app, "resource", "activity_2"));
                 File.WriteAllText(Path.Combine(app, "resource", "activity_2", "TargetConfig.xml"), "<Root><Type>4_2</Type><ImageTarget1><Modles><Modle name=\"a\">activity_2.unity3d</Modle></Modles></ImageTarget1>"
                     + "<ImageTarget2><Modles><Modle name=\"b\">activity_2.unity3d</Modle></Modles></ImageTarget2><ImageTarget3 /></Root>");
+                Directory.CreateDirectory(Path.Combine(app, "resource", "activity_2", "media"));
+                using (var web = new System.Net.WebClient())
+                    web.DownloadFile(ServerAPI.Url + "/resource/activity_2/media/activity_2.unity3d", Path.Combine(app, "resource", "activity_2", "media", "activity_2.unity3d"));
             });
             Assert.True(App.Until(() => App.Active(Ui + "Goals/GoalsParent/3") && App.Active("ImageTargets/3")));
             var targets = GameObject.Find("ImageTargets").transform;

@@ -30,13 +30,17 @@ public class DetailPageTests
         return GameObject.Find("Canvas/" + p.View + "/" + path).GetComponent<Text>().text;
     }
 
-    // From the home page through the module's list, as a user goes; waits for the texts and the gallery.
-    static void Open(Page p)
+    // From the home page through the module's list, as a user goes; waits for the texts and the gallery,
+    // and with starred for the star that the server's favourite check sets: a tap before it would be undone.
+    static void Open(Page p, bool starred = false)
     {
         App.Do("click Canvas/MainPanleView/BackgroundScrollView/Content/Modules/" + p.Module);
         Assert.True(App.Until(() => App.Active("Canvas/" + p.List + "/List/" + p.Row)));
-        App.Do("click Canvas/" + p.List + "/List/" + p.Row);
-        Assert.True(App.Until(() => Text(p, p.Title) == p.Name && Gallery(p).childCount > 0 && Gallery(p).Cast<Transform>().All(t => t.GetComponent<Image>().sprite != null)), p.View);
+        Assert.True(Program.Command("click Canvas/" + p.List + "/List/" + p.Row));
+        var star = GameObject.Find("Canvas/" + p.View + "/" + p.Star).GetComponent<Image>();
+        if (starred)
+            star.sprite = null;
+        Assert.True(App.Until(() => Text(p, p.Title) == p.Name && Gallery(p).childCount > 0 && Gallery(p).Cast<Transform>().All(t => t.GetComponent<Image>().sprite != null) && (!starred || star.sprite != null)), p.View);
     }
 
     static void Leave(Page p)
@@ -95,12 +99,12 @@ public class DetailPageTests
         {
             foreach (var want in new[] { c.On, c.Off })
             {
-                Open(c.P);
+                Open(c.P, starred: true);
                 App.Do("click Canvas/" + c.P.View + "/" + c.P.Star);
                 Assert.Equal(want, Star(c.P));
                 Leave(c.P);
-                Open(c.P);
-                Assert.True(App.Until(() => Star(c.P) == want), c.P.View + " " + want);
+                Open(c.P, starred: true);
+                Assert.Equal(want, Star(c.P));
                 Leave(c.P);
             }
         }
