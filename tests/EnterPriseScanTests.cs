@@ -19,6 +19,8 @@ public class EnterPriseScanTests
         Assert.True(App.Until(() => Application.loadedLevelName == "EnterPriseScanner" && GameObject.Find("ImageTargets/1/CameVideoPanel_1") != null
             && GameObject.Find("ImageTargets/1/CameVideoPanel_1").transform.FindChild("model(Clone)") != null));
         Assert.True(App.Until(() => EnterPriseLoadController.resourceUrlList.Count > 0));
+        // The targets' handlers start a frame after the targets and hear their status then: a lost one pauses the current video.
+        App.Do("wait 1");
     }
 
     static MediaPlayerCtrl Video(string target)
