@@ -438,14 +438,8 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					item.gameObject.name = item.TrackableName ;
 					//添加父节点
 					item.transform.parent = ImageTargets.transform;
-					//每个目标下放一个视频面板，返回给LoadResource（名字下划线后是目标编号）
-					GameObject tar = Instantiate(MainCameraPlan) as GameObject;
-					tar.transform.parent = item.transform;
-					tar.name = "CameVideoPanel_" + item.TrackableName;
-					tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
-					tar.transform.localEulerAngles = new Vector3(90, 270, 0);
-					tar.transform.localScale = new Vector3(1f, 1f, 1f);
-					currentObj.Add(tar);
+					//每个目标下放一个视频面板，返回给LoadResource
+					currentObj.Add(AddVideoPanel(item));
 				}	
 				CallAction.Invoke (currentObj);
 			});
@@ -469,17 +463,23 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					item.gameObject.name = item.TrackableName +"_"+resourceid;
 					//添加父节点
 					item.transform.parent = ImageTargets.transform;
-					//每个目标下放一个视频面板，返回给LoadResource（名字下划线后是目标编号）
-					GameObject tar = Instantiate(MainCameraPlan) as GameObject;
-					tar.transform.parent = item.transform;
-					tar.name = "CameVideoPanel_" + item.TrackableName;
-					tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
-					tar.transform.localEulerAngles = new Vector3(90, 270, 0);
-					tar.transform.localScale = new Vector3(1f, 1f, 1f);
-					currentObj.Add(tar);
+					//每个目标下放一个视频面板，返回给LoadResource
+					currentObj.Add(AddVideoPanel(item));
 				}	
 				CallAction.Invoke (currentObj);
 			});
+	}
+
+	//目标下的视频面板（名字下划线后是目标编号）
+	private GameObject AddVideoPanel(TrackableBehaviour item)
+	{
+		GameObject tar = Instantiate(MainCameraPlan) as GameObject;
+		tar.transform.parent = item.transform;
+		tar.name = "CameVideoPanel_" + item.TrackableName;
+		tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
+		tar.transform.localEulerAngles = new Vector3(90, 270, 0);
+		tar.transform.localScale = new Vector3(1f, 1f, 1f);
+		return tar;
 	}
 
 	//Set videoPanelSize
