@@ -506,35 +506,35 @@ public class ActivityItemInfoPanleView : View
         {
             case "1":
                 HorizontalImageList_1.Add(sprite);
-                GameObject ItemBill_r = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
-                ItemBill_r.transform.parent = HorizontalPanel;
-                ItemBill_r.name = "Item_Billl_1";
-                ItemBill_r.transform.localRotation = Quaternion.identity;
-                ItemBill_r.transform.localScale = Vector3.one;
-                ItemBill_r.gameObject.SetActive(true);
-                ItemBill_r.transform.GetComponent<Image>().sprite = sprite;
-                break;
-
-            case "2":
-                VerticalImageList.Add(sprite);
-                GameObject Item_Bilv = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
-                Item_Bilv.transform.parent = HorizontalPanel;
-                Item_Bilv.name = "Item_Bilh_2";
-                Item_Bilv.transform.localRotation = Quaternion.identity;
-                Item_Bilv.transform.localScale = Vector3.one;
-                Item_Bilv.gameObject.SetActive(true);
-                Item_Bilv.transform.GetComponent<Image>().sprite = sprite;
-                break;
-
-            case "3":
-                HorizontalImageList_0.Add(sprite);
-                GameObject ItemBill_l = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                GameObject ItemBill_l = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
                 ItemBill_l.transform.parent = HorizontalPanel;
-                ItemBill_l.name = "Item_Bills_3";
+                ItemBill_l.name = "Item_Billl_1";
                 ItemBill_l.transform.localRotation = Quaternion.identity;
                 ItemBill_l.transform.localScale = Vector3.one;
                 ItemBill_l.gameObject.SetActive(true);
                 ItemBill_l.transform.GetComponent<Image>().sprite = sprite;
+                break;
+
+            case "2":
+                VerticalImageList.Add(sprite);
+                GameObject Item_Bilh = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
+                Item_Bilh.transform.parent = HorizontalPanel;
+                Item_Bilh.name = "Item_Bilh_2";
+                Item_Bilh.transform.localRotation = Quaternion.identity;
+                Item_Bilh.transform.localScale = Vector3.one;
+                Item_Bilh.gameObject.SetActive(true);
+                Item_Bilh.transform.GetComponent<Image>().sprite = sprite;
+                break;
+
+            case "3":
+                HorizontalImageList_0.Add(sprite);
+                GameObject ItemBill_s = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                ItemBill_s.transform.parent = HorizontalPanel;
+                ItemBill_s.name = "Item_Bills_3";
+                ItemBill_s.transform.localRotation = Quaternion.identity;
+                ItemBill_s.transform.localScale = Vector3.one;
+                ItemBill_s.gameObject.SetActive(true);
+                ItemBill_s.transform.GetComponent<Image>().sprite = sprite;
                 break;
 
             case "4":
@@ -707,7 +707,7 @@ public class ActivityItemInfoPanleView : View
         // Extra height for the expanded text, using integer division: 26 characters per line and
         // 50 units per line, minus the 200 units the text box already has. For example, 260
         // characters gives 10*50-200 = 300. Below 100 characters the button does nothing.
-        float fearheght = jieshao.Length / 26 * 50 - 200;
+        float extraHeight = jieshao.Length / 26 * 50 - 200;
         if (jieshao.Length > 100)
         {
             // The label text is the only toggle state. Expanding and collapsing add and subtract
@@ -719,8 +719,8 @@ public class ActivityItemInfoPanleView : View
                 OpenBtn_Text.transform.GetChild(0).GetComponent<Text>().text = "展开";
                 Vector2 sizeText = JieshaoText.GetComponent<RectTransform>().sizeDelta;
                 Vector2 sizePanel = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
-                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, sizeText.y - fearheght);
-                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, sizePanel.y - fearheght);
+                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, sizeText.y - extraHeight);
+                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, sizePanel.y - extraHeight);
             }
             else
             {
@@ -729,8 +729,8 @@ public class ActivityItemInfoPanleView : View
                 Vector2 sizeText = JieshaoText.GetComponent<RectTransform>().sizeDelta;
                 Vector2 sizePanel = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
 
-                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, sizeText.y + fearheght);
-                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, sizePanel.y + fearheght);
+                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, sizeText.y + extraHeight);
+                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, sizePanel.y + extraHeight);
             }
         }
 
