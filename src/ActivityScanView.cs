@@ -442,8 +442,8 @@ public class ActivityScanView : View
     {
         // Run on a worker thread. The callback writes the questions to SQLite and touches no Unity
         // objects.
-        Thread ht = new Thread(GetQuestionList);
-        ht.Start();
+        Thread thread = new Thread(GetQuestionList);
+        thread.Start();
     }
 
     /// <summary>
@@ -454,11 +454,11 @@ public class ActivityScanView : View
         Instance.NetworkManagerInstance.SendGetActivityQuestion(ActivityId, (IMessage obj) =>
         {
             HTTPResponse response = (HTTPResponse)obj.Body;
-            JsonData data1 = JsonMapper.ToObject(response.DataAsText);
-            string code = data1["code"].ToString();
-            string msg = data1["msg"].ToString();
+            JsonData jsonData = JsonMapper.ToObject(response.DataAsText);
+            string code = jsonData["code"].ToString();
+            string msg = jsonData["msg"].ToString();
             // "data" holds the question list on success.
-            var resData = data1["data"];
+            var resData = jsonData["data"];
             // Only "000000" is treated as success. Any other code leaves the question table
             // unchanged without telling the user.
             switch (code)
@@ -709,9 +709,9 @@ public class ActivityScanView : View
                 for (int j = 0; j < OptionParent.transform.childCount; j++)
                     OptionParent.transform.GetChild(j).gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
 
-                var test = OptionButton.GetComponent<Image>();
-                var ss = OptionButton.GetComponent<Button>().spriteState;
-                test.sprite = ss.pressedSprite;
+                var optionImage = OptionButton.GetComponent<Image>();
+                var spriteState = OptionButton.GetComponent<Button>().spriteState;
+                optionImage.sprite = spriteState.pressedSprite;
 
                 // The answer is checked by comparing the option's text with correctanswer. The
                 // server's correct answer must therefore equal one of answer1..answer4 word for
