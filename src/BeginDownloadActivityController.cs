@@ -54,8 +54,7 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
             EndDownloadAction = endAction;
         }
         //下载ResourceInfo.xml资源表
-        GetConfigXml(val=> {
-            string LocalXmlPath = val;
+        GetConfigXml(LocalXmlPath=> {
             //清楚md5list
             ResourceMD5.Clear();
             var doc = XmlManagerInstance.LoadResoucePathXml(LocalXmlPath);
@@ -334,21 +333,21 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
                         break;
                     case ResourceType.ASSETBUNDLE:
                         List<string> BundleAdd = (List<string>)resData;
-                        foreach (string val in BundleAdd)
+                        foreach (string bundleUrl in BundleAdd)
                         {
-                            if (!val.Contains("http://"))
+                            if (!bundleUrl.Contains("http://"))
                             {
-                                int length = val.Split('/').Length;
-                                string text = val.Substring(0, val.IndexOf(val.Split('/')[length - 1])) + "StreamingAssets.unity3d";
-                                AddDownloadUrl(ResourceServerUrl + val);
-                                AddDownloadUrl(ResourceServerUrl + text);
+                                int length = bundleUrl.Split('/').Length;
+                                string manifestUrl = bundleUrl.Substring(0, bundleUrl.IndexOf(bundleUrl.Split('/')[length - 1])) + "StreamingAssets.unity3d";
+                                AddDownloadUrl(ResourceServerUrl + bundleUrl);
+                                AddDownloadUrl(ResourceServerUrl + manifestUrl);
                             }
                             else
                             {
-                                int length2 = val.Split('/').Length;
-                                string text2 = val.Substring(0, val.IndexOf(val.Split('/')[length2 - 1])) + "StreamingAssets.unity3d";
-                                AddDownloadUrl(val);
-                                AddDownloadUrl(text2);
+                                int length = bundleUrl.Split('/').Length;
+                                string manifestUrl = bundleUrl.Substring(0, bundleUrl.IndexOf(bundleUrl.Split('/')[length - 1])) + "StreamingAssets.unity3d";
+                                AddDownloadUrl(bundleUrl);
+                                AddDownloadUrl(manifestUrl);
                             }
 
                         }
@@ -356,12 +355,12 @@ public class BeginDownloadActivityController : UnitySingleton<BeginDownloadActiv
                     case ResourceType.MP3:
                         for (int h = 0; h < resdatas.Count; h++)
                         {
-                            string url2 = resdatas[h]["resourceurl"].ToString().Trim();
-                            if (!url2.Contains("http://"))
+                            string url = resdatas[h]["resourceurl"].ToString().Trim();
+                            if (!url.Contains("http://"))
                             {
-                                url2 = ResourceServerUrl + url2;
+                                url = ResourceServerUrl + url;
                             }
-                            AddDownloadUrl(url2);
+                            AddDownloadUrl(url);
                         }
                         break;
                     case ResourceType.DAT_XML:
