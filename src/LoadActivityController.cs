@@ -76,8 +76,8 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 						(GameObject currenObj)=>{
 							// The preloaded video panel starts hidden, with its type button and
 							// renderer off, until a target is recognised.
-							GameObject IC=currenObj.transform.FindChild("TypeButton").gameObject;
-							IC.SetActive(false);
+							GameObject typeButton=currenObj.transform.FindChild("TypeButton").gameObject;
+							typeButton.SetActive(false);
 							currenObj.GetComponent<Renderer>().enabled=false;
 						});
 				 });
@@ -288,10 +288,10 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				// The shared manifest sits next to each bundle. For ".../bundles/x.unity3d" it is
 				// ".../bundles/StreamingAssets.unity3d". IndexOf finds the first match of the file
 				// name, so a file name that also appears earlier in the URL cuts the path short.
-				string		xx =  Url.Substring (0, Url.IndexOf(Url.Split('/') [pathLenght - 1])) + "StreamingAssets.unity3d"; 
+				string		manifestUrl =  Url.Substring (0, Url.IndexOf(Url.Split('/') [pathLenght - 1])) + "StreamingAssets.unity3d"; 
 			
 			//保证有且仅有一个StreamingAssets.unity3d中；
-				NetworkManagerInstance.SendGetType(xx,null,(IMessage mesg)=>{
+				NetworkManagerInstance.SendGetType(manifestUrl,null,(IMessage mesg)=>{
 					
 					HTTPResponse resp = mesg.Body as HTTPResponse;//服务器文件ByTe[]集合；
 					byte[] mapAsset = resp.Data;
@@ -310,8 +310,8 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				} else {
 					NetworkManagerInstance.SendGetType (Url, null, (IMessage mesg) => {
 						HTTPResponse resp = mesg.Body as HTTPResponse;//服务器文件ByTe[]集合；
-						byte[] rr = resp.Data;
-						NetworkManagerInstance.SaveResource (path, Name, rr);
+						byte[] bundleBytes = resp.Data;
+						NetworkManagerInstance.SaveResource (path, Name, bundleBytes);
 						if (file != null) {
 							if (name != null) {				
 								LoadCallBack (file, name);
@@ -345,8 +345,8 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 					} else {
 						NetworkManagerInstance.SendGetType (resourceUrl, null, (IMessage mesgdata) => {
 							HTTPResponse resp = mesgdata.Body as HTTPResponse;//服务器文件ByTe[]集合；
-							byte[] rr = resp.Data;
-							NetworkManagerInstance.SaveResource (path, Name, rr);
+							byte[] mp3Bytes = resp.Data;
+							NetworkManagerInstance.SaveResource (path, Name, mp3Bytes);
 							path=Util.GetRelativePath()+Util.GetFileEndPath(resourceUrl,"resource")+Name;
 							CallBack (path);						
 						},(IMessage msg)=>{
@@ -368,16 +368,16 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 		StarNameList.Clear ();
 		StarObjNameList.Clear ();
 		XmlDocument xmlDoc = XmlManagerInstance.LoadResoucePathXml (LocalXmlPath);
-		XmlNode xndd = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/Type");
+		XmlNode typeNode = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/Type");
 		// Only config types 4_1 and 4_2 attach content; any other type leaves targets empty.
-		if (xndd.InnerText == "4_1" || xndd.InnerText == "4_2") {
+		if (typeNode.InnerText == "4_1" || typeNode.InnerText == "4_2") {
 			for (int i = 0; i < TrackbleObj.Count; i++) {
 				// A target's config node comes from the part after the first underscore in its
 				// object name, so "x_3" reads Root/ImageTarget3. A name without an underscore
 				// throws here.
-				XmlNode xndd1 = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/ImageTarget" + TrackbleObj [i].name.Split ('_') [1].ToString ());
-				sizeTeb = ((XmlElement)xndd1).GetAttribute ("sizeTeb");
-				XmlNodeList Itemlist = xndd1.ChildNodes;
+				XmlNode targetNode = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/ImageTarget" + TrackbleObj [i].name.Split ('_') [1].ToString ());
+				sizeTeb = ((XmlElement)targetNode).GetAttribute ("sizeTeb");
+				XmlNodeList Itemlist = targetNode.ChildNodes;
 				foreach (XmlNode n in Itemlist) {
 					//判断是背景音乐，Modle，Musics and Mp4
 					if (n.Name == "BackgroundMusic") {
@@ -392,10 +392,10 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 							//加载朋友圈中的AssetBundle名字
 							if (BundName == "StarPhotos") {
 								foreach (XmlNode nnn in nn	) {
-									string hh = nnn.InnerText;
-									string hh1 = ((XmlElement)nnn).GetAttribute ("ObjName");
-									StarNameList.Add(hh);
-									StarObjNameList.Add(hh1);
+									string starName = nnn.InnerText;
+									string starObjName = ((XmlElement)nnn).GetAttribute ("ObjName");
+									StarNameList.Add(starName);
+									StarObjNameList.Add(starObjName);
 								}
 							}
 						}
