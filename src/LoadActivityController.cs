@@ -375,7 +375,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				// A target's config node comes from the part after the first underscore in its
 				// object name, so "x_3" reads Root/ImageTarget3. A name without an underscore
 				// throws here.
-				XmlNode targetNode = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/ImageTarget" + TrackbleObj [i].name.Split ('_') [1].ToString ());
+				XmlNode targetNode = XmlManagerInstance.LoadResoucePathXmlByName (xmlDoc, "Root/ImageTarget" + TrackbleObj [i].name.Split ('_') [1]);
 				sizeTeb = ((XmlElement)targetNode).GetAttribute ("sizeTeb");
 				XmlNodeList Itemlist = targetNode.ChildNodes;
 				foreach (XmlNode n in Itemlist) {
@@ -473,7 +473,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 	//目标下的视频面板（名字下划线后是目标编号）
 	private GameObject AddVideoPanel(TrackableBehaviour item)
 	{
-		GameObject tar = Instantiate(MainCameraPlan) as GameObject;
+		GameObject tar = Instantiate(MainCameraPlan);
 		tar.transform.parent = item.transform;
 		tar.name = "CameVideoPanel_" + item.TrackableName;
 		tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
@@ -535,7 +535,7 @@ public class LoadActivityController : UnitySingleton<LoadActivityController> {
 				if (tbs.transform.FindChild (assetName + "(Clone)") != null)
 					return;
 				//修改预制件的父节点和大小
-				GameObject model = (GameObject)UnityEngine.Object.Instantiate (modelObj);
+				GameObject model = UnityEngine.Object.Instantiate (modelObj);
 
 				model.transform.parent = tbs.transform;
 				model.transform.localScale = new Vector3 (1f,1f,1f);
