@@ -108,7 +108,7 @@ public class BookButtonManager : ViewBase
         resourceUrlList.Clear();
         resourceidList.Clear();
         resourceBooknameLiaList.Clear();
-        NetworkManagerInstance.SendGetResource(bookID, 5, (mesage) =>
+        NetworkManagerInstance.SendGetResource(bookID, (int)ResourceType.VIDEO, (mesage) =>
 		{
 			HTTPResponse response = (HTTPResponse)mesage.Body;
 			Util.Log(response.DataAsText);
@@ -164,7 +164,7 @@ public class BookButtonManager : ViewBase
     /// </summary>
     void GetModelData()
     {
-        NetworkManagerInstance.SendGetResource(bookID, 8, (mesage) =>
+        NetworkManagerInstance.SendGetResource(bookID, (int)ResourceType.ASSETBUNDLE, (mesage) =>
         {
             HTTPResponse response = (HTTPResponse)mesage.Body;
             Util.Log(response.DataAsText);
@@ -230,7 +230,7 @@ public class BookButtonManager : ViewBase
 
     void SaveVideoData()
     {
-        NetworkManagerInstance.SendGetResource(bookID, 9, (mesage) =>
+        NetworkManagerInstance.SendGetResource(bookID, (int)ResourceType.MP3, (mesage) =>
         {
             HTTPResponse response = (HTTPResponse)mesage.Body;
             Util.Log(response.DataAsText);

@@ -910,7 +910,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
     {
 
         string scid = this.scid;
-        NetworkManagerInstance.SendGetResource(scid, 8, delegate(IMessage mesage)
+        NetworkManagerInstance.SendGetResource(scid, (int)ResourceType.ASSETBUNDLE, delegate(IMessage mesage)
         {
             HTTPResponse response = (HTTPResponse)mesage.Body;
 
@@ -1036,7 +1036,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
     void SaveVideoData()
     {
 
-        NetworkManagerInstance.SendGetResource(scid, 9, delegate(IMessage mesage)
+        NetworkManagerInstance.SendGetResource(scid, (int)ResourceType.MP3, delegate(IMessage mesage)
         {
             HTTPResponse response = (HTTPResponse)mesage.Body;
 
