@@ -195,11 +195,11 @@ public class BookButtonManager : ViewBase
                             string localPath = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
 
                             //获取本地路径
-                             string fileditps = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
+                             string filePath = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
                             //判断是文件存在否
 
 
-                            if (!File.Exists(fileditps))
+                            if (!File.Exists(filePath))
                             {
                                 NetworkManagerInstance.SendGetType(resourceurl, null, (modelMessage) =>
                                 {
@@ -262,22 +262,22 @@ public class BookButtonManager : ViewBase
 
                             Debug.Log("path" + localPath);
                             //获取本地路径
-                            string fileditps = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
-                            string valurUrl = Util.GetRelativePath() + Util.GetFileEndPath(resourceurl, "resource") + fileName;
+                            string filePath = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
+                            string localUrl = Util.GetRelativePath() + Util.GetFileEndPath(resourceurl, "resource") + fileName;
 
-                            vudioLocalUrl.Add(valurUrl);
+                            vudioLocalUrl.Add(localUrl);
 
-                            Debug.Log("locaPath" + fileditps);
+                            Debug.Log("locaPath" + filePath);
                            
                             //判断是文件存在否
-                            if (!File.Exists(fileditps))
+                            if (!File.Exists(filePath))
                             {
                                 if (!Directory.Exists(localPath))
                                 {
                                     Directory.CreateDirectory(localPath);
                                 }
                                 //媒体文件下载
-                                StartCoroutine(LoadVudio(resourceurl, fileditps));
+                                StartCoroutine(LoadVudio(resourceurl, filePath));
 
                             }
                           
@@ -314,8 +314,7 @@ public class BookButtonManager : ViewBase
     void GetDataSetLoaderXml()
     {
         dateSavePath = Util.DataPath + "QCAR/";
-        string resourceid = bookID;
-        UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(resourceid, ResourceType.DAT_XML, (resData) =>
+        UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(bookID, ResourceType.DAT_XML, (resData) =>
         {
             JsonData json = JsonMapper.ToObject(JsonMapper.ToJson(resData));
             for (int i = 0; i < json.Count; i++)
@@ -446,11 +445,11 @@ public class BookButtonManager : ViewBase
                                                         bitem.gameObject.AddComponent<EnterPriseTrackableEventHandler>();
                                                         bitem.gameObject.AddComponent<TurnOffBehaviour>();
                                                         bitem.gameObject.name = bitem.TrackableName;
-                                                        GameObject video1 = GameObject.Instantiate(VideoPlan.gameObject);
-                                                        video1.transform.parent = bitem.transform;
-                                                        video1.transform.FindChild("VideoCamera/BookVideoPlane/Loading").transform.localPosition = new Vector3(0.6f, 1f, 1.24f);
-                                                        video1.transform.FindChild("VideoCamera/BookVideoPlane").name = VideoPlan.name + "_" + bitem.name;
-                                                        video1.transform.FindChild("VideoCamera").transform.GetChild(0).transform.localScale = new Vector3(0.52f, 0.1f, 0.3f);
+                                                        GameObject videoPanel = GameObject.Instantiate(VideoPlan.gameObject);
+                                                        videoPanel.transform.parent = bitem.transform;
+                                                        videoPanel.transform.FindChild("VideoCamera/BookVideoPlane/Loading").transform.localPosition = new Vector3(0.6f, 1f, 1.24f);
+                                                        videoPanel.transform.FindChild("VideoCamera/BookVideoPlane").name = VideoPlan.name + "_" + bitem.name;
+                                                        videoPanel.transform.FindChild("VideoCamera").transform.GetChild(0).transform.localScale = new Vector3(0.52f, 0.1f, 0.3f);
                                                         //视频列表先到时，播放器在这里才有
                                                         UnitySingleton<ChangePlayVideoComand>.GetInstance().ChangeBookVideoAllInfo(BookPlayVideo.GetMediaPlayerCtrl());
                                                     }
