@@ -360,12 +360,12 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
         scid = jsonTmp["bookid"].ToString();
         name = jsonTmp["bookname"].ToString();
         jieshao = jsonTmp["bookintroduce"].ToString();
-        string leixin = jsonTmp["playabstract1"].ToString();
-        string yunyong = jsonTmp["playabstract2"].ToString();
+        string playAbstract1 = jsonTmp["playabstract1"].ToString();
+        string playAbstract2 = jsonTmp["playabstract2"].ToString();
         string writtrName = jsonTmp["bookauthor"].ToString();
         string prointName = jsonTmp["bookpublish"].ToString();
         string bName = jsonTmp["bookname"].ToString();
-        string prointNum = jsonTmp["bookclicks"].ToString();
+        string clickCount = jsonTmp["bookclicks"].ToString();
         picture = jsonTmp["bookimg"].ToString();
 
         histroyPicture = picture;
@@ -380,9 +380,9 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
 
         ForlderDataModel data = new ForlderDataModel();
 
-        string[] n = picture.Split(new char[1] { '_' });
+        string[] pictureParts = picture.Split(new char[1] { '_' });
 
-        data.ForlderName = n[0].Substring(n[0].LastIndexOf('/') + 1) + "_" + n[1].Substring(0, n[1].IndexOf('/'));
+        data.ForlderName = pictureParts[0].Substring(pictureParts[0].LastIndexOf('/') + 1) + "_" + pictureParts[1].Substring(0, pictureParts[1].IndexOf('/'));
         data.ResourceName = bName;
         data.UpdateTime = DateTime.Now.ToString("s");
 
@@ -391,7 +391,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
         bookName.text = bName;
         bookJieshao.text = "" + jieshao;
         bookWriter.text = writtrName;
-        viewCount.text = prointNum;
+        viewCount.text = clickCount;
         bookCompany.text = prointName;
 
         bookJieshao.GetComponent<RectTransform>().sizeDelta = new Vector2(950, 200);
@@ -742,8 +742,8 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
     public void UnfoldMovieText()
     {
 
-        int n = (jieshao.Length / 26) * 60 - 200;
-        Debug.Log(n + "介绍的长度：" + jieshao.Length);
+        int unfoldLength = (jieshao.Length / 26) * 60 - 200;
+        Debug.Log(unfoldLength + "介绍的长度：" + jieshao.Length);
         if (jieshao.Length > 100)
         {
 
@@ -754,8 +754,8 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                 Vector2 bookJS = bookJieshao.GetComponent<RectTransform>().sizeDelta;
                 Vector2 bookJiS = bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta;
 
-                bookJieshao.GetComponent<RectTransform>().sizeDelta = new Vector2(950, bookJS.y - n);
-                bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, bookJiS.y - n);
+                bookJieshao.GetComponent<RectTransform>().sizeDelta = new Vector2(950, bookJS.y - unfoldLength);
+                bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, bookJiS.y - unfoldLength);
             }
             else
             {
@@ -765,8 +765,8 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                 Vector2 bookJS = bookJieshao.GetComponent<RectTransform>().sizeDelta;
                 Vector2 bookJiS = bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta;
 
-                bookJieshao.GetComponent<RectTransform>().sizeDelta = new Vector2(950, bookJS.y + n);
-                bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, bookJiS.y + n);
+                bookJieshao.GetComponent<RectTransform>().sizeDelta = new Vector2(950, bookJS.y + unfoldLength);
+                bookJieshao.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, bookJiS.y + unfoldLength);
             }
         }
 
@@ -909,7 +909,6 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
     void GetModelData()
     {
 
-        string scid = this.scid;
         NetworkManagerInstance.SendGetResource(scid, (int)ResourceType.ASSETBUNDLE, delegate(IMessage mesage)
         {
             HTTPResponse response = (HTTPResponse)mesage.Body;
@@ -939,8 +938,8 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                     resourceurl = ServerAPI.Url + resourceurl.Trim();
                                 }
                                 string fileName = System.IO.Path.GetFileName(resourceurl);
-                                string sa = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
-                                Debug.Log("path" + sa);
+                                string resourcePath = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
+                                Debug.Log("path" + resourcePath);
 
                                 string bottomUrl = resourceurl.Substring(0, resourceurl.LastIndexOf("/")) + "/StreamingAssets.unity3d";
                                 string budle = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
@@ -1066,7 +1065,7 @@ public class BookItemInfoPanleView : Assets.SelfCreated.Scripts.Framework.Core.V
                                     resourceurl = ServerAPI.Url + resourceurl.Trim();
                                 }
                                 string fileName = System.IO.Path.GetFileName(resourceurl);
-                                string a = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
+                                string resourcePath = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource");
                                 string path = Util.DataPath + Util.GetFileEndPath(resourceurl, "resource") + fileName;
 
                                 string videoPath = Util.GetRelativePath() + Util.GetFileEndPath(resourceurl, "resource") + fileName;
