@@ -27,11 +27,11 @@ internal class BookFullScreen : MonoBehaviour
     {
         state = VideoStates.UNFILL;
         UIPanel = this.gameObject;
-        Texture2D texture = Resources.Load<Texture2D>("fullscreen");
-        Texture2D texture2 = Resources.Load<Texture2D>("exit");
+        Texture2D fullscreenTexture = Resources.Load<Texture2D>("fullscreen");
+        Texture2D exitTexture = Resources.Load<Texture2D>("exit");
         ui = transform.FindChild("HerizontalUI").GetComponent<CanvasGroup>();
-        playFullSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        extFullSprite = Sprite.Create(texture2, new Rect(0, 0, texture2.width, texture2.height), new Vector2(0.5f, 0.5f));
+        playFullSprite = Sprite.Create(fullscreenTexture, new Rect(0, 0, fullscreenTexture.width, fullscreenTexture.height), new Vector2(0.5f, 0.5f));
+        extFullSprite = Sprite.Create(exitTexture, new Rect(0, 0, exitTexture.width, exitTexture.height), new Vector2(0.5f, 0.5f));
     }
     public void PlayBtnOnClick()
     {
