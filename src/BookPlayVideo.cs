@@ -104,7 +104,7 @@ public class BookPlayVideo : MonoBehaviour
         Paues = true;
         // Saves the seek position of the video being left, keyed by its file name, before a new
         // one is loaded, so OnReadyVideo can resume each page where it was paused.
-        int[] temp = getVideoPosition(mediaPlayer);
+        getVideoPosition(mediaPlayer);
         CancelInvoke("VideoChangeValue");
         VoideValue = 0.0f;
         // Restarts the one-second loading check for the new video, with no overlap with the
