@@ -106,35 +106,35 @@ public class CanScannerPosterPanel : MonoBehaviour
         {
             case "1":
                 HorizontalImageList_l.Add(mSprite);
-                GameObject item1 = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
-                item1.transform.SetParent(HorizontalPanel);
-                item1.name = "Item_Billl_1";
-                item1.transform.localRotation = Quaternion.identity;
-                item1.transform.localScale = Vector3.one;
-                item1.gameObject.SetActive(true);
-                item1.transform.GetComponent<Image>().sprite = mSprite;
+                GameObject item_l = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
+                item_l.transform.SetParent(HorizontalPanel);
+                item_l.name = "Item_Billl_1";
+                item_l.transform.localRotation = Quaternion.identity;
+                item_l.transform.localScale = Vector3.one;
+                item_l.gameObject.SetActive(true);
+                item_l.transform.GetComponent<Image>().sprite = mSprite;
                 break;
 
             case "2":
                 HorizontalImageList_s.Add(mSprite);
-                GameObject item = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
-                item.transform.SetParent(HorizontalPanel);
-                item.name = "Item_Bilh_2";
-                item.transform.localRotation = Quaternion.identity;
-                item.transform.localScale = Vector3.one;
-                item.gameObject.SetActive(true);
-                item.transform.GetComponent<Image>().sprite = mSprite;
+                GameObject item_s = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
+                item_s.transform.SetParent(HorizontalPanel);
+                item_s.name = "Item_Bilh_2";
+                item_s.transform.localRotation = Quaternion.identity;
+                item_s.transform.localScale = Vector3.one;
+                item_s.gameObject.SetActive(true);
+                item_s.transform.GetComponent<Image>().sprite = mSprite;
                 break;
 
             case "3":
                 VerticalImageList_h.Add(mSprite);
-                GameObject item2 = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
-                item2.transform.SetParent(HorizontalPanel);
-                item2.name = "Item_Bills_3";
-                item2.transform.localRotation = Quaternion.identity;
-                item2.transform.localScale = Vector3.one;
-                item2.gameObject.SetActive(true);
-                item2.transform.GetComponent<Image>().sprite = mSprite;
+                GameObject item_h = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                item_h.transform.SetParent(HorizontalPanel);
+                item_h.name = "Item_Bills_3";
+                item_h.transform.localRotation = Quaternion.identity;
+                item_h.transform.localScale = Vector3.one;
+                item_h.gameObject.SetActive(true);
+                item_h.transform.GetComponent<Image>().sprite = mSprite;
                 break;
 
             default:
