@@ -536,7 +536,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                                 Debug.Log("ImageTargetPanelSize>>>" + sizeData);
                                 foreach (XmlNode subItem in configItem.ChildNodes)
                                 {
-                                    string videoNameArray = ((XmlElement)subItem).GetAttribute("name");
+                                    string videoName = ((XmlElement)subItem).GetAttribute("name");
                                 }
                             }
                             break;
@@ -566,8 +566,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 // The panels are collected in the order the data set enumerates its trackables.
                 // LoadAssetBundle relies on this order through TbsSum.
                 items.Clear();
-                IEnumerable<TrackableBehaviour> set = Trackbs;
-                foreach (TrackableBehaviour tb in set)
+                foreach (TrackableBehaviour tb in Trackbs)
                 {
 
                     // The tracking handler is attached before the panel becomes a child, so its
@@ -614,9 +613,7 @@ public class EnterPriseLoadController : UnitySingleton<EnterPriseLoadController>
                 List<GameObject> items = new List<GameObject>();
                 items.Clear();
 
-                IEnumerable<TrackableBehaviour> set = Tb;
-
-                foreach (TrackableBehaviour tb in set)
+                foreach (TrackableBehaviour tb in Tb)
                 {
                     Debug.Log(Tb.LongCount()+" / "+typeof(T).FullName);
                     // Here T takes the place of EnterPriseTrackableEventHandler. The trackable
