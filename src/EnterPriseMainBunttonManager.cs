@@ -391,17 +391,17 @@ public class EnterPriseMainBunttonManager :ViewBase {
                 // an empty string rather than null when the key is unset. Any value other than "1"
                 // or "0" leaves both the label and the state unchanged, yet the tip is still
                 // shown.
-                string c = PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString());
+                string shouCangState = PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString());
 
                 Dictionary<string, string> tipsDataDic = new Dictionary<string, string>();
                 tipsDataDic["TipsName"] = "TipShouCang";
-                if (c != null)
+                if (shouCangState != null)
                 {
                     // Only the horizontal-layout branch (isOrientation false) sets a Title on the
                     // tip. Both branches flip the stored value and the button label the same way.
                     if (!isOrientation)
                     {
-                        if (c == "1")
+                        if (shouCangState == "1")
                         {
                            
                             bt.transform.GetChild(0).transform.GetComponent<Text>().text ="添加收藏";
@@ -409,7 +409,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
                             tipsDataDic["Title"] = "Heroizont";
                             PlayerPrefs.SetString(PlayerPrefsEnum.ShouCang.ToString(), "0");
                         }
-                        else if (c == "0")
+                        else if (shouCangState == "0")
                         {
                        
                             bt.transform.GetChild(0).transform.GetComponent<Text>().text = "移除收藏";
@@ -420,7 +420,7 @@ public class EnterPriseMainBunttonManager :ViewBase {
                     }
                     else
                     {
-                        switch (c)
+                        switch (shouCangState)
                         {
                             case "1":
                                 bt.transform.GetChild(0).transform.GetComponent<Text>().text = "添加收藏";
@@ -465,10 +465,10 @@ public class EnterPriseMainBunttonManager :ViewBase {
 
 
         // Syncs the favourite label with the stored state before the panel is shown.
-        string c = PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString());
-        if (c != null)
+        string shouCangState = PlayerPrefs.GetString(PlayerPrefsEnum.ShouCang.ToString());
+        if (shouCangState != null)
         {
-            switch (c)
+            switch (shouCangState)
             {
                 case "1":
                     MenuPanel.transform.FindChild("Buttons/Button_1").transform.GetChild(0).GetComponent<Text>().text = "移除收藏";
@@ -1124,8 +1124,8 @@ public class EnterPriseMainBunttonManager :ViewBase {
         // hierarchy silently drops its action.
         for (int i = 0; i < listBtn.Count; i++)
         {
-            EventTriggerListener l = EventTriggerListener.AddEvent(listBtn[i]);
-            l.OnCustomClick = OnCustomClick; 
+            EventTriggerListener listener = EventTriggerListener.AddEvent(listBtn[i]);
+            listener.OnCustomClick = OnCustomClick; 
         }
 
         Debug.Log("listBtn.Count:" + listBtn.Count);
