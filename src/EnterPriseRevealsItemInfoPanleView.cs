@@ -86,17 +86,17 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
     void Awake()
     {
-        base.transform.FindChild("Panel/goupiao").GetComponent<Button>().onClick.AddListener(() => {
+        transform.FindChild("Panel/goupiao").GetComponent<Button>().onClick.AddListener(() => {
 
             Tbonclick();
         });
 
-        base.transform.FindChild("Panel/saomiao").GetComponent<Button>().onClick.AddListener(() => {
+        transform.FindChild("Panel/saomiao").GetComponent<Button>().onClick.AddListener(() => {
 
             LoadSanerScene();
         });
 
-        base.transform.FindChild("back").GetComponent<Button>().onClick.AddListener(() =>
+        transform.FindChild("back").GetComponent<Button>().onClick.AddListener(() =>
         {
             if (BeginDownloadActivityController.GetInstance()!=null)
             {
@@ -110,22 +110,22 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
             }
            ContextManager.Instance.Pop();
         });
-        OpenBtn_Text = base.transform.FindChild("Panel/jianjie/OpenBtn").GetComponent<Button>();
-        ShoucangButton = base.transform.FindChild("Panel/shoucang").GetComponent<Button>();
+        OpenBtn_Text = transform.FindChild("Panel/jianjie/OpenBtn").GetComponent<Button>();
+        ShoucangButton = transform.FindChild("Panel/shoucang").GetComponent<Button>();
 
 
 
-        JieshaoText = base.transform.FindChild("Panel/JieShao").GetComponent<Text>();
-        MignziText = base.transform.FindChild("Panel/name").GetComponent<Text>();
-        XingText = base.transform.FindChild("Panel/xing").GetComponent<Text>();
-        YanyuanText = base.transform.FindChild("Panel/yanyuan").GetComponent<Text>();
-        RiqiText = base.transform.FindChild("Panel/riqi").GetComponent<Text>();
-        LeixingText = base.transform.FindChild("Panel/leixing").GetComponent<Text>();
-        ChangduText = base.transform.FindChild("Panel/changdu").GetComponent<Text>();
-        TupianImage = base.transform.FindChild("Panel/tupian").GetComponent<Image>();
-        ShouCangSprit= base.transform.FindChild("Panel/shoucang").GetComponent<Image>();
+        JieshaoText = transform.FindChild("Panel/JieShao").GetComponent<Text>();
+        MignziText = transform.FindChild("Panel/name").GetComponent<Text>();
+        XingText = transform.FindChild("Panel/xing").GetComponent<Text>();
+        YanyuanText = transform.FindChild("Panel/yanyuan").GetComponent<Text>();
+        RiqiText = transform.FindChild("Panel/riqi").GetComponent<Text>();
+        LeixingText = transform.FindChild("Panel/leixing").GetComponent<Text>();
+        ChangduText = transform.FindChild("Panel/changdu").GetComponent<Text>();
+        TupianImage = transform.FindChild("Panel/tupian").GetComponent<Image>();
+        ShouCangSprit= transform.FindChild("Panel/shoucang").GetComponent<Image>();
 
-        ImageParent = base.transform.FindChild("Panel/JieShao/wanFa_1/ScanerBill/SpotBillPanel").transform;
+        ImageParent = transform.FindChild("Panel/JieShao/wanFa_1/ScanerBill/SpotBillPanel").transform;
 
         VerticalPanel = ImageParent.FindChild("VerticalPanel/Panel").GetComponent<RectTransform>();
         HorizontalPanel = ImageParent.FindChild("HorizontalPanel/Panel").GetComponent<RectTransform>();
