@@ -180,8 +180,7 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         ClearMovieInfo();
         if (obj != null)
         {
-            string id = (string)obj;
-            Id = id;
+            Id = (string)obj;
             // A delayed call, so the cleared panel is filled only after InitData returns.
             // GetMovieInfo cancels any other pending call for itself once it has sent its request.
             Invoke("GetMovieInfo", 0.5f);
@@ -250,22 +249,22 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         img = itemInfo["companyimg"].ToString().Trim();
         jieshao = itemInfo["companycontent"].ToString();
         name = itemInfo["companyname"].ToString();
-        string movieSourceId = itemInfo["companyid"].ToString();
-        string RY = itemInfo["companymail"].ToString();
-        string YY = itemInfo["companyphone"].ToString();
-        string changdu = itemInfo["companyweburi"].ToString();
-        string zhuyan = itemInfo["playabstract1"].ToString();
-        string daoyan = itemInfo["playabstract2"].ToString();
-        string shourunanwginic = itemInfo["companyclicks"].ToString();
+        string companyId = itemInfo["companyid"].ToString();
+        string companyMail = itemInfo["companymail"].ToString();
+        string companyPhone = itemInfo["companyphone"].ToString();
+        string companyWebUrl = itemInfo["companyweburi"].ToString();
+        string playAbstract1 = itemInfo["playabstract1"].ToString();
+        string playAbstract2 = itemInfo["playabstract2"].ToString();
+        string companyClicks = itemInfo["companyclicks"].ToString();
 
         EnterPriseMainBunttonManager.produckName = name;
-        EnterPriseMainBunttonManager.EnterPriseURL = changdu;
+        EnterPriseMainBunttonManager.EnterPriseURL = companyWebUrl;
 
         
-        RiqiText.text = RY;
-        YanyuanText.text = YY;
-        XingText.text = changdu;
-        LeixingText.text = shourunanwginic;
+        RiqiText.text = companyMail;
+        YanyuanText.text = companyPhone;
+        XingText.text = companyWebUrl;
+        LeixingText.text = companyClicks;
 
         MignziText.text = name;
         JieshaoText.text = jieshao;
@@ -301,14 +300,14 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         // "-1.jpg" in the same folder. Example: ".../abc.png" becomes ".../abc-1.jpg".
         fileName = fileName.Split('.')[0];
         movieImageUrl = movieImageUrl.Substring(0, movieImageUrl.LastIndexOf('/')) + "/" + fileName + "-1.jpg";
-        string path1 = Util.DataPath + Util.GetFileEndPath(movieImageUrl, "resource") + fileName + "-1.jpg";
+        string coverPath = Util.DataPath + Util.GetFileEndPath(movieImageUrl, "resource") + fileName + "-1.jpg";
 
         // The existence check uses the absolute DataPath, but loading goes through WWW with the
         // relative-path form of the same file.
-        if (File.Exists(path1))
+        if (File.Exists(coverPath))
         {
-            path1 = Util.GetRelativePath() + Util.GetFileEndPath(movieImageUrl, "resource") + fileName + "-1.jpg";
-             StartCoroutine(LoadSetLocaImage(path1, TupianImage));
+            coverPath = Util.GetRelativePath() + Util.GetFileEndPath(movieImageUrl, "resource") + fileName + "-1.jpg";
+             StartCoroutine(LoadSetLocaImage(coverPath, TupianImage));
         }
         else
         {
@@ -412,12 +411,12 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
         //影片相关图片获取
 
-        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(movieSourceId, ResourceType.IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
-        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(movieSourceId, ResourceType.SHORT_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
-        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(movieSourceId, ResourceType.VERTICAL_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
+        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(companyId, ResourceType.IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
+        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(companyId, ResourceType.SHORT_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
+        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(companyId, ResourceType.VERTICAL_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData); });
         // Only the PART_IMAGE callback shows "加载完成". The four requests may finish in any order, so
         // this does not mean every gallery has finished loading.
-        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(movieSourceId, ResourceType.PART_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData);
+        MiniWeChat.UnitySingleton<GetNeteorkResourceInfo>.GetInstance().GetResourceInfo(companyId, ResourceType.PART_IMAGE, (object _jsonData) => { GetResourceImage(_jsonData);
         ViewBase.TipsDictionary["TipsName"] = "loadPanel";
         ViewBase.TipsDictionary["ContentText"] = "加载完成";
         TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null, null, null, null);
@@ -551,40 +550,40 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
 
     private void SetMovieInfoImage(Texture2D text2d, string _type)
     {
-        Sprite ss = UISprite.TextureToSprite(text2d);
+        Sprite sprite = UISprite.TextureToSprite(text2d);
         Util.Log("Type>>>>" + _type);
         switch (_type)
         {
             case "1":
-                HorizontalImageList_1.Add(ss);
-                GameObject go = GameObject.Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject) as GameObject;
-                go.transform.parent = HorizontalPanel;
-                go.name = "Item_Billl_1";
-                go.transform.localRotation = Quaternion.identity;
-                go.transform.localScale = Vector3.one;
-                go.gameObject.SetActive(true);
-                go.transform.GetComponent<Image>().sprite = ss;
+                HorizontalImageList_1.Add(sprite);
+                GameObject item_l = GameObject.Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
+                item_l.transform.parent = HorizontalPanel;
+                item_l.name = "Item_Billl_1";
+                item_l.transform.localRotation = Quaternion.identity;
+                item_l.transform.localScale = Vector3.one;
+                item_l.gameObject.SetActive(true);
+                item_l.transform.GetComponent<Image>().sprite = sprite;
                 break;
             case "2":
-                VerticalImageList.Add(ss);
-                GameObject go1 = GameObject.Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject) as GameObject;
-                go1.transform.parent = HorizontalPanel;
-                go1.name = "Item_Bilh_2";
-                go1.transform.localRotation = Quaternion.identity;
-                go1.transform.localScale = Vector3.one;
-                go1.gameObject.SetActive(true);
-                go1.transform.GetComponent<Image>().sprite = ss;
+                VerticalImageList.Add(sprite);
+                GameObject item_h = GameObject.Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
+                item_h.transform.parent = HorizontalPanel;
+                item_h.name = "Item_Bilh_2";
+                item_h.transform.localRotation = Quaternion.identity;
+                item_h.transform.localScale = Vector3.one;
+                item_h.gameObject.SetActive(true);
+                item_h.transform.GetComponent<Image>().sprite = sprite;
                 break;
             case "3":
-                HorizontalImageList_0.Add(ss);
-                GameObject go2 = GameObject.Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject) as GameObject;
-                go2.transform.parent = HorizontalPanel;
-                go2.name = "Item_Bills_3";
+                HorizontalImageList_0.Add(sprite);
+                GameObject item_s = GameObject.Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                item_s.transform.parent = HorizontalPanel;
+                item_s.name = "Item_Bills_3";
 
-                go2.transform.localRotation = Quaternion.identity;
-                go2.transform.localScale = Vector3.one;
-                go2.gameObject.SetActive(true);
-                go2.transform.GetComponent<Image>().sprite = ss;
+                item_s.transform.localRotation = Quaternion.identity;
+                item_s.transform.localScale = Vector3.one;
+                item_s.gameObject.SetActive(true);
+                item_s.transform.GetComponent<Image>().sprite = sprite;
                 break;
 
             case "4":
@@ -592,13 +591,13 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
                 // gap. The running total lives in the width field, so it keeps adding across every
                 // callback until InitData resets it to 0.
                 width += text2d.width + 10;
-                GameObject go3 = GameObject.Instantiate(VerticalPanel.parent.FindChild("Item_Bill").gameObject) as GameObject;
-                go3.transform.parent = VerticalPanel;
-                go3.name = "Item_Bill_4";
-                go3.transform.localRotation = Quaternion.identity;
-                go3.transform.localScale = Vector3.one;
-                go3.gameObject.SetActive(true);
-                go3.transform.GetComponent<Image>().sprite = ss;
+                GameObject item = GameObject.Instantiate(VerticalPanel.parent.FindChild("Item_Bill").gameObject);
+                item.transform.parent = VerticalPanel;
+                item.name = "Item_Bill_4";
+                item.transform.localRotation = Quaternion.identity;
+                item.transform.localScale = Vector3.one;
+                item.gameObject.SetActive(true);
+                item.transform.GetComponent<Image>().sprite = sprite;
                 break;
             default:
 
@@ -612,13 +611,13 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         // Horizontal strip width comes from fixed widths per type: 500 for type "2", 232 for "3"
         // and 774 for "1". Example: two of type "2" and one of type "1" give 2 * 500 + 774 = 1774.
         // Type "4" images count only toward the vertical panel width.
-        float count = VerticalImageList.Count * 500 + HorizontalImageList_0.Count * 232 + HorizontalImageList_1.Count * 774;
+        float stripWidth = VerticalImageList.Count * 500 + HorizontalImageList_0.Count * 232 + HorizontalImageList_1.Count * 774;
         // The strip is never narrower than 1020 (800 + 220), even when it holds few or no images.
-        if (count < 800 + 220)
+        if (stripWidth < 800 + 220)
         {
-            count = 800 + 220;
+            stripWidth = 800 + 220;
         }
-        HorizontalPanel.sizeDelta = new Vector2(count, 332);
+        HorizontalPanel.sizeDelta = new Vector2(stripWidth, 332);
     }
 
     /// <summary>
@@ -634,12 +633,12 @@ public class EnterPriseRevealsItemInfoPanleView : Assets.SelfCreated.Scripts.Fra
         {
             for (int i = 0; i < List_Image_Url.Count; i++)
             {
-                string imageUrl = Path.GetFileName(List_Image_Url[i]);
+                string fileName = Path.GetFileName(List_Image_Url[i]);
                 // Each entry is the path under "resource" plus the file name without its
                 // extension, ended by a comma. The trailing comma is cut below, giving "a,b,c".
                 // IndexOf('.') cuts at the first dot, so a name with several dots loses everything
                 // after the first one.
-                url += Util.GetFileEndPath(List_Image_Url[i], "resource") + imageUrl.Substring(0, imageUrl.IndexOf('.')) + ",";
+                url += Util.GetFileEndPath(List_Image_Url[i], "resource") + fileName.Substring(0, fileName.IndexOf('.')) + ",";
 
             }
             url = url.Substring(0, url.LastIndexOf(","));
