@@ -213,12 +213,12 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
              JsonData listall = JsonMapper.ToObject(JsonMapper.ToJson(resData));
              for (int i = 0; i < listall.Count; i++)
              {
-                 JsonData json1 = JsonMapper.ToObject(JsonMapper.ToJson(listall[i]));
-                 string id = json1["id"].ToString();
-                 string resourceid = json1["resourceid"].ToString();
-                 string type = json1["type"].ToString();
-                 string resourceurl = json1["resourceurl"].ToString();
-                 string updatetime = json1["updatetime"].ToString();
+                 JsonData entry = JsonMapper.ToObject(JsonMapper.ToJson(listall[i]));
+                 string id = entry["id"].ToString();
+                 string resourceid = entry["resourceid"].ToString();
+                 string type = entry["type"].ToString();
+                 string resourceurl = entry["resourceurl"].ToString();
+                 string updatetime = entry["updatetime"].ToString();
                  if (!resourceurl.Contains("http://"))
                  {
                      resourceurl = ServerAPI.Url + resourceurl.Trim();
@@ -314,15 +314,15 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
          {
              // The response here is cast straight to List<string>, unlike the other resource
              // types, which are read as JSON arrays.
-             List<string> resourceUrl = (List<string>)resBudl;
-             for (int i = 0; i < resourceUrl.Count; i++)
+             List<string> resourceUrls = (List<string>)resBudl;
+             for (int i = 0; i < resourceUrls.Count; i++)
              {
-                 string resourceUrl1 = resourceUrl[i];
-                 resourceUrl1 = ServerAPI.Url + resourceUrl1.Trim();
-                 string Name = Path.GetFileName(resourceUrl1);
-                 string path = Util.DataPath + Util.GetFileEndPath(resourceUrl1, "resource");
-                 int startIndex = resourceUrl1.Split('/').Length;
-                 string url = resourceUrl1.Substring(0, resourceUrl1.IndexOf(resourceUrl1.Split('/')[startIndex - 1])) + "StreamingAssets.unity3d";
+                 string resourceUrl = resourceUrls[i];
+                 resourceUrl = ServerAPI.Url + resourceUrl.Trim();
+                 string Name = Path.GetFileName(resourceUrl);
+                 string path = Util.DataPath + Util.GetFileEndPath(resourceUrl, "resource");
+                 int startIndex = resourceUrl.Split('/').Length;
+                 string url = resourceUrl.Substring(0, resourceUrl.IndexOf(resourceUrl.Split('/')[startIndex - 1])) + "StreamingAssets.unity3d";
                  // The shared bundle manifest is fetched again for every bundle entry, even when
                  // the bundle itself is cached, and each response overwrites the same file.
                  NetworkManagerInstance.SendGetType(url, null, delegate (IMessage mesg) 
@@ -333,11 +333,11 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                  },
                  delegate (IMessage err) 
                  {
-                     Util.LogError(resourceUrl1 + "获取asaetBundle失败 ：" + err);
+                     Util.LogError(resourceUrl + "获取asaetBundle失败 ：" + err);
                  });
                  if (!IsInsideDataPath(path + Name))
                  {
-                     Util.LogError("resource path outside data folder: " + resourceUrl1);
+                     Util.LogError("resource path outside data folder: " + resourceUrl);
                      continue;
                  }
                  if (File.Exists(path + Name))
@@ -351,7 +351,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                  }
                  else
                  {
-                     NetworkManagerInstance.SendGetType(resourceUrl1, null, delegate (IMessage mesg)
+                     NetworkManagerInstance.SendGetType(resourceUrl, null, delegate (IMessage mesg)
                      {
                          HTTPResponse response = (HTTPResponse)mesg.Body;
                          byte[] data = response.Data;
@@ -362,7 +362,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                          }
                      },
                      delegate (IMessage err) {
-                         Util.LogError(resourceUrl1 + "获取asaetBundle失败 ：" + err);
+                         Util.LogError(resourceUrl + "获取asaetBundle失败 ：" + err);
                      });
                  }
              }
@@ -439,7 +439,7 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                 // The target object's name must hold an underscore with the index after it; only
                 // the generic loader names targets "Trackable_resourceid", so that part must match
                 // a Root/ImageTarget node.
-                XmlNode itemname = XmlManagerInstance.LoadResoucePathXmlByName(locXmlDoc, "Root/ImageTarget" + TrackbleObj[i].name.Split('_')[1].ToString());
+                XmlNode itemname = XmlManagerInstance.LoadResoucePathXmlByName(locXmlDoc, "Root/ImageTarget" + TrackbleObj[i].name.Split('_')[1]);
                 // sizeTeb is kept in a field and is overwritten for each target before its Mp4s
                 // node uses it.
                 sizeTeb = (itemname as XmlElement).GetAttribute("sizeTeb");
@@ -531,17 +531,17 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                     // One copy of the MainCameraPlan prefab is made per target; its pose places
                     // the video plane on the target and the copy is returned in place of the
                     // target itself.
-                    GameObject tar = Instantiate(MainCameraPlan) as GameObject;
-                    tar.transform.FindChild("VideoCamera/VideoPlane").gameObject.SetActive(true);
-                    tar.transform.parent = item.transform;
-                    tar.name = "CameVideoPanel_" + item.TrackableName;
-                    tar.SetActive(true);
+                    GameObject videoPanel = Instantiate(MainCameraPlan);
+                    videoPanel.transform.FindChild("VideoCamera/VideoPlane").gameObject.SetActive(true);
+                    videoPanel.transform.parent = item.transform;
+                    videoPanel.name = "CameVideoPanel_" + item.TrackableName;
+                    videoPanel.SetActive(true);
                     // Local pose against the target: 0.544 up, just in front, turned 90 and 270
                     // degrees to lie on the image.
-                    tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
-                    tar.transform.localEulerAngles = new Vector3(90, 270, 0);
-                    tar.transform.localScale = new Vector3(1f, 1f, 1f);
-                    TrackableObj.Add(tar);
+                    videoPanel.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
+                    videoPanel.transform.localEulerAngles = new Vector3(90, 270, 0);
+                    videoPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                    TrackableObj.Add(videoPanel);
                 }
                 CallAction(TrackableObj);
             });
@@ -565,15 +565,15 @@ public class LoadMoiveController : UnitySingleton<LoadMoiveController>
                     item.gameObject.AddComponent<TurnOffBehaviour>();
                     item.gameObject.name = item.TrackableName + "_" + resourceid;
                     item.transform.parent = ImageTargets.transform;
-                    GameObject tar = Instantiate(MainCameraPlan) as GameObject;
-                    tar.transform.FindChild("VideoCamera/VideoPlane").gameObject.SetActive(true);
-                    tar.transform.parent = item.transform;
-                    tar.name = "CameVideoPanel_" + item.TrackableName;
-                    tar.SetActive(true);
-                    tar.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
-                    tar.transform.localEulerAngles = new Vector3(90, 270, 0);
-                    tar.transform.localScale = new Vector3(1f, 1f, 1f);
-                    TrackableObj.Add(tar);
+                    GameObject videoPanel = Instantiate(MainCameraPlan);
+                    videoPanel.transform.FindChild("VideoCamera/VideoPlane").gameObject.SetActive(true);
+                    videoPanel.transform.parent = item.transform;
+                    videoPanel.name = "CameVideoPanel_" + item.TrackableName;
+                    videoPanel.SetActive(true);
+                    videoPanel.transform.localPosition = new Vector3(0, 0.5440001f, -0.01f);
+                    videoPanel.transform.localEulerAngles = new Vector3(90, 270, 0);
+                    videoPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                    TrackableObj.Add(videoPanel);
                 }
                 CallAction(TrackableObj);
             });
