@@ -49,7 +49,7 @@ public class MovieInfoBehaviours : UToWeb {
             
             JsonData data = JsonMapper.ToObject(response.DataAsText);
             string code = data["code"].ToString();
-            string text = data["msg"].ToString();
+            string msg = data["msg"].ToString();
             object movieDetailinfo = data["data"];
             switch (code)
             {
@@ -82,7 +82,7 @@ public class MovieInfoBehaviours : UToWeb {
         string date = movieobj["moviedate"].ToString();
         string actor = movieobj["movieactor"].ToString();
         string stars = movieobj["moviestars"].ToString();
-        string City = movieobj["movietype"].ToString();
+        string movieType = movieobj["movietype"].ToString();
         string Length = movieobj["movielong"].ToString();
         PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), userid);
         PlayerPrefs.SetString(PlayerPrefsEnum.type.ToString(), type);
@@ -92,7 +92,7 @@ public class MovieInfoBehaviours : UToWeb {
         RiqiText.text = date;
         YanyuanText.text = actor;
         XingText.text = stars;
-        LeixingText.text = City;
+        LeixingText.text = movieType;
         ChangduText.text = Length;
         MignziText.text = name;
         JieshaoText.text = movieabstract;
@@ -138,15 +138,15 @@ public class MovieInfoBehaviours : UToWeb {
                     Util.Log(response.DataAsText);
                     JsonData data = JsonMapper.ToObject(response.DataAsText);
                     string code = data["code"].ToString();
-                    string text = data["msg"].ToString();
-                    PanelManagerInstance.ShowSingleDialoge(text, null);
+                    string msg = data["msg"].ToString();
+                    PanelManagerInstance.ShowSingleDialoge(msg, null);
                     switch (code)
                     {
                         case "000000":
-                            Util.Log(text); ;
+                            Util.Log(msg);
                             break;
                         default:
-                            Util.LogError(text);
+                            Util.LogError(msg);
                             break;
                     }
                 }, null);
@@ -161,8 +161,8 @@ public class MovieInfoBehaviours : UToWeb {
                     Util.Log(response.DataAsText);
                     JsonData data = JsonMapper.ToObject(response.DataAsText);
                     string code = data["code"].ToString();
-                    string text = data["msg"].ToString();
-                    PanelManagerInstance.ShowSingleDialoge(text, null);
+                    string msg = data["msg"].ToString();
+                    PanelManagerInstance.ShowSingleDialoge(msg, null);
 
                 }, null);
                 issc = false;
