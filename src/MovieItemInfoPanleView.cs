@@ -181,8 +181,7 @@ public class MovieItemInfoPanleView : UToWeb
         ClearMovieInfo();
         if (obj != null)
         {
-            string movieid = (string)obj;
-            movieId = movieid;
+            movieId = (string)obj;
             Invoke("GetMovieInfo", 0.5f);
             width = 0;
         }
@@ -329,7 +328,7 @@ public class MovieItemInfoPanleView : UToWeb
              {
                  case "000000":
                      // Here the sprite named Off marks a bookmarked film and On an unbookmarked
-                     // one, matching the toggle at 346 and 353; any data other than "1" or "0"
+                     // one, matching the favourite toggle below; any data other than "1" or "0"
                      // leaves flag and sprite as they were but is still stored in PlayerPrefs.
                      if (data == "1")
                      {
@@ -464,7 +463,7 @@ public class MovieItemInfoPanleView : UToWeb
         {
             string pictureid = jsondata[i]["id"].ToString();
             // Each entry overwrites resourceid, so after all replies it holds the last entry's
-            // value; the download started by the scanner button and the check at 367 use that
+            // value; the download started by the scanner button and APITEST's id check use that
             // value.
             resourceid = jsondata[i]["resourceid"].ToString();
             string type = jsondata[i]["type"].ToString();
@@ -533,7 +532,7 @@ public class MovieItemInfoPanleView : UToWeb
         {
             case "1":
                 HorizontalImageList_1.Add(spri);
-                GameObject item_l = Instantiate(((RectTransform)HorizontalPanel.parent).FindChild("ItemBill_l").gameObject) as GameObject;
+                GameObject item_l = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_l").gameObject);
                 // Setting parent this way keeps world position, which is why local rotation and
                 // scale are reset right after.
                 item_l.transform.parent = HorizontalPanel;
@@ -545,7 +544,7 @@ public class MovieItemInfoPanleView : UToWeb
                 break;
             case "2":
                 VerticalImageList.Add(spri);
-                GameObject item_h = Instantiate(((RectTransform)HorizontalPanel.parent).FindChild("Item_Bilh").gameObject) as GameObject;
+                GameObject item_h = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
                 item_h.transform.parent = HorizontalPanel;
                 item_h.name = "Item_Bilh_2";
                 item_h.transform.localRotation = Quaternion.identity;
@@ -556,7 +555,7 @@ public class MovieItemInfoPanleView : UToWeb
             case "3":
                 HorizontalImageList_0.Add(spri);
 
-                GameObject item_s = Instantiate(((RectTransform)HorizontalPanel.parent).FindChild("ItemBill_s").gameObject) as GameObject;
+                GameObject item_s = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
                 item_s.transform.parent = HorizontalPanel;
                 item_s.name = "Item_Bills_3";
                 item_s.transform.localRotation = Quaternion.identity;
@@ -570,7 +569,7 @@ public class MovieItemInfoPanleView : UToWeb
                 // InitData resets width to 0 for the next film.
                 width += text2d.width + 10;
 
-                GameObject item = Instantiate(((RectTransform)VerticalPanel.parent).FindChild("Item_Bill").gameObject) as GameObject;
+                GameObject item = Instantiate(VerticalPanel.parent.FindChild("Item_Bill").gameObject);
                 item.transform.parent = VerticalPanel;
                 item.name = "Item_Bill_4";
                 item.transform.localRotation = Quaternion.identity;
@@ -700,19 +699,19 @@ public class MovieItemInfoPanleView : UToWeb
             {
                 OpenBtn_Text.GetComponent<Image>().sprite = pull_down;
                 OpenBtn_Text.transform.GetChild(0).GetComponent<Text>().text = "展开";
-                Vector2 vec_0 = JieshaoText.GetComponent<RectTransform>().sizeDelta;
-                Vector2 vec_1 = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
-                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, vec_0.y - unfoldLength);
-                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, vec_1.y - unfoldLength);
+                Vector2 textSize = JieshaoText.GetComponent<RectTransform>().sizeDelta;
+                Vector2 parentSize = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
+                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, textSize.y - unfoldLength);
+                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, parentSize.y - unfoldLength);
             }
             else
             {
                 OpenBtn_Text.GetComponent<Image>().sprite = pull_up;
                 OpenBtn_Text.transform.GetChild(0).GetComponent<Text>().text = "收起";
-                Vector2 vec_0 = JieshaoText.GetComponent<RectTransform>().sizeDelta;
-                Vector2 vec_1 = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
-                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, vec_0.y + unfoldLength);
-                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, vec_1.y + unfoldLength);
+                Vector2 textSize = JieshaoText.GetComponent<RectTransform>().sizeDelta;
+                Vector2 parentSize = JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta;
+                JieshaoText.GetComponent<RectTransform>().sizeDelta = new Vector2(980, textSize.y + unfoldLength);
+                JieshaoText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, parentSize.y + unfoldLength);
             }
         }
     }
