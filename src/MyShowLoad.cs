@@ -70,11 +70,11 @@ public class MyShowLoad : View, ITrackableEventHandler
         // set.
         XmlDocument xdoc = XmlManagerInstance.LoadResoucePathXml(Util.DataPath + "resource/" + ContentId + "/TargetConfig.xml");
         var loader = gameObject.AddComponent<SDCardDataSetLoader>();
-        loader.LoadDataSet(xmlName, (Trackbs) =>
+        loader.LoadDataSet(xmlName, (trackables) =>
         {
             var trs = new List<GameObject>();
             trs.Clear();
-            foreach (var trackable in Trackbs)
+            foreach (var trackable in trackables)
             {
                 trackable.gameObject.name = trackable.TrackableName;
                 trackable.RegisterTrackableEventHandler(this);
@@ -177,9 +177,9 @@ public class MyShowLoad : View, ITrackableEventHandler
             RecordAudioSource.clip = RecordAudio;
         }
     }
-    IEnumerator LoadBackgroundMusic(string effectName)
+    IEnumerator LoadBackgroundMusic(string path)
     {
-        var BGMWww = new WWW("file://" + effectName);
+        var BGMWww = new WWW("file://" + path);
         yield return BGMWww;
         if (BGMWww.isDone)
         {
