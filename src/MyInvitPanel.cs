@@ -78,27 +78,27 @@ public class MyInvitPanel : View
                         MeiShuJuPanel.SetActive(false);
                         for (int i = 0; i < jsonDataArry.Count; i++)
                         {
-                            JsonData jsonInfoF = JsonMapper.ToObject(JsonMapper.ToJson(jsonDataArry[i]));
-                            string url = jsonInfoF["contentimg"].ToString();
-                            string contentName = jsonInfoF["contentname"].ToString();
-                            GameObject obj1 = Instantiate(ButtonPrefab);
-                            obj1.AddComponent<Button>();
+                            JsonData jsonInfo = JsonMapper.ToObject(JsonMapper.ToJson(jsonDataArry[i]));
+                            string url = jsonInfo["contentimg"].ToString();
+                            string contentName = jsonInfo["contentname"].ToString();
+                            GameObject button = Instantiate(ButtonPrefab);
+                            button.AddComponent<Button>();
                             // Every button opens the same scene through MyShowPanelView, whatever
                             // item it belongs to.
-                            obj1.transform.GetComponent<Button>().onClick.AddListener(() =>
+                            button.transform.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 MyShowPanelView.InvitGoSence();
                             });
-                            obj1.transform.SetParent(ButtonParent, false);
+                            button.transform.SetParent(ButtonParent, false);
                             // The prefab must have the title Text as child 1 and the cover Image
                             // as child 0.
-                            obj1.transform.GetChild(1).gameObject.GetComponent<Text>().text = contentName;
+                            button.transform.GetChild(1).gameObject.GetComponent<Text>().text = contentName;
                             // Covers load asynchronously, so buttons appear first and their images
                             // fill in later in any order.
-                            NetworkManagerInstance.SendGetType(url, null, (obj2) =>
+                            NetworkManagerInstance.SendGetType(url, null, (imageMessage) =>
                             {
-                                HTTPResponse response1 = (HTTPResponse)obj2.Body;
-                                obj1.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = UISprite.TextureToSprite(response1.DataAsTexture2D);
+                                HTTPResponse imageResponse = (HTTPResponse)imageMessage.Body;
+                                button.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = UISprite.TextureToSprite(imageResponse.DataAsTexture2D);
                             }, null);
                             // Grid height is recomputed after each button so the scroll area fits
                             // the count so far.
