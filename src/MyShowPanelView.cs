@@ -122,10 +122,10 @@ public class MyShowPanelView : View
             {
                 var result = (HTTPResponse)obj.Body;
                 var jsonResult = JsonMapper.ToObject(result.DataAsText);
-                var code1 = jsonResult["code"].ToString();
+                var resultCode = jsonResult["code"].ToString();
                 var msg = jsonResult["msg"].ToString();
                 var data = jsonResult["data"];
-                switch (code1)
+                switch (resultCode)
                 {
                     case "000000":
                         var json = JsonMapper.ToJson(data);
@@ -138,9 +138,8 @@ public class MyShowPanelView : View
                         {
                             break;
                         }
-                        string ID = ContentId;
                         var fileFolder = new ForlderDataModel();
-                        fileFolder.ForlderName = ID;
+                        fileFolder.ForlderName = ContentId;
                         fileFolder.ResourceName = contentName;
                         //插入文件夹
                         fileFolder.UpdateTime = DateTime.Now.ToString("s");
