@@ -66,10 +66,10 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
     /// </summary>
     public void InitEffectButtons(string Type,Transform ButtonParent)
     {
-        NetworkManagerInstance.SendGetEffectList(Type, (jsu) =>
+        NetworkManagerInstance.SendGetEffectList(Type, (obj) =>
         {
-            HTTPResponse mt = (HTTPResponse)jsu.Body;
-            JsonData effectDataJson = JsonMapper.ToObject(mt.DataAsText);
+            HTTPResponse response = (HTTPResponse)obj.Body;
+            JsonData effectDataJson = JsonMapper.ToObject(response.DataAsText);
             // Only code "000000" builds buttons; any other code, msg included, is ignored and the
             // panel stays empty.
             string code = effectDataJson["code"].ToString();
@@ -139,18 +139,18 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
     /// <summary>
     /// 缩略图按钮点击
     /// </summary>
-    /// <param name="buttonName"></param>
-    public void SuoluetuButtonOnClick(Button buttonName)
+    /// <param name="button"></param>
+    public void SuoluetuButtonOnClick(Button button)
     {
         // Turning the toggle on marks this scene as the one GetSelcetedEffect and
         // GetSelcetedEffectVideo return.
-        buttonName.gameObject.transform.GetComponentInChildren<Toggle>().isOn = true;
-        GifUrl = buttonName.gameObject.transform.GetChild(0).name;
+        button.gameObject.transform.GetComponentInChildren<Toggle>().isOn = true;
+        GifUrl = button.gameObject.transform.GetChild(0).name;
         DonghuaYuLanPanel.SetActive(true);//弹出动画预览界面
         isLoading = true;
         // Removes the two-character id prefix added in InitEffectButtons so only the scene name is
         // shown.
-        DongHuaName.text = buttonName.name.Substring(2);
+        DongHuaName.text = button.name.Substring(2);
         GifYuLanImage.gameObject.GetComponent<MediaPlayerCtrl>().m_bLoop = true;
         // The handler is added again on every click, so VideoReady is subscribed once per click.
         GifYuLanImage.gameObject.GetComponent<MediaPlayerCtrl>().OnVideoFirstFrameReady += VideoReady;
@@ -169,14 +169,14 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
     /// </summary>
     public string GetSelcetedEffect()
     {
-        Toggle[] tes = gameObject.GetComponentsInChildren<Toggle>();
-        foreach (var tgle in tes)
+        Toggle[] toggles = gameObject.GetComponentsInChildren<Toggle>();
+        foreach (var toggle in toggles)
         {
-            if (tgle.isOn == true)
+            if (toggle.isOn == true)
             {
                 // The toggle sits under the button, so the button name with its id prefix is on
                 // the parent.
-                return tgle.transform.parent.name.Substring(0, 2);
+                return toggle.transform.parent.name.Substring(0, 2);
             }
         }
         string name = string.Empty;
@@ -189,12 +189,12 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
     /// </summary>
     public string GetSelcetedEffectVideo()
     {
-        Toggle[] tes = gameObject.GetComponentsInChildren<Toggle>();
-        foreach (var tgle in tes)
+        Toggle[] toggles = gameObject.GetComponentsInChildren<Toggle>();
+        foreach (var toggle in toggles)
         {
-            if (tgle.isOn == true)
+            if (toggle.isOn == true)
             {
-                return tgle.transform.parent.GetChild(0).name;
+                return toggle.transform.parent.GetChild(0).name;
             }
         }
         string name = string.Empty;
