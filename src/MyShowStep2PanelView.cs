@@ -179,8 +179,7 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
                 return toggle.transform.parent.name.Substring(0, 2);
             }
         }
-        string name = string.Empty;
-        return name;
+        return string.Empty;
     }
 
     /// <summary>
@@ -197,8 +196,7 @@ public class MyShowStep2PanelView : Assets.SelfCreated.Scripts.Framework.Core.Vi
                 return toggle.transform.parent.GetChild(0).name;
             }
         }
-        string name = string.Empty;
-        return name;
+        return string.Empty;
     }
 
     /// <summary>
