@@ -252,10 +252,10 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         Qiniu.RS.PutPolicy putPolicy = new Qiniu.RS.PutPolicy(bucket, 3600); ;
         putPolicy.CallBackUrl = ServerAPI.WebUrl + "/api/dazzleapp/UsersContent/AddMyContent";
         putPolicy.CallBackBody = "filename=$(fname)&filesize=$(fsize)&contentid="+ContentId+ "&userid="+UserId + "&contentType=" + contentType + "&contenturl=" + fileName;
-        string returnBody = putPolicy.Token(null);
+        string upToken = putPolicy.Token(null);
        
         target.PutFinished += target_PutFinished;
-        PutRet ret = target.PutFile(returnBody, fileName, filePath, extra);
+        PutRet ret = target.PutFile(upToken, fileName, filePath, extra);
     }
 
 
@@ -266,12 +266,12 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     public static volatile bool isEffectDone ;
     void OnGUI()
     {
-        if (SSS == "上传成功" && !isCaroutine)
+        if (UploadStatus == "上传成功" && !isCaroutine)
         {
             StartCoroutine(closeTip());
             isCaroutine = true;
         }
-        else if (SSS == "上传失败" && !isCaroutine)
+        else if (UploadStatus == "上传失败" && !isCaroutine)
         {
             isUploadStart = false;
             StartCoroutine(closeTip());
@@ -285,7 +285,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         yield return new WaitForSeconds(1.0f);
         ShowLoadingConstroller.Instance.Execute(new Message("Stop"), null);
         TargetUpLoadThread.Abort();
-        if (SSS == "上传成功")
+        if (UploadStatus == "上传成功")
         {
             UpLoadEffect();
             UpLoadWenZi();
@@ -297,7 +297,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
                 QuavaVan.ContextManager.Instance.Push(MainPanleContext.Instance);
             }));
         }
-        else if (SSS == "上传失败")
+        else if (UploadStatus == "上传失败")
         {
             isUploadStart = false;
             Util.ShowMessage("提示", "上传失败，是否重试？", MessageBoxButtons.YesNo, new Action(() =>
@@ -311,7 +311,7 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
 
 
     }
-    public static volatile string SSS = string.Empty;
+    public static volatile string UploadStatus = string.Empty;
     /// <summary>
     ///     上传结果回调函数
     /// </summary>
@@ -334,13 +334,13 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
                 UploadFile(recordPath, ContentType.Record,guid);
                 return;
             }
-            SSS = "上传成功";
+            UploadStatus = "上传成功";
               
            
         }
         else
         {
-            SSS = "上传失败";
+            UploadStatus = "上传失败";
         }
         return;
     }
@@ -423,14 +423,14 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
         Assets.SelfCreated.Scripts.Utility.Util.ClearChild(
             ExpressionParent.transform);
         guid = Guid.NewGuid().ToString();
-        SSS = string.Empty;
+        UploadStatus = string.Empty;
         TargetUpLoadThread =new Thread(UpLoad);
         TargetUpLoadThread.Start();
         isCaroutine = false;
         ShowLoadingConstroller.Instance.Execute(new Message("Start","正在上传..."), ()=> {
 
             ShowLoadingConstroller.Instance.Execute(new Message("Stop"), null);
-            SSS = "上传失败";
+            UploadStatus = "上传失败";
             isUploadStart = false;
             TargetUpLoadThread.Abort();
         }); 
@@ -442,11 +442,11 @@ public class MyShowFinishPanelView : Assets.SelfCreated.Scripts.Framework.Core.V
     {
         if (UpLoadFilesDic.ContainsKey("MyShowPhotoUrl"))
         {
-            SSS = "正在上传识别图";
+            UploadStatus = "正在上传识别图";
             UploadFile(UpLoadFilesDic["MyShowPhotoUrl"], ContentType.TargetImage, guid);
             return;
         }
-        SSS = "上传失败";
+        UploadStatus = "上传失败";
         isUploadStart = false;
         TargetUpLoadThread.Abort();
     }
