@@ -55,8 +55,8 @@ public class MyCreatPanelView : View
         for (int i = 0; i < ButtonParent.childCount; i++)
         {
             Destroy(ButtonParent.transform.GetChild(i).gameObject);
-            ((RectTransform)ButtonParent.parent).gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(0, (ButtonParent.transform.childCount - 2) * (ButtonParent.gameObject.GetComponent<GridLayoutGroup>().cellSize.y + ButtonParent.gameObject.GetComponent<GridLayoutGroup>().spacing.y) - ButtonParent.gameObject.GetComponent<GridLayoutGroup>().spacing.y);
-            ((RectTransform)ButtonParent.parent).gameObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
+            ButtonParent.parent.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(0, (ButtonParent.transform.childCount - 2) * (ButtonParent.gameObject.GetComponent<GridLayoutGroup>().cellSize.y + ButtonParent.gameObject.GetComponent<GridLayoutGroup>().spacing.y) - ButtonParent.gameObject.GetComponent<GridLayoutGroup>().spacing.y);
+            ButtonParent.parent.gameObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
         }
 
         ContextManager.Instance.Pop();
@@ -160,7 +160,7 @@ public class MyCreatPanelView : View
                                     UISprite.TextureToSprite(res.DataAsTexture2D);
                             },null);
                             UIGridPanel.UpdateHeight(ButtonParent.gameObject);//动态改变body的高度使其可以滑动   
-                            ((RectTransform)ButtonParent.parent).gameObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
+                            ButtonParent.parent.gameObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
                         }
                     }
                     else
