@@ -110,9 +110,9 @@ public class IShowPanleView : Assets.SelfCreated.Scripts.Framework.Core.View
         yield return www;
         while (!www.isDone) { }
 
-        Texture2D sp = www.texture;
+        Texture2D texture = www.texture;
         // Pivot is the bottom-left corner, unlike the centred pivot used elsewhere.
-        photoImage.sprite = Sprite.Create(sp, new Rect(0f, 0f, (float)sp.width, (float)sp.height), Vector2.zero);
+        photoImage.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
 
     }
 
