@@ -10,7 +10,7 @@ using Qiniu.Conf;
 
 public class QiNiuTest : MonoBehaviour
 {
-    string ss = string.Empty;
+    string uploadResult = string.Empty;
 
     // Use this for initialization
     void Start()
@@ -57,7 +57,7 @@ public class QiNiuTest : MonoBehaviour
     void target_PutFinished(object sender, Qiniu.IO.PutRet e)
     {
         // The handler only records whether the upload succeeded.
-        ss = e.OK.ToString();
+        uploadResult = e.OK.ToString();
     }
 
     // Update is called once per frame 
