@@ -164,14 +164,14 @@ public class LoginBehaviours : LoginPage
                                 // Field names are used as they stand: UserImgUri holds the icon
                                 // address that is fetched below, and UserNike is shown as the
                                 // name.
-                                string UserName = LoginModels["UserImgUri"].ToString();
-                                string ImageURL = LoginModels["UserNike"].ToString().ToUpper();
+                                string iconUrl = LoginModels["UserImgUri"].ToString();
+                                string nickName = LoginModels["UserNike"].ToString().ToUpper();
                                 string ID = LoginModels["Userid"].ToString();
                                 PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), ID);
                                 PlayerPrefs.Save();
 
-                                LoginView.Instance.UserName.text = ImageURL;
-                                NetworkManagerInstance.SendGetType(UserName, null, delegate (IMessage objsss)
+                                LoginView.Instance.UserName.text = nickName;
+                                NetworkManagerInstance.SendGetType(iconUrl, null, delegate (IMessage objsss)
                                 {
                                     HTTPResponse responsess = (HTTPResponse)objsss.Body;
                                     if (responsess.DataAsTexture2D != null)
