@@ -97,7 +97,7 @@ public class LoginView : LoginPage {
                                  {
 
                                  });
-                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), (string)D["Userid"].ToString());
+                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), D["Userid"].ToString());
                             break;
                         case "100909":
                             break;
@@ -145,7 +145,7 @@ public class LoginView : LoginPage {
                               {
 
                               });
-                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), (string)objData["Userid"].ToString());
+                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), objData["Userid"].ToString());
                             break;
                         case "100909":
                             break;
@@ -422,14 +422,14 @@ public class LoginView : LoginPage {
 
                                     if (type == PlatformType.WeChat)
                                     {
-                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), (string)objData["WeChatId"].ToString());
+                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), objData["WeChatId"].ToString());
                                     }
                                     else if (type == PlatformType.QQ)
                                     {
-                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), (string)objData["QQId"].ToString());
+                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), objData["QQId"].ToString());
                                     }
                                     PlayerPrefs.SetString(PlayerPrefsEnum.UserPassword.ToString(), string.Empty);
-                                    PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), (string)objData["Userid"].ToString());
+                                    PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), objData["Userid"].ToString());
                                     PlayerPrefs.SetString(PlayerPrefsEnum.UserType.ToString(), userType);
                                     PlayerPrefs.Save();
                                     ContextManager.Instance.Pop();
@@ -483,15 +483,15 @@ public class LoginView : LoginPage {
                                      });
                                     if (type == PlatformType.WeChat)
                                     {
-                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), (string)objData["WeChatId"].ToString());
+                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), objData["WeChatId"].ToString());
                                     }
                                     else if (type == PlatformType.QQ)
                                     {
-                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), (string)objData["QQId"].ToString());
+                                        PlayerPrefs.SetString(PlayerPrefsEnum.UserID.ToString(), objData["QQId"].ToString());
                                     }
                                     PlayerPrefs.SetString(PlayerPrefsEnum.UserPassword.ToString(), string.Empty);
                                     PlayerPrefs.SetString(PlayerPrefsEnum.UserType.ToString(), userType);
-                                    PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), (string)objData["Userid"].ToString());
+                                    PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), objData["Userid"].ToString());
                                     PlayerPrefs.Save();
                                     Dic["ContentText"] = message1;
                                     Dic["BtnName1"] = "确定";
