@@ -79,9 +79,9 @@ public class LoginView : LoginPage {
                     switch (jsonData["code"].ToString())
                     {
                         case "000000":
-                            JsonData D=JsonMapper.ToObject(JsonMapper.ToJson(data));
-                            UserName.text = D["UserNike"].ToString().ToUpper();
-                            NetworkManagerInstance.SendGetType(D["UserImgUri"].ToString(), null, (iconmsg) =>
+                            JsonData objData=JsonMapper.ToObject(JsonMapper.ToJson(data));
+                            UserName.text = objData["UserNike"].ToString().ToUpper();
+                            NetworkManagerInstance.SendGetType(objData["UserImgUri"].ToString(), null, (iconmsg) =>
                                 {
                                     HTTPResponse icondResponse = (HTTPResponse)iconmsg.Body;
                                     if (icondResponse.DataAsTexture2D != null)
@@ -97,7 +97,7 @@ public class LoginView : LoginPage {
                                  {
 
                                  });
-                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), D["Userid"].ToString());
+                            PlayerPrefs.SetString(PlayerPrefsEnum.User.ToString(), objData["Userid"].ToString());
                             break;
                         case "100909":
                             break;
