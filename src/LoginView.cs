@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using LitJson;
 using System.Collections;
 using cn.sharesdk.unity3d;
-using cn.sharesdk.unity3d;
 using System.Collections.Generic;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Framework.Core;
