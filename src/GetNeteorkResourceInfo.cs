@@ -79,15 +79,14 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
 
 
                 break;
-            // Alpha images are requested with the literal type code 7 rather than the enum value.
             case ResourceType.ALPHA_IMAGE:
 
-                SendGetResource(resourceid, 7, resData1 =>
+                SendGetResource(resourceid, (int)ResourceType.ALPHA_IMAGE, resData =>
                 {
                     // The response is serialized and reparsed so it can be indexed as a JSON
                     // array; each element must carry id, resourceid, resourceurl and resourcename
                     // or the indexer throws.
-                    JsonData jsonObject = JsonMapper.ToObject(JsonMapper.ToJson(resData1));
+                    JsonData jsonObject = JsonMapper.ToObject(JsonMapper.ToJson(resData));
                     AlphaImageInfoList = new List<Dictionary<string, string>>();
                     for (int i = 0; i < jsonObject.Count; i++)
                     {
@@ -95,26 +94,26 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
 
 
 
-                        Dictionary<string, string> TempData = new Dictionary<string, string>();
+                        Dictionary<string, string> imageInfo = new Dictionary<string, string>();
 
 
                         var id = jsonObject[i]["id"].ToString();
-                        var resourceid1 = jsonObject[i]["resourceid"].ToString();
+                        var imageResourceId = jsonObject[i]["resourceid"].ToString();
                         var resourceurl = jsonObject[i]["resourceurl"].ToString();
                         var resourcename = jsonObject[i]["resourcename"].ToString();
 
 
                         // Every entry is inserted into the local database, so repeated calls
                         // insert the same ids again.
-                        SqlManagerInstance.Insert(new ResourceTable { Id = id, ResourceNetworkUrl = resourceurl, ResourceTypeId = ((int)ResourceTypeEnum.png).ToString(), ResourceId = resourceid1 });
+                        SqlManagerInstance.Insert(new ResourceTable { Id = id, ResourceNetworkUrl = resourceurl, ResourceTypeId = ((int)ResourceTypeEnum.png).ToString(), ResourceId = imageResourceId });
 
 
-                        TempData["Url"] = resourceurl;
-                        TempData["Name"] = resourcename;
+                        imageInfo["Url"] = resourceurl;
+                        imageInfo["Name"] = resourcename;
 
                         // AlphaImageInfoList starts anew with each reply, so the callback gets only
                         // this request's images.
-                        AlphaImageInfoList.Add(TempData);
+                        AlphaImageInfoList.Add(imageInfo);
 
                     }
 
@@ -131,13 +130,13 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
                 {
                     // Only the resourceurl of each bundle entry is kept, in response order.
                     JsonData jsonObject = JsonMapper.ToObject(JsonMapper.ToJson(resData));
-                    List<string> TempData = new List<string>();
+                    List<string> bundleUrls = new List<string>();
                     for (int i = 0; i < jsonObject.Count; i++)
                     {
-                        var resourceu = jsonObject[i]["resourceurl"];
-                        TempData.Add(resourceu.ToString());
+                        var resourceUrl = jsonObject[i]["resourceurl"];
+                        bundleUrls.Add(resourceUrl.ToString());
                     }
-                    CallbackAction(TempData);
+                    CallbackAction(bundleUrls);
 
                 });
                 break;
@@ -174,15 +173,15 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
     {
         // The callback runs only for code "000000" with non-empty data; every other case just
         // logs, so callers get no reply on failure.
-        NetworkManagerInstance.SendGetResource(resourceid, resourcetype, mesage =>
+        NetworkManagerInstance.SendGetResource(resourceid, resourcetype, message =>
         {
-            var http = (BestHTTP.HTTPResponse)mesage.Body;
-            var _json = JsonMapper.ToObject(http.DataAsText);
+            var http = (BestHTTP.HTTPResponse)message.Body;
+            var json = JsonMapper.ToObject(http.DataAsText);
 
 
-            var code = _json["code"].ToString();
-            var msg = _json["msg"].ToString();
-            var data = _json["data"];
+            var code = json["code"].ToString();
+            var msg = json["msg"].ToString();
+            var data = json["data"];
             switch (code)
             {
                 case "000000":
@@ -205,9 +204,9 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
 
 
             }
-        }, mesg =>
+        }, message =>
         {
-            Util.Log(mesg);
+            Util.Log(message);
         });
 
     }
@@ -219,10 +218,9 @@ public class GetNeteorkResourceInfo : MiniWeChat.UnitySingleton<GetNeteorkResour
     public IEnumerator GetMovieImage(string filePath, Image image) { 
         WWW www = new WWW(Util.GetRelativePath() +filePath );
         yield return www;
-        Texture2D Text2d = www.texture;
+        Texture2D texture = www.texture;
         // The sprite covers the whole texture with a centred pivot.
-        Sprite sp = Sprite.Create(Text2d, new Rect(0f, 0f, (float)Text2d.width, (float)Text2d.height), new Vector2(0.5f, 0.5f));
-        image.sprite = sp;
+        image.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 
 
