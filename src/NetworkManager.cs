@@ -98,8 +98,7 @@ public class NetworkManager : Manager
                 case HTTPRequestStates.Finished:
                     if (sucessCallBack != null)
                     {
-                        Message response1 = new Message("UpdateMessage", response, "NetworkSuccess");
-                        sucessCallBack(response1);
+                        sucessCallBack(new Message("UpdateMessage", response, "NetworkSuccess"));
                     }
                     break;
             }
