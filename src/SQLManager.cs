@@ -41,7 +41,7 @@ public class SqlManager : Manager
         {
             // The empty file is created first so SQLite opens an existing file. The stream is
             // closed at once so its handle does not block the connection that follows.
-            FileStream file = File.Create(path); ;
+            FileStream file = File.Create(path);
             file.Close();
             if (IsMobile)
             {
@@ -69,8 +69,7 @@ public class SqlManager : Manager
         {
             // Any failure here is reported to the controller instead of thrown, so callers keep
             // running with the database possibly incomplete.
-            IMessage TempM = new Message("DataBaseIntialError", ex.Message + ":" + ex.Source + " " + ex.StackTrace);
-            SqlConstroller.Instance.Execute(TempM);
+            SqlConstroller.Instance.Execute(new Message("DataBaseIntialError", ex.Message + ":" + ex.Source + " " + ex.StackTrace));
         }
     }
 
@@ -102,8 +101,7 @@ public class SqlManager : Manager
         }
         catch (Exception ex)
         {
-            IMessage TempM = new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace);
-            SqlConstroller.Instance.Execute(TempM);
+            SqlConstroller.Instance.Execute(new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace));
             // -1 marks a failure that was already reported. Callers telling success from failure
             // must check for it separately from 0 rows.
             return -1;
@@ -135,8 +133,7 @@ public class SqlManager : Manager
         }
         catch (Exception ex)
         {
-            IMessage TempM = new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace);
-            SqlConstroller.Instance.Execute(TempM);
+            SqlConstroller.Instance.Execute(new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace));
             // On failure null is returned after the error is reported, so every caller checks for
             // null before reading.
             return null;
@@ -192,8 +189,7 @@ public class SqlManager : Manager
         }
         catch (Exception ex)
         {
-            IMessage TempM = new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace);
-            SqlConstroller.Instance.Execute(TempM);
+            SqlConstroller.Instance.Execute(new Message("ExecuteSqlError", ex.Message + ":" + ex.Source + " " + ex.StackTrace));
             return null;
         }
     }
@@ -362,8 +358,7 @@ public class SqlManager : Manager
         }
         List<QuestionModel> users = new List<QuestionModel>();
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
@@ -634,8 +629,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         ForlderDataModel users = new ForlderDataModel();
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
@@ -717,8 +711,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
@@ -787,8 +780,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
@@ -870,8 +862,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
@@ -935,8 +926,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
@@ -995,8 +985,7 @@ public class SqlManager : Manager
             }
         }
         string tempsql = stringBuilder2.ToString();
-        string connectionString = string.Empty;
-        connectionString = "URI=file:" + AppConst.AppConstr;
+        string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
