@@ -715,9 +715,8 @@ public class SqlManager : Manager
         SqliteDataReader TempSDR;
         if (para2.Count > 0)
         {
-            // Each filter fragment ends in " and ", so cutting four characters leaves "...=@X "
-            // plus "a"? No: the last fragment ends "and ", and removing four characters strips
-            // exactly "and " and keeps the space before it, giving a valid where clause.
+            // Each filter fragment ends in " and ", so cutting four characters strips exactly
+            // "and " and keeps the space before it, giving a valid where clause.
             TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
         }
         else
