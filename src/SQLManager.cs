@@ -210,9 +210,9 @@ public class SqlManager : Manager
         {
             try
             {
-                StringBuilder stringBuilder2 = new StringBuilder();
-                stringBuilder2.Append("insert into QuestionTable (ActivityId,Type,Id,Question,AnswerAmount,A,B,C,D,Answer,IsDelete) values (@ActivityId,@Type,@Id,@Question,@AnswerAmount,@A,@B,@C,@D,@Answer,@IsDelete) ");
-                SqliteParameter[] para2 = new SqliteParameter[]{
+                StringBuilder stringBuilder = new StringBuilder();
+                stringBuilder.Append("insert into QuestionTable (ActivityId,Type,Id,Question,AnswerAmount,A,B,C,D,Answer,IsDelete) values (@ActivityId,@Type,@Id,@Question,@AnswerAmount,@A,@B,@C,@D,@Answer,@IsDelete) ");
+                SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ActivityId",QM.ActivityId),
                 new SqliteParameter("@Type",QM.Type),
                 new SqliteParameter("@Id",QM.Id),
@@ -228,7 +228,7 @@ public class SqlManager : Manager
                 // The status message is sent before the insert runs, so it goes out even when
                 // ExecuteNonQuery later fails and returns -1.
                 SqlConstroller.Instance.Execute(new Message("DataBaseIntialError", "插入数据成功"));
-                return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+                return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
             }
             catch (System.Exception)
             {
@@ -241,21 +241,21 @@ public class SqlManager : Manager
         // Rows that share ActivityId/Type are scanned for the same Id. The insert only proceeds
         // when none has it, so a second call with an existing question returns 0 and writes
         // nothing.
-        bool InsertOrNot = false;
+        bool exists = false;
         foreach (QuestionModel U in QMs)
         {
             if (U.Id == QM.Id)
             {
-                InsertOrNot = true;
+                exists = true;
             }
         }
-        if (!InsertOrNot)
+        if (!exists)
         {
             try
             {
-                StringBuilder stringBuilder2 = new StringBuilder();
-                stringBuilder2.Append("insert into QuestionTable (ActivityId,Type,Id,Question,AnswerAmount,A,B,C,D,Answer,IsDelete) values (@ActivityId,@Type,@Id,@Question,@AnswerAmount,@A,@B,@C,@D,@Answer,@IsDelete) ");
-                SqliteParameter[] para2 = new SqliteParameter[]{
+                StringBuilder stringBuilder = new StringBuilder();
+                stringBuilder.Append("insert into QuestionTable (ActivityId,Type,Id,Question,AnswerAmount,A,B,C,D,Answer,IsDelete) values (@ActivityId,@Type,@Id,@Question,@AnswerAmount,@A,@B,@C,@D,@Answer,@IsDelete) ");
+                SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ActivityId",QM.ActivityId),
                 new SqliteParameter("@Type",QM.Type),
                 new SqliteParameter("@Id",QM.Id),
@@ -269,7 +269,7 @@ public class SqlManager : Manager
                 new SqliteParameter("@IsDelete",QM.IsDelete)
             };
                 SqlConstroller.Instance.Execute(new Message("DataBaseIntialError", "插入数据成功"));
-                return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+                return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
             }
             catch (System.Exception)
             {
@@ -287,11 +287,11 @@ public class SqlManager : Manager
     /// <returns></returns>
     public int UpdateQuestionData(QuestionModel QM)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
+        StringBuilder stringBuilder = new StringBuilder();
         // Rows are matched on the composite ActivityId, Type and Id. Those three fields cannot be
         // changed through this method, and a missing match returns 0 rather than an error.
-        stringBuilder2.Append("update QuestionTable set Question=@Question,AnswerAmount=@AnswerAmount,A=@A,B=@B,C=@C,D=@D,Answer=@Answer,IsDelete=@IsDelete where ActivityId=@ActivityId and Type=@Type and Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        stringBuilder.Append("update QuestionTable set Question=@Question,AnswerAmount=@AnswerAmount,A=@A,B=@B,C=@C,D=@D,Answer=@Answer,IsDelete=@IsDelete where ActivityId=@ActivityId and Type=@Type and Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ActivityId",QM.ActivityId),
                 new SqliteParameter("@Type",QM.Type),
                 new SqliteParameter("@Id",QM.Id),
@@ -304,7 +304,7 @@ public class SqlManager : Manager
                 new SqliteParameter("@Answer",QM.Answer),
                 new SqliteParameter("@IsDelete",QM.IsDelete)
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
     /// <summary>
     /// 查询条件获取问题
@@ -313,9 +313,9 @@ public class SqlManager : Manager
     /// <returns></returns>
     public List<QuestionModel> GetQuestionData(QuestionModel QM)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from QuestionTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from QuestionTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         // ActivityId, Type or Id switches on the where clause, but Id itself is never added as a
         // condition. When it is set alone, the clause becomes only "IsDelete=@IsDelete", so every
         // non-deleted-matching row is returned and the Id check happens later in
@@ -323,49 +323,49 @@ public class SqlManager : Manager
         if (!string.IsNullOrEmpty(QM.ActivityId) || !string.IsNullOrEmpty(QM.Type)
             || !string.IsNullOrEmpty(QM.Id))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(QM.ActivityId))
             {
-                stringBuilder2.Append("ActivityId=@ActivityId ");
-                para2.Add(new SqliteParameter("@ActivityId", QM.ActivityId));
+                stringBuilder.Append("ActivityId=@ActivityId ");
+                parameters.Add(new SqliteParameter("@ActivityId", QM.ActivityId));
             }
             if (!string.IsNullOrEmpty(QM.Type))
             {
-                if (para2.Count > 0)
+                if (parameters.Count > 0)
                 {
-                    stringBuilder2.Append("and Type=@Type ");
+                    stringBuilder.Append("and Type=@Type ");
                 }
                 else
                 {
-                    stringBuilder2.Append("Type=@Type ");
+                    stringBuilder.Append("Type=@Type ");
                 }
-                para2.Add(new SqliteParameter("@Type", QM.Type));
+                parameters.Add(new SqliteParameter("@Type", QM.Type));
             }
             // The IsDelete condition is added whenever a where clause exists, so callers that set
             // any filter must also set IsDelete to the value they want matched. A null IsDelete is
             // passed as a parameter and compares as SQL NULL, which matches no row.
-            if (para2.Count > 0)
+            if (parameters.Count > 0)
             {
-                stringBuilder2.Append("and IsDelete=@IsDelete ");
-                para2.Add(new SqliteParameter("@IsDelete", QM.IsDelete));
+                stringBuilder.Append("and IsDelete=@IsDelete ");
+                parameters.Add(new SqliteParameter("@IsDelete", QM.IsDelete));
             }
             else
             {
-                stringBuilder2.Append("IsDelete=@IsDelete ");
-                para2.Add(new SqliteParameter("@IsDelete", QM.IsDelete));
+                stringBuilder.Append("IsDelete=@IsDelete ");
+                parameters.Add(new SqliteParameter("@IsDelete", QM.IsDelete));
             }
 
         }
         List<QuestionModel> users = new List<QuestionModel>();
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
             // The builder leaves one trailing space after every fragment, so cutting one character
             // removes only that space. With no filter fields set the query is "select * from
             // QuestionTable" and the cut still just drops the trailing blank.
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 1), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 1), parameters.ToArray());
         }
         else
         {
@@ -404,22 +404,22 @@ public class SqlManager : Manager
         // A folder record counts as present when the lookup filled ResourceName. GetForlderInfos
         // returns an empty model when nothing matches, so an empty name means no row and the
         // insert goes ahead.
-        ForlderDataModel QMs = GetForlderInfos(FDM);
-        if (!string.IsNullOrEmpty(QMs.ResourceName))
+        ForlderDataModel existing = GetForlderInfos(FDM);
+        if (!string.IsNullOrEmpty(existing.ResourceName))
         {
             return 0;
         }
         try
         {
-            StringBuilder stringBuilder2 = new StringBuilder();
-            stringBuilder2.Append("insert into ForlderDataTable (ForlderName,ResourceName,UpdateTime) values (@ForlderName,@ResourceName,@UpdateTime) ");
-            SqliteParameter[] para2 = new SqliteParameter[]{
+            StringBuilder stringBuilder = new StringBuilder();
+            stringBuilder.Append("insert into ForlderDataTable (ForlderName,ResourceName,UpdateTime) values (@ForlderName,@ResourceName,@UpdateTime) ");
+            SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ForlderName",FDM.ForlderName),
                 new SqliteParameter("@ResourceName",FDM.ResourceName),
                 new SqliteParameter("@UpdateTime",FDM.UpdateTime)
             };
             SqlConstroller.Instance.Execute(new Message("DataBaseIntialError", "插入数据成功"));
-            return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+            return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
         }
         catch (System.Exception)
         {
@@ -437,11 +437,11 @@ public class SqlManager : Manager
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("insert into UserInfoTable(UserId,Name,QQ,Phone,WeChat,IsDelete) values(@UserId,@Name,@QQ,@Phone,@WeChat,@IsDelete) ");
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("insert into UserInfoTable(UserId,Name,QQ,Phone,WeChat,IsDelete) values(@UserId,@Name,@QQ,@Phone,@WeChat,@IsDelete) ");
         try
         {
-            SqliteParameter[] para2 = new SqliteParameter[]{
+            SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@UserId",userInfo.UserId),
                 new SqliteParameter("@Name",userInfo.Name),
                 new SqliteParameter("@QQ",userInfo.QQ),
@@ -450,7 +450,7 @@ public class SqlManager : Manager
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete))
             };
             SqlConstroller.Instance.Execute(new Message("DataBaseIntialError", "插入数据成功"));
-            return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+            return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
         }
         catch (Exception ex)
         {
@@ -463,25 +463,25 @@ public class SqlManager : Manager
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("insert into ResourceClassifyTable(ResourceClassifyId,ResourceClassName,IsDelete) values(@ResourceClassifyId,@ResourceClassName,@IsDelete) ");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("insert into ResourceClassifyTable(ResourceClassifyId,ResourceClassName,IsDelete) values(@ResourceClassifyId,@ResourceClassName,@IsDelete) ");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceClassifyId",userInfo.ResourceClassifyId),
                 new SqliteParameter("@ResourceClassName",userInfo.ResourceClassName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete))
             };
         // This insert has no catch. ExecuteNonQuery still turns SQL errors into -1, but an error
         // from Util.Int on a field reaches the caller.
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
 
     public int Insert(ResourceTable userInfo)
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("insert into ResourceTable(ResourceId,ResourceTypeId,ResourceNetworkUrl,ResourceLocationUrl,ResourceClassifyId,ResourceModleId,IsDelete) values(@ResourceId,@ResourceTypeId,@ResourceNetworkUrl,@ResourceLocationUrl,@ResourceClassifyId,@ResourceModleId,@IsDelete) ");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("insert into ResourceTable(ResourceId,ResourceTypeId,ResourceNetworkUrl,ResourceLocationUrl,ResourceClassifyId,ResourceModleId,IsDelete) values(@ResourceId,@ResourceTypeId,@ResourceNetworkUrl,@ResourceLocationUrl,@ResourceClassifyId,@ResourceModleId,@IsDelete) ");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceId",userInfo.ResourceId),
                 new SqliteParameter("@ResourceTypeId",Util.Int(userInfo.ResourceTypeId)),
                 new SqliteParameter("@ResourceNetworkUrl",userInfo.ResourceNetworkUrl),
@@ -490,39 +490,39 @@ public class SqlManager : Manager
                 new SqliteParameter("@ResourceModleId",Util.Int(userInfo.ResourceModleId)),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
     public int Insert(ResourceTypeTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("insert into ResourceTypeTable(ResourceTypeId,ResourceTypeName,IsDelete) values(@ResourceTypeId,@ResourceTypeName,@IsDelete) ");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("insert into ResourceTypeTable(ResourceTypeId,ResourceTypeName,IsDelete) values(@ResourceTypeId,@ResourceTypeName,@IsDelete) ");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceTypeId",userInfo.ResourceTypeId),
                 new SqliteParameter("@ResourceTypeName",userInfo.ResourceTypeName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
     public int Insert(ResourceModleTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("insert into ResourceModleTable(ResourceModleId,ResourceModleName,IsDelete) values(@ResourceModleId,@ResourceModleName,@IsDelete) ");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("insert into ResourceModleTable(ResourceModleId,ResourceModleName,IsDelete) values(@ResourceModleId,@ResourceModleName,@IsDelete) ");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceModleId",userInfo.ResourceModleId),
                 new SqliteParameter("@ResourceModleName",userInfo.ResourceModleName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
     public int UpdateTable(UserInfoTable userInfo)
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
+        StringBuilder stringBuilder = new StringBuilder();
         // The row is found by its numeric Id, so UserId can be changed here. An Id that matches
         // nothing updates no rows and returns 0.
-        stringBuilder2.Append("update UserInfoTable set UserId=@UserId,Name=@Name,QQ=@QQ,Phone=@Phone,WeChat=@WeChat,IsDelete=@IsDelete where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        stringBuilder.Append("update UserInfoTable set UserId=@UserId,Name=@Name,QQ=@QQ,Phone=@Phone,WeChat=@WeChat,IsDelete=@IsDelete where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@UserId",userInfo.UserId),
                 new SqliteParameter("@Name",userInfo.Name),
                 new SqliteParameter("@QQ",userInfo.QQ),
@@ -531,31 +531,31 @@ public class SqlManager : Manager
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete)),
                 new SqliteParameter("@Id",Util.Int(userInfo.Id))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
 
     public int UpdateTable(ResourceClassifyTable userInfo)
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceClassifyTable set ResourceClassifyId=@ResourceClassifyId,ResourceClassName=@ResourceClassName,IsDelete=@IsDelete where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceClassifyTable set ResourceClassifyId=@ResourceClassifyId,ResourceClassName=@ResourceClassName,IsDelete=@IsDelete where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceClassifyId",userInfo.ResourceClassifyId),
                 new SqliteParameter("@ResourceClassName",userInfo.ResourceClassName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete)),
                 new SqliteParameter("@Id",Util.Int(userInfo.Id))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
 
     public int UpdateTable(ResourceTable userInfo)
     {
 
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceTable set ResourceId=@ResourceId,ResourceTypeId=@ResourceTypeId,ResourceNetworkUrl=@ResourceNetworkUrl,ResourceLocationUrl=@ResourceLocationUrl,ResourceClassifyId=@ResourceClassifyId,ResourceModleId=@ResourceModleId,IsDelete=@IsDelete where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceTable set ResourceId=@ResourceId,ResourceTypeId=@ResourceTypeId,ResourceNetworkUrl=@ResourceNetworkUrl,ResourceLocationUrl=@ResourceLocationUrl,ResourceClassifyId=@ResourceClassifyId,ResourceModleId=@ResourceModleId,IsDelete=@IsDelete where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceId",userInfo.ResourceId),
                 new SqliteParameter("@ResourceTypeId",Util.Int(userInfo.ResourceTypeId)),
                 new SqliteParameter("@ResourceNetworkUrl",userInfo.ResourceNetworkUrl),
@@ -565,32 +565,32 @@ public class SqlManager : Manager
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete)),
                 new SqliteParameter("@Id",Util.Int(userInfo.Id))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
     public int UpdateTable(ResourceTypeTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceTypeTable set ResourceTypeId=@ResourceTypeId,ResourceTypeName=@ResourceTypeName,IsDelete=@IsDelete where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceTypeTable set ResourceTypeId=@ResourceTypeId,ResourceTypeName=@ResourceTypeName,IsDelete=@IsDelete where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceTypeId",userInfo.ResourceTypeId),
                 new SqliteParameter("@ResourceTypeName",userInfo.ResourceTypeName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete)),
                 new SqliteParameter("@Id",Util.Int(userInfo.Id))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
 
     public int UpdateTable(ResourceModleTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceModleTable set ResourceModleId=@ResourceModleId,ResourceModleName=@ResourceModleName,IsDelete=@IsDelete where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceModleTable set ResourceModleId=@ResourceModleId,ResourceModleName=@ResourceModleName,IsDelete=@IsDelete where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
                 new SqliteParameter("@ResourceModleId",userInfo.ResourceModleId),
                 new SqliteParameter("@ResourceModleName",userInfo.ResourceModleName),
                 new SqliteParameter("@IsDelete",Util.Int(userInfo.IsDelete)),
                 new SqliteParameter("@Id",Util.Int(userInfo.Id))
             };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
     }
 
     /// <summary>
@@ -600,43 +600,43 @@ public class SqlManager : Manager
     /// <returns></returns>
     public ForlderDataModel GetForlderInfos(ForlderDataModel FDM)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from ForlderDataTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from ForlderDataTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         // UpdateTime can open the where clause but is never added as a condition. When it is the
         // only field set, the clause ends as "select * from ForlderDataTable  where" and is
         // trimmed to "... where", which the reader rejects, so the result is an empty model.
         if (!string.IsNullOrEmpty(FDM.ForlderName) || !string.IsNullOrEmpty(FDM.ResourceName)
             || !string.IsNullOrEmpty(FDM.UpdateTime))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(FDM.ForlderName))
             {
-                stringBuilder2.Append("ForlderName=@ForlderName ");
-                para2.Add(new SqliteParameter("@ForlderName", FDM.ForlderName));
+                stringBuilder.Append("ForlderName=@ForlderName ");
+                parameters.Add(new SqliteParameter("@ForlderName", FDM.ForlderName));
             }
             if (!string.IsNullOrEmpty(FDM.ResourceName))
             {
-                if (para2.Count > 0)
+                if (parameters.Count > 0)
                 {
-                    stringBuilder2.Append("and ResourceName=@ResourceName ");
+                    stringBuilder.Append("and ResourceName=@ResourceName ");
                 }
                 else
                 {
-                    stringBuilder2.Append("ResourceName=@ResourceName ");
+                    stringBuilder.Append("ResourceName=@ResourceName ");
                 }
-                para2.Add(new SqliteParameter("@ResourceName", FDM.ResourceName));
+                parameters.Add(new SqliteParameter("@ResourceName", FDM.ResourceName));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         ForlderDataModel users = new ForlderDataModel();
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
             // Each filter fragment ends in one space, so trimming one character removes only that
             // space.
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 1), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 1), parameters.ToArray());
         }
         else
         {
@@ -664,60 +664,60 @@ public class SqlManager : Manager
     /// <returns></returns>
     public List<UserInfoTable> GetTableInfos(UserInfoTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from UserInfoTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from UserInfoTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         List<UserInfoTable> users = new List<UserInfoTable>();
         // Any field that is set opens the where clause. With nothing set, the query runs
         // unfiltered and returns every row, deleted ones included.
         if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.UserId)
             || !string.IsNullOrEmpty(userInfo.Name) || !string.IsNullOrEmpty(userInfo.Phone) || !string.IsNullOrEmpty(userInfo.QQ) || !string.IsNullOrEmpty(userInfo.WeChat) || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(userInfo.Id))
             {
-                stringBuilder2.Append(" Id=@Id and ");
-                para2.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
+                stringBuilder.Append(" Id=@Id and ");
+                parameters.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
             }
             if (!string.IsNullOrEmpty(userInfo.UserId))
             {
-                stringBuilder2.Append(" UserId=@UserId and ");
-                para2.Add(new SqliteParameter("@UserId", userInfo.UserId));
+                stringBuilder.Append(" UserId=@UserId and ");
+                parameters.Add(new SqliteParameter("@UserId", userInfo.UserId));
             }
             if (!string.IsNullOrEmpty(userInfo.Name))
             {
-                stringBuilder2.Append(" Name=@Name and ");
-                para2.Add(new SqliteParameter("@Name", userInfo.Name));
+                stringBuilder.Append(" Name=@Name and ");
+                parameters.Add(new SqliteParameter("@Name", userInfo.Name));
             }
             if (!string.IsNullOrEmpty(userInfo.Phone))
             {
-                stringBuilder2.Append(" Phone=@Phone and ");
-                para2.Add(new SqliteParameter("@Phone", userInfo.Phone));
+                stringBuilder.Append(" Phone=@Phone and ");
+                parameters.Add(new SqliteParameter("@Phone", userInfo.Phone));
             }
             if (!string.IsNullOrEmpty(userInfo.QQ))
             {
-                stringBuilder2.Append("  QQ=@QQ and ");
-                para2.Add(new SqliteParameter("@QQ", userInfo.QQ));
+                stringBuilder.Append("  QQ=@QQ and ");
+                parameters.Add(new SqliteParameter("@QQ", userInfo.QQ));
             }
             if (!string.IsNullOrEmpty(userInfo.WeChat))
             {
-                stringBuilder2.Append(" WeChat=@WeChat and ");
-                para2.Add(new SqliteParameter("@WeChat", userInfo.WeChat));
+                stringBuilder.Append(" WeChat=@WeChat and ");
+                parameters.Add(new SqliteParameter("@WeChat", userInfo.WeChat));
             }
             if (!string.IsNullOrEmpty(userInfo.IsDelete))
             {
-                stringBuilder2.Append(" IsDelete=@IsDelete and ");
-                para2.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
+                stringBuilder.Append(" IsDelete=@IsDelete and ");
+                parameters.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
             // Each filter fragment ends in " and ", so cutting four characters strips exactly
             // "and " and keeps the space before it, giving a valid where clause.
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), parameters.ToArray());
         }
         else
         {
@@ -748,42 +748,42 @@ public class SqlManager : Manager
 
     public List<ResourceClassifyTable> GetTableInfos(ResourceClassifyTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from ResourceClassifyTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from ResourceClassifyTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         List<ResourceClassifyTable> users = new List<ResourceClassifyTable>();
         // Any field that is set, Id included, opens the where clause.
         if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceClassifyId) || !string.IsNullOrEmpty(userInfo.ResourceClassName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(userInfo.Id))
             {
-                stringBuilder2.Append(" Id=@Id and ");
-                para2.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
+                stringBuilder.Append(" Id=@Id and ");
+                parameters.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceClassifyId))
             {
-                stringBuilder2.Append(" ResourceClassifyId=@ResourceClassifyId and ");
-                para2.Add(new SqliteParameter("@ResourceClassifyId", Util.Int(userInfo.ResourceClassifyId)));
+                stringBuilder.Append(" ResourceClassifyId=@ResourceClassifyId and ");
+                parameters.Add(new SqliteParameter("@ResourceClassifyId", Util.Int(userInfo.ResourceClassifyId)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceClassName))
             {
-                stringBuilder2.Append(" ResourceClassName=@ResourceClassName and ");
-                para2.Add(new SqliteParameter("@ResourceClassName", userInfo.ResourceClassName));
+                stringBuilder.Append(" ResourceClassName=@ResourceClassName and ");
+                parameters.Add(new SqliteParameter("@ResourceClassName", userInfo.ResourceClassName));
             }
             if (!string.IsNullOrEmpty(userInfo.IsDelete))
             {
-                stringBuilder2.Append(" IsDelete=@IsDelete and ");
-                para2.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
+                stringBuilder.Append(" IsDelete=@IsDelete and ");
+                parameters.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), parameters.ToArray());
         }
         else
         {
@@ -807,65 +807,65 @@ public class SqlManager : Manager
 
     public List<ResourceTable> GetTableInfos(ResourceTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from ResourceTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from ResourceTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         List<ResourceTable> users = new List<ResourceTable>();
         // Any field that is set, Id included, opens the where clause.
         if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceId) || !string.IsNullOrEmpty(userInfo.ResourceTypeId)
             || !string.IsNullOrEmpty(userInfo.ResourceNetworkUrl) || !string.IsNullOrEmpty(userInfo.ResourceLocationUrl) || !string.IsNullOrEmpty(userInfo.ResourceClassifyId) || !string.IsNullOrEmpty(userInfo.ResourceModleId) || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(userInfo.Id))
             {
-                stringBuilder2.Append(" Id=@Id and ");
+                stringBuilder.Append(" Id=@Id and ");
                 // Convert.ToInt32 throws on text that is not a number, and this method has no
                 // catch, so a bad Id, type, classify, model or IsDelete value ends the call with
                 // an exception.
-                para2.Add(new SqliteParameter("@Id", System.Convert.ToInt32(userInfo.Id)));
+                parameters.Add(new SqliteParameter("@Id", System.Convert.ToInt32(userInfo.Id)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceId))
             {
-                stringBuilder2.Append(" ResourceId=@ResourceId and ");
-                para2.Add(new SqliteParameter("@ResourceId", userInfo.ResourceId));
+                stringBuilder.Append(" ResourceId=@ResourceId and ");
+                parameters.Add(new SqliteParameter("@ResourceId", userInfo.ResourceId));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceTypeId))
             {
-                stringBuilder2.Append(" ResourceTypeId=@ResourceTypeId and ");
-                para2.Add(new SqliteParameter("@ResourceTypeId", System.Convert.ToInt32(userInfo.ResourceTypeId)));
+                stringBuilder.Append(" ResourceTypeId=@ResourceTypeId and ");
+                parameters.Add(new SqliteParameter("@ResourceTypeId", System.Convert.ToInt32(userInfo.ResourceTypeId)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceNetworkUrl))
             {
-                stringBuilder2.Append(" ResourceNetworkUrl=@ResourceNetworkUrl and ");
-                para2.Add(new SqliteParameter("@ResourceNetworkUrl", userInfo.ResourceNetworkUrl));
+                stringBuilder.Append(" ResourceNetworkUrl=@ResourceNetworkUrl and ");
+                parameters.Add(new SqliteParameter("@ResourceNetworkUrl", userInfo.ResourceNetworkUrl));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceLocationUrl))
             {
-                stringBuilder2.Append(" ResourceLocationUrl=@ResourceLocationUrl and ");
-                para2.Add(new SqliteParameter("@ResourceLocationUrl", userInfo.ResourceLocationUrl));
+                stringBuilder.Append(" ResourceLocationUrl=@ResourceLocationUrl and ");
+                parameters.Add(new SqliteParameter("@ResourceLocationUrl", userInfo.ResourceLocationUrl));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceClassifyId))
             {
-                stringBuilder2.Append(" ResourceClassifyId=@ResourceClassifyId and ");
-                para2.Add(new SqliteParameter("@ResourceClassifyId", System.Convert.ToInt32(userInfo.ResourceClassifyId)));
+                stringBuilder.Append(" ResourceClassifyId=@ResourceClassifyId and ");
+                parameters.Add(new SqliteParameter("@ResourceClassifyId", System.Convert.ToInt32(userInfo.ResourceClassifyId)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceModleId))
             {
-                stringBuilder2.Append(" ResourceModleId=@ResourceModleId and ");
-                para2.Add(new SqliteParameter("@ResourceModleId", System.Convert.ToInt32( userInfo.ResourceModleId)));
+                stringBuilder.Append(" ResourceModleId=@ResourceModleId and ");
+                parameters.Add(new SqliteParameter("@ResourceModleId", System.Convert.ToInt32( userInfo.ResourceModleId)));
             }
             if (!string.IsNullOrEmpty(userInfo.IsDelete))
             {
-                stringBuilder2.Append(" IsDelete=@IsDelete and ");
-                para2.Add(new SqliteParameter("@IsDelete", System.Convert.ToInt32(  userInfo.IsDelete)));
+                stringBuilder.Append(" IsDelete=@IsDelete and ");
+                parameters.Add(new SqliteParameter("@IsDelete", System.Convert.ToInt32(  userInfo.IsDelete)));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), parameters.ToArray());
         }
         else
         {
@@ -894,42 +894,42 @@ public class SqlManager : Manager
 
     public List<ResourceTypeTable> GetTableInfos(ResourceTypeTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from ResourceTypeTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from ResourceTypeTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         List<ResourceTypeTable> users = new List<ResourceTypeTable>();
         // Any field that is set, Id included, opens the where clause.
         if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceTypeId) || !string.IsNullOrEmpty(userInfo.ResourceTypeName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(userInfo.Id))
             {
-                stringBuilder2.Append(" Id=@Id and ");
-                para2.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
+                stringBuilder.Append(" Id=@Id and ");
+                parameters.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceTypeId))
             {
-                stringBuilder2.Append(" ResourceTypeId=@ResourceTypeId and ");
-                para2.Add(new SqliteParameter("@ResourceTypeId", userInfo.ResourceTypeId));
+                stringBuilder.Append(" ResourceTypeId=@ResourceTypeId and ");
+                parameters.Add(new SqliteParameter("@ResourceTypeId", userInfo.ResourceTypeId));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceTypeName))
             {
-                stringBuilder2.Append(" ResourceTypeName=@ResourceTypeName and ");
-                para2.Add(new SqliteParameter("@ResourceTypeName", userInfo.ResourceTypeName));
+                stringBuilder.Append(" ResourceTypeName=@ResourceTypeName and ");
+                parameters.Add(new SqliteParameter("@ResourceTypeName", userInfo.ResourceTypeName));
             }
             if (!string.IsNullOrEmpty(userInfo.IsDelete))
             {
-                stringBuilder2.Append(" IsDelete=@IsDelete and ");
-                para2.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
+                stringBuilder.Append(" IsDelete=@IsDelete and ");
+                parameters.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), parameters.ToArray());
         }
         else
         {
@@ -953,42 +953,42 @@ public class SqlManager : Manager
     }
     public List<ResourceModleTable> GetTableInfos(ResourceModleTable userInfo)
     {
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("select * from ResourceModleTable ");
-        List<SqliteParameter> para2 = new List<SqliteParameter>();
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("select * from ResourceModleTable ");
+        List<SqliteParameter> parameters = new List<SqliteParameter>();
         List<ResourceModleTable> users = new List<ResourceModleTable>();
         // Any field that is set, Id included, opens the where clause.
         if (!string.IsNullOrEmpty(userInfo.Id) || !string.IsNullOrEmpty(userInfo.ResourceModleId) || !string.IsNullOrEmpty(userInfo.ResourceModleName)
             || !string.IsNullOrEmpty(userInfo.IsDelete))
         {
-            stringBuilder2.Append(" where ");
+            stringBuilder.Append(" where ");
             if (!string.IsNullOrEmpty(userInfo.Id))
             {
-                stringBuilder2.Append(" Id=@Id and ");
-                para2.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
+                stringBuilder.Append(" Id=@Id and ");
+                parameters.Add(new SqliteParameter("@Id", Util.Int(userInfo.Id)));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceModleId))
             {
-                stringBuilder2.Append(" ResourceModleId=@ResourceModleId and ");
-                para2.Add(new SqliteParameter("@ResourceModleId", userInfo.ResourceModleId));
+                stringBuilder.Append(" ResourceModleId=@ResourceModleId and ");
+                parameters.Add(new SqliteParameter("@ResourceModleId", userInfo.ResourceModleId));
             }
             if (!string.IsNullOrEmpty(userInfo.ResourceModleName))
             {
-                stringBuilder2.Append(" ResourceModleName=@ResourceModleName and ");
-                para2.Add(new SqliteParameter("@ResourceModleName", userInfo.ResourceModleName));
+                stringBuilder.Append(" ResourceModleName=@ResourceModleName and ");
+                parameters.Add(new SqliteParameter("@ResourceModleName", userInfo.ResourceModleName));
             }
             if (!string.IsNullOrEmpty(userInfo.IsDelete))
             {
-                stringBuilder2.Append(" IsDelete=@IsDelete and ");
-                para2.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
+                stringBuilder.Append(" IsDelete=@IsDelete and ");
+                parameters.Add(new SqliteParameter("@IsDelete", Util.Int(userInfo.IsDelete)));
             }
         }
-        string tempsql = stringBuilder2.ToString();
+        string tempsql = stringBuilder.ToString();
         string connectionString = "URI=file:" + AppConst.AppConstr;
         SqliteDataReader TempSDR;
-        if (para2.Count > 0)
+        if (parameters.Count > 0)
         {
-            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), para2.ToArray());
+            TempSDR = ExecuteReader(connectionString, tempsql.Substring(0, tempsql.Length - 4), parameters.ToArray());
         }
         else
         {
@@ -1018,60 +1018,60 @@ public class SqlManager : Manager
     public int Delete(UserInfoTable userInfo)
     {
 
-        StringBuilder stringBuilder2 = new StringBuilder();
+        StringBuilder stringBuilder = new StringBuilder();
         // A soft delete sets the flag and keeps the row. Reads filtered on IsDelete=0 hide it,
         // while an unfiltered read still returns it.
-        stringBuilder2.Append("update UserInfoTable set  IsDelete=1 where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        stringBuilder.Append("update UserInfoTable set  IsDelete=1 where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
             new SqliteParameter("@Id",Util.Int(userInfo.Id))
         };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
 
     }
 
     public int Delete(ResourceClassifyTable userInfo)
     {
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceClassifyTable set  IsDelete=1 where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceClassifyTable set  IsDelete=1 where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
             new SqliteParameter("@Id",Util.Int(userInfo.Id))
         };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
 
     }
 
     public int Delete(ResourceTable userInfo)
     {
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceTable set  IsDelete=1 where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceTable set  IsDelete=1 where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
             new SqliteParameter("@Id",Util.Int(userInfo.Id))
         };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
 
     }
     public int Delete(ResourceTypeTable userInfo)
     {
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceTypeTable set  IsDelete=1 where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceTypeTable set  IsDelete=1 where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
             new SqliteParameter("@Id",Util.Int(userInfo.Id))
         };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
 
     }
     public int Delete(ResourceModleTable userInfo)
     {
 
-        StringBuilder stringBuilder2 = new StringBuilder();
-        stringBuilder2.Append("update ResourceModleTable set  IsDelete=1 where Id=@Id");
-        SqliteParameter[] para2 = new SqliteParameter[]{
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("update ResourceModleTable set  IsDelete=1 where Id=@Id");
+        SqliteParameter[] parameters = new SqliteParameter[]{
             new SqliteParameter("@Id",Util.Int(userInfo.Id))
         };
-        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder2.ToString(), para2);
+        return ExecuteNonQuery("URI=file:" + AppConst.AppConstr, stringBuilder.ToString(), parameters);
 
     }
     #endregion
