@@ -44,9 +44,9 @@ public class HotItmeController : ViewBase
                 list = SqlManagerInstance.GetTableInfos(new ResourceTable 
                 { 
                     IsDelete = "0",
-                    ResourceClassifyId = (1).ToString(),
-                    ResourceModleId = (32).ToString(),
-                    ResourceTypeId = (2).ToString()
+                    ResourceClassifyId = Convert.ToInt32(ResourceClassifyEnum.首页).ToString(),
+                    ResourceModleId = Convert.ToInt32(ResourceModleEnum.影视推荐).ToString(),
+                    ResourceTypeId = Convert.ToInt32(ResourceTypeEnum.jpg).ToString()
                 });
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -69,9 +69,9 @@ public class HotItmeController : ViewBase
                 list = SqlManagerInstance.GetTableInfos(new ResourceTable
                 {
                     IsDelete = "0",
-                    ResourceClassifyId = (1).ToString(),
-                    ResourceModleId = (34).ToString(),
-                    ResourceTypeId = (2).ToString()
+                    ResourceClassifyId = Convert.ToInt32(ResourceClassifyEnum.首页).ToString(),
+                    ResourceModleId = Convert.ToInt32(ResourceModleEnum.图书推荐).ToString(),
+                    ResourceTypeId = Convert.ToInt32(ResourceTypeEnum.jpg).ToString()
                 });
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -90,9 +90,9 @@ public class HotItmeController : ViewBase
                 list = SqlManagerInstance.GetTableInfos(new ResourceTable
                 {
                     IsDelete = "0",
-                    ResourceClassifyId = (1).ToString(),
-                    ResourceModleId = (33).ToString(),
-                    ResourceTypeId = (2).ToString()
+                    ResourceClassifyId = Convert.ToInt32(ResourceClassifyEnum.首页).ToString(),
+                    ResourceModleId = Convert.ToInt32(ResourceModleEnum.展示推荐).ToString(),
+                    ResourceTypeId = Convert.ToInt32(ResourceTypeEnum.jpg).ToString()
                 });
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -111,9 +111,9 @@ public class HotItmeController : ViewBase
                 list = SqlManagerInstance.GetTableInfos(new ResourceTable
                 {
                     IsDelete = "0",
-                    ResourceClassifyId = (1).ToString(),
-                    ResourceModleId = (35).ToString(),
-                    ResourceTypeId = (2).ToString()
+                    ResourceClassifyId = Convert.ToInt32(ResourceClassifyEnum.首页).ToString(),
+                    ResourceModleId = Convert.ToInt32(ResourceModleEnum.活动推荐).ToString(),
+                    ResourceTypeId = Convert.ToInt32(ResourceTypeEnum.jpg).ToString()
                 });
                 for (int i = 0; i < list.Count; i++)
                 {
