@@ -206,7 +206,7 @@ public class HotItmeController : ViewBase
                 var HotName = item["moviename"].ToString();
                 // Each item gets 3 tries. The list position i becomes the slot, so a list longer
                 // than the group's slots would run past its children.
-                DownloadHotResource(url, Convert.ToInt32(moduleType), i, 3, id, HotName);
+                DownloadHotResource(url, moduleType, i, 3, id, HotName);
             }
         }
         else if (moduleType == 2)
@@ -218,7 +218,7 @@ public class HotItmeController : ViewBase
                 url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["companyname"].ToString();
-                DownloadHotResource(url, Convert.ToInt32(moduleType + 1), i, 3, id, HotName);
+                DownloadHotResource(url, moduleType + 1, i, 3, id, HotName);
             }
         }
         else if (moduleType == 3)
@@ -230,7 +230,7 @@ public class HotItmeController : ViewBase
                 url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["bookname"].ToString();
-                DownloadHotResource(url, Convert.ToInt32(moduleType - 1), i, 3, id, HotName);
+                DownloadHotResource(url, moduleType - 1, i, 3, id, HotName);
             }
             // The loading overlay is stopped only once the book or activity list has been parsed.
             // The movie and company replies do not stop it.
@@ -245,7 +245,7 @@ public class HotItmeController : ViewBase
                 url = ServerAPI.Url + url;   //添加域名
                 var id = item["id"].ToString();
                 var HotName = item["activityname"].ToString();
-                DownloadHotResource(url, Convert.ToInt32(moduleType), i, 3, id, HotName);
+                DownloadHotResource(url, moduleType, i, 3, id, HotName);
             }
             ShowLoadingConstroller.Instance.Execute(new Message("Stop"));
         }
