@@ -260,12 +260,12 @@ public class HotItmeController : ViewBase
         #region 添加资源到文件夹管理中
         // This runs before the errorCount check, so it also runs on each retry and on the final
         // failed call.
-        var Path= Util.GetFileEndPath(url, "resource");
+        var folderName= Util.GetFileEndPath(url, "resource");
         // Keeps the second segment when the path is split on '/'. For "resource/abc.jpg" that
         // gives "abc.jpg".
-        Path = Path.Split(Convert.ToChar(@"/"))[1]; //截取字符串根据
+        folderName = folderName.Split(Convert.ToChar(@"/"))[1]; //截取字符串根据
         ForlderDataModel forlderDataModel = new ForlderDataModel();
-        forlderDataModel.ForlderName = Path;
+        forlderDataModel.ForlderName = folderName;
         forlderDataModel.ResourceName= HotName;
         forlderDataModel.UpdateTime = DateTime.Now.ToString("s");
 
