@@ -132,8 +132,8 @@ public class MainPanleView : View
         {
             // The fade maps y from 1 to 0.6 onto alpha 0 to 1. For example y = 0.8 gives (1 - 0.8)
             // / 0.4 = 0.5. Between 0.4 and 0.6 the color is left unchanged.
-            var num = (1 - value.y) / 0.4f;
-            TopBar.color = new Color(topBarColor.r, topBarColor.g, topBarColor.b, num);
+            var alpha = (1 - value.y) / 0.4f;
+            TopBar.color = new Color(topBarColor.r, topBarColor.g, topBarColor.b, alpha);
         }
         else if (value.y < 0.4f)
         {
@@ -343,10 +343,10 @@ public class MainPanleView : View
         var dataJson = LitJson.JsonMapper.ToObject(json);
         for (var i = 0; i < dataJson.Count; i++)
         {
-            var dataJson1 = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(dataJson[i]));
-            var messagetitle = dataJson1["messagetitle"].ToString();
-            var isread = dataJson1["isread"].ToString();
-            var messageID = dataJson1["messageid"].ToString();
+            var messageJson = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(dataJson[i]));
+            var messagetitle = messageJson["messagetitle"].ToString();
+            var isread = messageJson["isread"].ToString();
+            var messageID = messageJson["messageid"].ToString();
             // Only the isread flag is kept. The title and id are read but not used.
             listRed.Add(isread);
         }
@@ -399,10 +399,10 @@ public class MainPanleView : View
                         break;
                     case "000000"://成功
                         //处理 LitJson数据
-                        var data1 = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(jsData));
+                        var versionData = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(jsData));
                         //获取下载更新地址
-                        string updateUrl = data1["versiondownuri"].ToString();
-                        string isforce = data1["isforce"].ToString();
+                        string updateUrl = versionData["versiondownuri"].ToString();
+                        string isforce = versionData["isforce"].ToString();
                         // "0" is an optional update with Yes/No and "1" a forced one with only OK.
                         // Any other value shows nothing.
                         if (isforce == "0")
