@@ -29,7 +29,7 @@ public class TipsPlanelView : ViewBase
     private string BtnName1;
     private string BtnName2;
     //加载失败重新加载次数
-    private int num = 0;
+    private int loadingFrameSeconds = 0;
     #endregion
 
     #region PublicField 公有字段
@@ -303,7 +303,7 @@ public class TipsPlanelView : ViewBase
             {
                 CancelInvoke("TimeCount");
                 HideAllTips();
-                num = 0;
+                loadingFrameSeconds = 0;
             }
         }
         else
@@ -317,12 +317,12 @@ public class TipsPlanelView : ViewBase
 
     private void TimeCount()
     {
-        num++;
-        if (num >= 10)
+        loadingFrameSeconds++;
+        if (loadingFrameSeconds >= 10)
         {
             CancelInvoke("TimeCount");
             Util.ShowMessage("提示", "请重新加载", MessageBoxButtons.OK, new Action[] { () =>{} });
-            num = 0;
+            loadingFrameSeconds = 0;
         }
     }
 
