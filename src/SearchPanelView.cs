@@ -80,10 +80,10 @@ public class SearchPanelView : View
             // Old rows are cleared before the request; a slow reply for an earlier keyword is
             // dropped, so it cannot add rows next to newer ones.
             Util.ClearChild(buttonGroup.transform);
-            NetworkManagerInstance.GetSearch(text, P =>
+            NetworkManagerInstance.GetSearch(text, res =>
             {
                 if (text != wordInput.text.Trim()) return;
-                HTTPResponse response = (HTTPResponse)P.Body;
+                HTTPResponse response = (HTTPResponse)res.Body;
                 JsonData json = JsonMapper.ToObject(response.DataAsText);
                 // Only code "000000" fills the list; any other code is logged and leaves the list
                 // empty.
@@ -139,11 +139,11 @@ public class SearchPanelView : View
         JsonData list = JsonMapper.ToObject(JsonMapper.ToJson(resData));
         for (int i = 0; i < list.Count; i++)
         {
-            JsonData temp = JsonMapper.ToObject(JsonMapper.ToJson(list[i]));
-            string title = temp["referencename"].ToString();
-            string referenceID = temp["referenceid"].ToString();
-            string type = temp["referencetype"].ToString();
-            string url = temp["referenceimg"].ToString();
+            JsonData item = JsonMapper.ToObject(JsonMapper.ToJson(list[i]));
+            string title = item["referencename"].ToString();
+            string referenceID = item["referenceid"].ToString();
+            string type = item["referencetype"].ToString();
+            string url = item["referenceimg"].ToString();
             GameObject newCollectButton = UIListPosition(buttonText, buttonGroup, referenceID);
             string localPath = Util.GetFileNameByUrl(url);
 
@@ -262,9 +262,9 @@ public class SearchPanelView : View
     /// </summary>
     private void SetImage(Image image, string url, int count)
     {
-        NetworkManagerInstance.SendGetType(url, null, P =>
+        NetworkManagerInstance.SendGetType(url, null, res =>
         {
-            HTTPResponse response = (HTTPResponse)P.Body;
+            HTTPResponse response = (HTTPResponse)res.Body;
             Debug.Log(response.Data.Length);
             Texture2D tex = response.DataAsTexture2D;
             Debug.Log(tex.width);
