@@ -64,8 +64,8 @@ public class UIEvents : View
             yield return imgWww;
             if (imgWww.isDone)
             {
-                Texture2D txe = imgWww.texture;
-                TargetImageSprite = UISprite.TextureToSprite(txe);
+                Texture2D texture = imgWww.texture;
+                TargetImageSprite = UISprite.TextureToSprite(texture);
                 TargetImage.sprite = TargetImageSprite;
             }
         }
