@@ -63,8 +63,8 @@ public class TipsPlanelView : ViewBase
         // Absolute scene path; Find returns null if the hierarchy is renamed or inactive, and this
         // line then throws.
         loadView = GameObject.Find("GameManager/TipsCanvas/TipsPlanelView/loadPanel").gameObject;
-        TweenSettingsExtensions.SetAutoKill(Loading, false);
-        DG.Tweening.TweenExtensions.Pause(this.Loading);
+        Loading.SetAutoKill(false);
+        this.Loading.Pause();
     }
 
     void Start()

@@ -92,11 +92,11 @@ public class TopView1 : MonoBehaviour,IDragHandler, IPointerDownHandler, IPointe
                     imgIndex = 0;//重历
                     // At the end, for example imgMax 3, the strip jumps right by 3 * moveValue
                     // back to the start before the normal one-step left slide.
-                    DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(moveValue * imgMax, 0, 0), 0.01f);
+                    transform.DOBlendableMoveBy(new Vector3(moveValue * imgMax, 0, 0), 0.01f);
                 }
            
             // Slides always move left here, so auto-play only moves forward.
-            DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(-moveValue, 0, 0), 0.5f);
+            transform.DOBlendableMoveBy(new Vector3(-moveValue, 0, 0), 0.5f);
             imgIndex++;
         }
         while (imgIndex <= imgMax);
@@ -105,7 +105,7 @@ public class TopView1 : MonoBehaviour,IDragHandler, IPointerDownHandler, IPointe
 
     void OnApplicationPause(bool focusStatus)//应用暂停状态
     {
-        DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(0, 0, 0), 0.01f);
+        transform.DOBlendableMoveBy(new Vector3(0, 0, 0), 0.01f);
     }
 
     public void OnPointerDown(PointerEventData eventData)
@@ -160,9 +160,9 @@ public class TopView1 : MonoBehaviour,IDragHandler, IPointerDownHandler, IPointe
                 imgIndex = imgMax;
                 // Mirror of the wrap in MoveLeft: from index 0 the strip jumps to the end, then
                 // slides right one step.
-                DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(-moveValue * imgMax, 0, 0), 0.01f);
+                transform.DOBlendableMoveBy(new Vector3(-moveValue * imgMax, 0, 0), 0.01f);
         }
-        DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(moveValue, 0, 0), 0.5f);
+        transform.DOBlendableMoveBy(new Vector3(moveValue, 0, 0), 0.5f);
         imgIndex--;
     }
     /// <summary>
@@ -175,9 +175,9 @@ public class TopView1 : MonoBehaviour,IDragHandler, IPointerDownHandler, IPointe
         {
            
                 imgIndex = 0;
-                DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(moveValue * imgMax, 0, 0), 0.01f);
+                transform.DOBlendableMoveBy(new Vector3(moveValue * imgMax, 0, 0), 0.01f);
         }
-        DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(-moveValue, 0, 0), 0.5f);
+        transform.DOBlendableMoveBy(new Vector3(-moveValue, 0, 0), 0.5f);
         imgIndex++;
     }
     float time = 0;
