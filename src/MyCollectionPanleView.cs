@@ -409,7 +409,7 @@ public class MyCollectionPanleView : View
                 {
                     // If the detail view already exists it is filled in at once. Otherwise the id
                     // is stored in a static field for the view to read when it is created.
-                    case "1":
+                    case ModuleType.MovieModule:
                         ContextManager.Instance.Push(MovieItemInfoPanleContext.Instance);   
                         // Removed first, so repeated opens keep a single handler.
                         MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureCollectView;
@@ -423,7 +423,7 @@ public class MyCollectionPanleView : View
                             MovieItemInfoPanleView.movieId = newCollectButton.name.Substring(m.IndexOf('_') + 1);
                         }
                         break;
-                    case "3":
+                    case ModuleType.BookModule:
                         ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
                         BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturnMy;
                         BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturnMy;
@@ -437,7 +437,7 @@ public class MyCollectionPanleView : View
                             BookItemInfoPanleView.bookId = int.Parse(newCollectButton.name.Substring(m.IndexOf('_') + 1));
                         }
                         break;
-                    case "2":
+                    case ModuleType.EnterPriseRevealsModule:
                         ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
                         ViewBase.ReturnpanelEvent -= ReturnEnterPriseRevealsItemInfoPanleView;
                         ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
@@ -451,7 +451,7 @@ public class MyCollectionPanleView : View
                             EnterPriseRevealsItemInfoPanleView.Id = newCollectButton.name.Substring(m.IndexOf('_') + 1);
                         }
                         break;
-                    case "4":
+                    case ModuleType.ActivityModule:
                         ContextManager.Instance.Push(ActivityItemInfoPanleContext.Instance);
                         if (ActivityItemInfoPanleView._instance != null)
                         {

@@ -355,7 +355,7 @@ public class ViewingHistoryPanleView : View
                  // "4" event. Any other code still resets the list but opens nothing.
                  switch (type)
                  {
-                     case "1":
+                     case ModuleType.MovieModule:
                          // Removed first, so repeated opens keep a single handler.
                          MovieItemInfoPanleView.ReturnpanelMoiveEvent -= RetureHistoryView;
                          MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureHistoryView;
@@ -371,7 +371,7 @@ public class ViewingHistoryPanleView : View
                              MovieItemInfoPanleView.movieId = scid;
                          }
                          break;
-                     case "3":
+                     case ModuleType.BookModule:
                          ContextManager.Instance.Push(BookItemInfoPanleContext.Instance);
                          BookItemInfoPanleView.ReturnMinepanelEvent -= BookInfoReturn;
                          BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturn;
@@ -387,7 +387,7 @@ public class ViewingHistoryPanleView : View
                              BookItemInfoPanleView.bookId = Convert.ToInt32(scid);
                          }
                          break;
-                     case "2":
+                     case ModuleType.EnterPriseRevealsModule:
                          ContextManager.Instance.Push(EnterPriseRevealsItemInfoPanleContext.Instance);
                          ViewBase.ReturnpanelEvent -= ReturnEnterPriseRevealsItemInfoPanleView;
                          ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
@@ -400,7 +400,7 @@ public class ViewingHistoryPanleView : View
                              EnterPriseRevealsItemInfoPanleView.Id = scid;
                          }
                          break;
-                     case "4":
+                     case ModuleType.ActivityModule:
                          ContextManager.Instance.Push(ActivityItemInfoPanleContext.Instance);
                          if (ActivityItemInfoPanleView._instance != null)
                          {
