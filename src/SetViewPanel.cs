@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Assets.SelfCreated.Scripts.ConstDefine;
 using Assets.SelfCreated.Scripts.Framework.Core;
 using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Utility;
@@ -74,7 +75,7 @@ public class SetViewPanel : View
         // The loading frame is shown before the request and closed by every reply.
         TipsPlanelView.Instance.ShowTips(ViewBase.TipsDictionary, null, null, null, null);
         // This version string must match the version shown on the about page.
-        NetworkManagerInstance.GetCheckUpdate("1.0.8", P =>
+        NetworkManagerInstance.GetCheckUpdate(AppConst.Version, P =>
         {
                         HTTPResponse response = (HTTPResponse)P.Body;//获取到的回调内容
         Util.Log(response.DataAsText);
