@@ -368,17 +368,17 @@ public class MyCollectionPanleView : View
         JsonData jsonData = JsonMapper.ToObject(JsonMapper.ToJson(resData));
         for (int i = 0; i < jsonData.Count; i++)
         {
-            JsonData temp = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(jsonData[i]));
+            JsonData itemJson = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(jsonData[i]));
             //名字
-            var scname = temp["scname"].ToString();
+            var scname = itemJson["scname"].ToString();
             //ID
-            var scid = temp["scid"].ToString();
+            var scid = itemJson["scid"].ToString();
             //类型
-            var type = temp["type"].ToString();
+            var type = itemJson["type"].ToString();
             //收藏日期
-            var scdate = temp["scdate"].ToString();
+            var scdate = itemJson["scdate"].ToString();
             //原图
-            var scimg = temp["scimg"].ToString();
+            var scimg = itemJson["scimg"].ToString();
             if (!scimg.Contains("http://"))
             {
                 scimg = ServerAPI.Url + (scimg).Trim();
@@ -402,7 +402,7 @@ public class MyCollectionPanleView : View
                 
                 // The id is the part after the first '_' in the button name. For example, "3_42"
                 // gives "42".
-                var m = newCollectButton.name;
+                var entryName = newCollectButton.name;
                
                 //打开对应的panle
                 switch (type)
@@ -416,11 +416,11 @@ public class MyCollectionPanleView : View
                         MovieItemInfoPanleView.ReturnpanelMoiveEvent += RetureCollectView;
                         if (MovieItemInfoPanleView._instance != null)
                         {
-                            MovieItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(m.IndexOf('_') + 1));
+                            MovieItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(entryName.IndexOf('_') + 1));
                         }
                         else
                         {
-                            MovieItemInfoPanleView.movieId = newCollectButton.name.Substring(m.IndexOf('_') + 1);
+                            MovieItemInfoPanleView.movieId = newCollectButton.name.Substring(entryName.IndexOf('_') + 1);
                         }
                         break;
                     case ModuleType.BookModule:
@@ -429,12 +429,12 @@ public class MyCollectionPanleView : View
                         BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturnMy;
                         if (BookItemInfoPanleView.instance != null)
                         {
-                            BookItemInfoPanleView.instance.InitData(newCollectButton.name.Substring(m.IndexOf('_') + 1));
+                            BookItemInfoPanleView.instance.InitData(newCollectButton.name.Substring(entryName.IndexOf('_') + 1));
                         }
                         else
                         {
                             // int.Parse throws if a book id is not numeric.
-                            BookItemInfoPanleView.bookId = int.Parse(newCollectButton.name.Substring(m.IndexOf('_') + 1));
+                            BookItemInfoPanleView.bookId = int.Parse(newCollectButton.name.Substring(entryName.IndexOf('_') + 1));
                         }
                         break;
                     case ModuleType.EnterPriseRevealsModule:
@@ -444,22 +444,22 @@ public class MyCollectionPanleView : View
                         
                         if (EnterPriseRevealsItemInfoPanleView._instance != null)
                         {
-                            EnterPriseRevealsItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(m.IndexOf('_') + 1));
+                            EnterPriseRevealsItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(entryName.IndexOf('_') + 1));
                         }
                         else
                         {
-                            EnterPriseRevealsItemInfoPanleView.Id = newCollectButton.name.Substring(m.IndexOf('_') + 1);
+                            EnterPriseRevealsItemInfoPanleView.Id = newCollectButton.name.Substring(entryName.IndexOf('_') + 1);
                         }
                         break;
                     case ModuleType.ActivityModule:
                         ContextManager.Instance.Push(ActivityItemInfoPanleContext.Instance);
                         if (ActivityItemInfoPanleView._instance != null)
                         {
-                            ActivityItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(m.IndexOf('_') + 1));
+                            ActivityItemInfoPanleView._instance.InitData(newCollectButton.name.Substring(entryName.IndexOf('_') + 1));
                         }
                         else
                         {
-                            ActivityItemInfoPanleView.movieId = newCollectButton.name.Substring(m.IndexOf('_') + 1);
+                            ActivityItemInfoPanleView.movieId = newCollectButton.name.Substring(entryName.IndexOf('_') + 1);
                         }
                         break;
                 }
@@ -469,8 +469,8 @@ public class MyCollectionPanleView : View
             toggleArray.Add(newCollectButton.transform.GetChild(2).gameObject);
             //填充数据
             //名字
-            Text pictureTex = newCollectButton.transform.GetChild(0).GetComponent<Text>();
-            pictureTex.text = scname;
+            Text nameText = newCollectButton.transform.GetChild(0).GetComponent<Text>();
+            nameText.text = scname;
             //图片
             Image image = newCollectButton.transform.GetChild(1).gameObject.GetComponent<Image>();
             //1、开始加载图片
@@ -531,9 +531,9 @@ public class MyCollectionPanleView : View
         NetworkManagerInstance.SendGetType(url, null, (P =>
         {
             HTTPResponse response = (HTTPResponse)P.Body;
-            var textureHead = response.DataAsTexture2D;
-            Sprite map = UISprite.TextureToSprite(textureHead);
-            image.sprite = map;
+            var texture = response.DataAsTexture2D;
+            Sprite sprite = UISprite.TextureToSprite(texture);
+            image.sprite = sprite;
         }), (obj =>
         {
             SetImage(image,url,count = count - 1);
