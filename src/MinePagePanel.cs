@@ -35,10 +35,9 @@ public class MinePagePanel : View
         
         // Needs a LoadingSenceView on the same GameObject; without one, GetComponent returns null
         // and the click throws.
-        LoadingSenceView temp = this.GetComponent<LoadingSenceView>();
         // Leaves the panel stack and loads the "VideoScanner" scene by name, so that scene must be
         // in the build settings.
-        temp.LoadScene(null, "VideoScanner");
+        this.GetComponent<LoadingSenceView>().LoadScene(null, "VideoScanner");
     }
 
 

@@ -595,8 +595,7 @@ public class MyCachePanleView : View
                     if (buttonArray.Count > 0)
                     {
 
-                        GameObject go = buttonArray[i].gameObject;
-                        go.gameObject.SetActive(false);
+                        buttonArray[i].gameObject.SetActive(false);
                     }
                 }
             }

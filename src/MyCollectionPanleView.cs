@@ -607,11 +607,10 @@ public class MyCollectionPanleView : View
                                 if (buttonArray.Contains(selectedButton))
                                 {
                                     //删除主键数据结构
-                                    GameObject tempGameObject = selectedButton;
                                     // The button is hidden rather than destroyed, so Update's
                                     // IsDeletAll sees it as inactive and can show the empty view.
-                                    tempGameObject.gameObject.SetActive(false);
-                                    buttonArray.Remove(tempGameObject);
+                                    selectedButton.gameObject.SetActive(false);
+                                    buttonArray.Remove(selectedButton);
                                 }
                                 break;
                         }
