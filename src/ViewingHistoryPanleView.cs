@@ -279,10 +279,10 @@ public class ViewingHistoryPanleView : View
     {
         NetworkManagerInstance.SendHistoryRequest(userID, P =>
         {
-            HTTPResponse R = (HTTPResponse)P.Body;
+            HTTPResponse response = (HTTPResponse)P.Body;
             // The body must be JSON with code, msg and data keys. A missing key throws inside the
             // callback, and nothing is drawn.
-            JsonData jd = JsonMapper.ToObject(R.DataAsText);
+            JsonData jd = JsonMapper.ToObject(response.DataAsText);
             string code = jd["code"].ToString();
             string msg = jd["msg"].ToString();
             object datas = jd["data"];
@@ -291,7 +291,7 @@ public class ViewingHistoryPanleView : View
                 // "000000" is the server's success code; any other code is only logged and the
                 // list stays empty.
                 case "000000":
-                    Util.Log("获取成功" + R.DataAsText);
+                    Util.Log("获取成功" + response.DataAsText);
                     // The data is turned back into JSON and parsed again to get a JsonData array
                     // that can be counted.
                     JsonData jarry = JsonMapper.ToObject(JsonMapper.ToJson(datas));
@@ -311,7 +311,7 @@ public class ViewingHistoryPanleView : View
                     }
                     break;
                 default:
-                    Util.LogError(R.DataAsText);
+                    Util.LogError(response.DataAsText);
                     break;
 
             }
@@ -327,18 +327,18 @@ public class ViewingHistoryPanleView : View
         JsonData jarry = JsonMapper.ToObject(JsonMapper.ToJson(resData));
         for (int i = 0; i < jarry.Count; i++)
         {
-            JsonData jat = JsonMapper.ToObject(JsonMapper.ToJson(jarry[i]));
-            string name = jat["historyname"].ToString();
-            string scid = jat["historyid"].ToString();
-            string type = jat["historytype"].ToString();
-            string historyImg = jat["historyimg"].ToString();
+            JsonData itemJson = JsonMapper.ToObject(JsonMapper.ToJson(jarry[i]));
+            string name = itemJson["historyname"].ToString();
+            string historyId = itemJson["historyid"].ToString();
+            string type = itemJson["historytype"].ToString();
+            string historyImg = itemJson["historyimg"].ToString();
             if (!historyImg.Contains("http://"))
             {
                 historyImg = ServerAPI.Url + historyImg.Trim();
             }
              // The history id becomes the object name; ClearData later sends that name as the id
              // to delete.
-             GameObject go = UIListPosition(buttonHistory, ButtonGroup, scid);
+             GameObject go = UIListPosition(buttonHistory, ButtonGroup, historyId);
              buttonArray.Add(go);
              ///选择点击快进的条目
              go.GetComponent<Button>().onClick.AddListener(() =>
@@ -364,11 +364,11 @@ public class ViewingHistoryPanleView : View
                          // the id is stored statically for it to read when it is created.
                          if (MovieItemInfoPanleView._instance != null)
                          {
-                             MovieItemInfoPanleView._instance.InitData(scid);
+                             MovieItemInfoPanleView._instance.InitData(historyId);
                          }
                          else
                          {
-                             MovieItemInfoPanleView.movieId = scid;
+                             MovieItemInfoPanleView.movieId = historyId;
                          }
                          break;
                      case ModuleType.BookModule:
@@ -377,14 +377,14 @@ public class ViewingHistoryPanleView : View
                          BookItemInfoPanleView.ReturnMinepanelEvent += BookInfoReturn;
                          if (BookItemInfoPanleView.instance != null)
                          {
-                             BookItemInfoPanleView.instance.InitData(scid);
+                             BookItemInfoPanleView.instance.InitData(historyId);
                          }
                          else
                          {
                              Debug.Log(buttonArray.Count + "//////////////////" + i);
                              // Book ids must be whole numbers; a non-numeric id throws
                              // FormatException here.
-                             BookItemInfoPanleView.bookId = Convert.ToInt32(scid);
+                             BookItemInfoPanleView.bookId = Convert.ToInt32(historyId);
                          }
                          break;
                      case ModuleType.EnterPriseRevealsModule:
@@ -393,22 +393,22 @@ public class ViewingHistoryPanleView : View
                          ViewBase.ReturnpanelEvent += ReturnEnterPriseRevealsItemInfoPanleView;
                          if (EnterPriseRevealsItemInfoPanleView._instance != null)
                          {
-                             EnterPriseRevealsItemInfoPanleView._instance.InitData(scid);
+                             EnterPriseRevealsItemInfoPanleView._instance.InitData(historyId);
                          }
                          else
                          {
-                             EnterPriseRevealsItemInfoPanleView.Id = scid;
+                             EnterPriseRevealsItemInfoPanleView.Id = historyId;
                          }
                          break;
                      case ModuleType.ActivityModule:
                          ContextManager.Instance.Push(ActivityItemInfoPanleContext.Instance);
                          if (ActivityItemInfoPanleView._instance != null)
                          {
-                             ActivityItemInfoPanleView._instance.InitData(scid);
+                             ActivityItemInfoPanleView._instance.InitData(historyId);
                          }
                          else
                          {
-                             ActivityItemInfoPanleView.movieId = scid;
+                             ActivityItemInfoPanleView.movieId = historyId;
                          }
                          break;
                  }
@@ -487,8 +487,8 @@ public class ViewingHistoryPanleView : View
         }
         NetworkManagerInstance.SendGetType(url, null, P =>
         {
-            HTTPResponse R = (HTTPResponse)P.Body;
-            Texture2D texture2D = R.DataAsTexture2D;
+            HTTPResponse response = (HTTPResponse)P.Body;
+            Texture2D texture2D = response.DataAsTexture2D;
             Sprite sprite = UISprite.TextureToSprite(texture2D);
             image.sprite = sprite;
         }, obj => { SetImage(image, url, --count); });
@@ -560,16 +560,16 @@ public class ViewingHistoryPanleView : View
                 goTemp.Add(buttonArray[i].gameObject);
                 NetworkManagerInstance.SendHistoryDeletRequest(buttonArray[i].name, P =>
                 {
-                    HTTPResponse R = (HTTPResponse)P.Body;
-                    JsonData jd = JsonMapper.ToObject(R.DataAsText);
+                    HTTPResponse response = (HTTPResponse)P.Body;
+                    JsonData jd = JsonMapper.ToObject(response.DataAsText);
                     string code = jd["code"].ToString();
                     switch (code)
                     {
                         case "000000":
-                            Util.Log("获取成功" + R.DataAsText);
+                            Util.Log("获取成功" + response.DataAsText);
                             break;
                         default:
-                            Debug.Log(R.DataAsText);
+                            Debug.Log(response.DataAsText);
                             break;
 
                     }
