@@ -110,10 +110,10 @@ public class MessageAboutPanleView : View {
         var dataJson = LitJson.JsonMapper.ToObject(json);
         for (var i = 0; i < dataJson.Count; i++)
         {
-            var dataJson1 = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(dataJson[i]));
-            var messagetitle = dataJson1["messagetitle"].ToString();
-            var isread = dataJson1["isread"].ToString();
-            var messageID = dataJson1["messageid"].ToString();
+            var itemJson = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(dataJson[i]));
+            var messagetitle = itemJson["messagetitle"].ToString();
+            var isread = itemJson["isread"].ToString();
+            var messageID = itemJson["messageid"].ToString();
             var newMessage = UIListPosition(buttonPrafeb, parentGroup);
             newMessage.transform.FindChild("Text").GetComponent<Text>().text = messagetitle;
             // Any isread value other than "0" or "1" leaves the red dot as the prefab has it.
