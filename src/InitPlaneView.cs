@@ -111,13 +111,13 @@ public class InitPlaneView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
     {
         // Blendable move adds to any tween still running, so a quick second swipe still ends one
         // full page further on.
-        DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(moveValue, 0, 0), MoveSpeed);
+        transform.DOBlendableMoveBy(new Vector3(moveValue, 0, 0), MoveSpeed);
         imgIndex--;
      }
 
     private void MoveLeft()
     {
-        DG.Tweening.ShortcutExtensions.DOBlendableMoveBy(transform, new Vector3(-moveValue, 0, 0), MoveSpeed);
+        transform.DOBlendableMoveBy(new Vector3(-moveValue, 0, 0), MoveSpeed);
         imgIndex++;
     }
     #endregion
