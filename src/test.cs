@@ -135,7 +135,7 @@ public class test : View, ITimerBehaviour
         {
             // The response arrives in message Body. The first callback treats it as an image. The
             // rect spans the whole texture and the pivot (0.5, 0.5) centres the sprite.
-            var message = ((HTTPResponse)obj.Body) as HTTPResponse;
+            var message = (HTTPResponse)obj.Body;
             Sprite sp = Sprite.Create(message.DataAsTexture2D, new Rect(0, 0, message.DataAsTexture2D.width, message.DataAsTexture2D.height), new Vector2(0.5F, 0.5F));
             GameObject.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite = sp;
             UpdateMessage("GET请求：实例化图片");
@@ -143,7 +143,7 @@ public class test : View, ITimerBehaviour
         }, (obj) =>
         {
             // The second callback reads the same body as text only.
-            var message = ((HTTPResponse)obj.Body) as HTTPResponse;
+            var message = (HTTPResponse)obj.Body;
             UpdateMessage("GET请求：" + message.DataAsText);
             Util.Log("GET请求：" + message.DataAsText);
 
@@ -213,21 +213,21 @@ public class test : View, ITimerBehaviour
             {"dt","2016-03-10" },
         };
         nManager.SendGetType(url, parms, (message) => {
-            var response = ((HTTPResponse)message.Body) as HTTPResponse;
+            var response = (HTTPResponse)message.Body;
             UpdateMessage("GET请求：" + response.DataAsText);
             Util.Log("GET请求：" + response.DataAsText);
         }, (message) => {
-            var response = ((HTTPResponse)message.Body) as HTTPResponse;
+            var response = (HTTPResponse)message.Body;
             UpdateMessage("GET请求：" + response.DataAsText);
             Util.Log("GET请求：" + response.DataAsText);
         });
         //POST请求
         NetworkManagerInstance.SendPostType(ServerAPI.Url + "/Handler1.ashx", null, null,(message) => {
-            var response = ((HTTPResponse)message.Body) as HTTPResponse;
+            var response = (HTTPResponse)message.Body;
             UpdateMessage("Post请求：" + response.DataAsText);
             Util.Log("Post请求：" + response.DataAsText);
         }, (message) => {
-            var response = ((HTTPResponse)message.Body) as HTTPResponse;
+            var response = (HTTPResponse)message.Body;
             UpdateMessage("Post请求：" + response.DataAsText);
             Util.Log("Post请求：" + response.DataAsText);
         });
@@ -247,7 +247,7 @@ public class test : View, ITimerBehaviour
                     return;
                 }
                 var cube = objs[0] as GameObject;
-                GameObject instance = Instantiate(cube) as GameObject;
+                GameObject instance = Instantiate(cube);
             });
         });
     }
@@ -447,7 +447,7 @@ public class test : View, ITimerBehaviour
                                     return;
                                 }
                                 var cube = objs[0] as GameObject;
-                                GameObject instance = Instantiate(cube) as GameObject;
+                                GameObject instance = Instantiate(cube);
                                 // The closure keeps this trackable, so the model follows it.
                                 // Assigning parent keeps world scale, hence the localScale reset
                                 // to 1 afterwards.
