@@ -131,21 +131,21 @@ public class test : View, ITimerBehaviour
     /// </summary>
     public void BeginDownloadSmallFiles()
     {
-        NetworkManagerInstance.SendGetType(ServerAPI.Url + "/Pictures/浏览器中打开.png", null, (obj) =>
+        NetworkManagerInstance.SendGetType(ServerAPI.Url + "/Pictures/浏览器中打开.png", null, (message) =>
         {
             // The response arrives in message Body. The first callback treats it as an image. The
             // rect spans the whole texture and the pivot (0.5, 0.5) centres the sprite.
-            var message = (HTTPResponse)obj.Body;
-            Sprite sp = Sprite.Create(message.DataAsTexture2D, new Rect(0, 0, message.DataAsTexture2D.width, message.DataAsTexture2D.height), new Vector2(0.5F, 0.5F));
+            var response = (HTTPResponse)message.Body;
+            Sprite sp = Sprite.Create(response.DataAsTexture2D, new Rect(0, 0, response.DataAsTexture2D.width, response.DataAsTexture2D.height), new Vector2(0.5F, 0.5F));
             GameObject.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite = sp;
             UpdateMessage("GET请求：实例化图片");
-            Util.Log("GET请求：" + message.DataAsTexture2D);
-        }, (obj) =>
+            Util.Log("GET请求：" + response.DataAsTexture2D);
+        }, (message) =>
         {
             // The second callback reads the same body as text only.
-            var message = (HTTPResponse)obj.Body;
-            UpdateMessage("GET请求：" + message.DataAsText);
-            Util.Log("GET请求：" + message.DataAsText);
+            var response = (HTTPResponse)message.Body;
+            UpdateMessage("GET请求：" + response.DataAsText);
+            Util.Log("GET请求：" + response.DataAsText);
 
         });
     }
@@ -420,8 +420,8 @@ public class test : View, ITimerBehaviour
         // The config is loaded once and read again for each trackable.
         var xdoc = XmlManagerInstance.LoadResoucePathXml(Util.DataPath + "resource/Book_XXNALS/TargetConfig.xml");
         SDCardDataSetLoader sdLoader=this.gameObject.AddComponent<SDCardDataSetLoader>();
-        sdLoader.LoadDataSet("book_xiao_xian_nv_ai_li_si.xml",Tb=> {
-            foreach (var trackable in Tb)
+        sdLoader.LoadDataSet("book_xiao_xian_nv_ai_li_si.xml",trackables=> {
+            foreach (var trackable in trackables)
             {
                 // Only a Root/Type of "5" is handled. Other values attach nothing.
                 if (XmlManagerInstance.LoadResoucePathXmlByName(xdoc, "Root/Type").InnerText.Trim() == "5")
