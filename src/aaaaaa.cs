@@ -34,7 +34,7 @@ public class aaaaaa : ViewBase
                 // Only the first loaded object is used; "as" gives null if it is not a GameObject,
                 // and Instantiate then throws.
                 GameObject UICanvasPrefabs = objs[0] as GameObject;
-                GameObject UIChild = (GameObject)UnityEngine.Object.Instantiate(UICanvasPrefabs);
+                GameObject UIChild = UnityEngine.Object.Instantiate(UICanvasPrefabs);
             });
         });
     }

@@ -23,7 +23,7 @@ public class fasad : View
                 }
                 Debug.Log(objs.Length);
                 GameObject UIcubnPrefabs = objs[0] as GameObject;
-                GameObject UIChild = (GameObject)UnityEngine.Object.Instantiate(UIcubnPrefabs);
+                GameObject UIChild = UnityEngine.Object.Instantiate(UIcubnPrefabs);
                 UIChild.gameObject.AddComponent<ScaleControl>();
                 // The model is shrunk to 0.08 of its size.
                 UIChild.transform.localScale = new Vector3(0.08f, 0.08f, 0.08f);
