@@ -22,12 +22,12 @@ public class fasad : View
                     return;
                 }
                 Debug.Log(objs.Length);
-                GameObject UIcubnPrefabs = objs[0] as GameObject;
-                GameObject UIChild = UnityEngine.Object.Instantiate(UIcubnPrefabs);
+                GameObject UICubePrefabs = objs[0] as GameObject;
+                GameObject UIChild = UnityEngine.Object.Instantiate(UICubePrefabs);
                 UIChild.gameObject.AddComponent<ScaleControl>();
                 // The model is shrunk to 0.08 of its size.
                 UIChild.transform.localScale = new Vector3(0.08f, 0.08f, 0.08f);
-                Renderer[] renderDers = UIChild.GetComponentsInChildren<Renderer>(true);
+                Renderer[] renderers = UIChild.GetComponentsInChildren<Renderer>(true);
                 Collider[] collider = UIChild.GetComponentsInChildren<Collider>(true);
                 // This assumes the root has an Animator with a "Take001" state; without an
                 // Animator this line throws.
