@@ -125,7 +125,7 @@ namespace QuavaVan
         /// then destroys the box. The callback can show the next message, because the gate is
         /// already open.
         /// </summary>
-        private void ShowMessageAbortRetryIgnore(string title, string message, Action aboutAction, Action retryAction, Action ignoreAction)
+        private void ShowMessageAbortRetryIgnore(string title, string message, Action abortAction, Action retryAction, Action ignoreAction)
         {
             GameObject abortRetryIgnore = Instantiate(Resources.Load<GameObject>("View/MessageBox/AbortRetryIgnore"));
             abortRetryIgnore.transform.parent = GameObject.Find("GameManager/TipsCanvas").transform;
@@ -138,7 +138,7 @@ namespace QuavaVan
             abortRetryIgnore.transform.Find("Image/Abort").GetComponent<Button>().onClick.AddListener(delegate {
                 IsShowMessage = true;
                 // If a callback throws, the box is not destroyed, yet the gate is already open.
-                aboutAction();
+                abortAction();
                 Destroy(abortRetryIgnore);
             });
             abortRetryIgnore.transform.Find("Image/Retry").GetComponent<Button>().onClick.AddListener(delegate {
