@@ -10,20 +10,20 @@ namespace QuavaVan
         public static void Create()
         {
             // The true argument allows private constructors such as ContextManager's.
-            Singleton<T>._instance = (T)System.Activator.CreateInstance(typeof(T), true);
+            _instance = (T)System.Activator.CreateInstance(typeof(T), true);
         }
 
         public static T Instance
         {
             get
             {
-                return Singleton<T>._instance;
+                return _instance;
             }
         }
 
         public static void Destroy()
         {
-            Singleton<T>._instance = default(T);
+            _instance = default(T);
         }
     }
 }
