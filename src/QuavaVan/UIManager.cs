@@ -31,7 +31,7 @@ namespace QuavaVan
                 return ui;
             }
             Transform canvas = GameObject.Find("Canvas").transform;
-            ui = Object.Instantiate(Resources.Load<GameObject>(uiType.Path), canvas, false) as GameObject;
+            ui = Object.Instantiate(Resources.Load<GameObject>(uiType.Path), canvas, false);
             ui.name = uiType.Name;
             _UIDict.AddOrReplace(uiType, ui);
             return ui;
