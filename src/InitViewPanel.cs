@@ -8,13 +8,13 @@ using UnityEngine.UI;
 /// </summary>
 public class InitViewPanel : MonoBehaviour {
     GameObject initPrafab;
-    GameObject temp;
-    string isString;
+    GameObject initView;
+    string initFlag;
     void Awake()
     {
         // An empty value means first launch and the init overlay is shown.
-        isString = PlayerPrefs.GetString(PlayerPrefsEnum.chushihua.ToString());
-        Debug.Log(isString);
+        initFlag = PlayerPrefs.GetString(PlayerPrefsEnum.chushihua.ToString());
+        Debug.Log(initFlag);
     }
     // Use this for initialization
     void Start ()
@@ -22,18 +22,18 @@ public class InitViewPanel : MonoBehaviour {
 
 
 
-        if (string.IsNullOrEmpty(isString))
+        if (string.IsNullOrEmpty(initFlag))
         {
             initPrafab = Resources.Load("View/InitViewPanel") as GameObject;
 
-            temp = Instantiate(initPrafab);
-            temp.transform.SetParent(transform);
-            RectTransform rectTD = temp.GetComponent<RectTransform>();
+            initView = Instantiate(initPrafab);
+            initView.transform.SetParent(transform);
+            RectTransform rect = initView.GetComponent<RectTransform>();
             // With the other lines, this resets the overlay's size, position and scale after
             // reparenting.
-            rectTD.sizeDelta = new Vector2(1, 1);
-            rectTD.localPosition = Vector3.zero;
-            rectTD.localScale = Vector3.one;
+            rect.sizeDelta = new Vector2(1, 1);
+            rect.localPosition = Vector3.zero;
+            rect.localScale = Vector3.one;
 
             // Polls every second from 2 s on until the database reports it is initialised.
             InvokeRepeating("InitSqlView", 2, 1);
@@ -65,8 +65,8 @@ public class InitViewPanel : MonoBehaviour {
             PlayerPrefs.SetString(PlayerPrefsEnum.chushihua.ToString(), "真");
             // The polling is never cancelled, so this keeps running every second after the overlay
             // is destroyed.
-            if (temp != null)
-                Destroy(temp.gameObject);
+            if (initView != null)
+                Destroy(initView.gameObject);
 
         }
         
