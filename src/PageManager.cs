@@ -5,8 +5,6 @@ using Assets.SelfCreated.Scripts.Framework.Interfaces;
 using Assets.SelfCreated.Scripts.Network;
 using UnityEngine.UI;
 using BestHTTP;
-using Assets.SelfCreated.Scripts.Framework.Core;
-using Assets.SelfCreated.Scripts.Utility;
 using LitJson;
 using QuavaVan;
 
