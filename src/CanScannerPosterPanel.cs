@@ -117,24 +117,24 @@ public class CanScannerPosterPanel : MonoBehaviour
 
             case "2":
                 HorizontalImageList_s.Add(mSprite);
-                GameObject item_s = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
-                item_s.transform.SetParent(HorizontalPanel);
-                item_s.name = "Item_Bilh_2";
-                item_s.transform.localRotation = Quaternion.identity;
-                item_s.transform.localScale = Vector3.one;
-                item_s.gameObject.SetActive(true);
-                item_s.transform.GetComponent<Image>().sprite = mSprite;
-                break;
-
-            case "3":
-                VerticalImageList_h.Add(mSprite);
-                GameObject item_h = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                GameObject item_h = Instantiate(HorizontalPanel.parent.FindChild("Item_Bilh").gameObject);
                 item_h.transform.SetParent(HorizontalPanel);
-                item_h.name = "Item_Bills_3";
+                item_h.name = "Item_Bilh_2";
                 item_h.transform.localRotation = Quaternion.identity;
                 item_h.transform.localScale = Vector3.one;
                 item_h.gameObject.SetActive(true);
                 item_h.transform.GetComponent<Image>().sprite = mSprite;
+                break;
+
+            case "3":
+                VerticalImageList_h.Add(mSprite);
+                GameObject item_s = Instantiate(HorizontalPanel.parent.FindChild("ItemBill_s").gameObject);
+                item_s.transform.SetParent(HorizontalPanel);
+                item_s.name = "Item_Bills_3";
+                item_s.transform.localRotation = Quaternion.identity;
+                item_s.transform.localScale = Vector3.one;
+                item_s.gameObject.SetActive(true);
+                item_s.transform.GetComponent<Image>().sprite = mSprite;
                 break;
 
             default:
